@@ -1,0 +1,80 @@
+using SharedKernel.Global;
+using SharedKernel.Global.Dto;
+using SST.Dapper;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+namespace DAL.TelleTor.ApplicationContext;
+
+public class ConnectionManager
+{
+
+    public static string dbClientServer;
+    public static string dbServer;
+    public static string dbName;
+    public static string logDbName;
+    public static int ActionBy;
+    static string dbClientName => "SST.ERP_Client";
+
+    public static int ClientCode { get; set; }
+    public static int BranchId { get; set; }
+
+    public static BranchModel Branch { get; set; }
+    public static string CountryCode { get; set; }
+    public static string ErpClientConnectionString { get; set; }
+
+    public static string BranchConnectionString { get; set; }
+    public static string BranchLogConnectionString { get; set; }
+
+    /// <summary>
+    /// Sets the static connection strings, pushes them into ConnectionStringData, and loads branch
+    /// data when a client server and a positive BranchId are set.
+    /// </summary>
+    public static void SetAppConnectionString()
+    {
+        // Left empty when the server or database name is missing, rather than building a partial
+        // string.
+        BranchConnectionString = string.IsNullOrEmpty(dbServer) || string.IsNullOrEmpty(dbName) ? string.Empty : ConnectionStringData.GetConnectionString(null, dbServer, dbName);
+        // Built without that empty check, so a null logDbName still reaches GetConnectionString.
+        BranchLogConnectionString = ConnectionStringData.GetConnectionString(null, dbServer, logDbName);
+        ConnectionStringData.BranchConnectionString = BranchConnectionString;
+        // Runs before ErpClientConnectionString is rebuilt below, so ConnectionStringData receives
+        // the value from the previous call.
+        ConnectionStringData.ErpClientConnectionString = ErpClientConnectionString;
+        ConnectionStringData.BranchId = BranchId;
+        ConnectionStringData.ActionBy = ActionBy;
+        ConnectionStringData.CheckConnectionStringValid();
+        if (!string.IsNullOrEmpty(dbClientServer) && BranchId > 0)
+        {
+            // The client database name is fixed; only the server varies.
+            ErpClientConnectionString = ConnectionStringData.GetConnectionString(null, dbClientServer, dbClientName);
+
+            var branchParameters = new Dictionary<string, object> { { "BranchId", BranchId } };
+            Branch = DapperDataLayer.Query<BranchModel>(ErpClientConnectionString, "SELECT * FROM Branches WHERE BranchId=@BranchId", branchParameters).FirstOrDefault();
+            // No Branches row for BranchId leaves Branch null, and its settings are skipped.
+            if (Branch != null)
+            {
+                Branch.BranchAppSettings = GetAppSettingByBranchCode(BranchId);
+            }
+            // Reads AppSettingId 3 from this branch's settings; CountryCode is null when no row
+            // exists.
+            CountryCode = DapperDataLayer.Query<string>(ErpClientConnectionString, "  select ValueSetting from AppSettingsBranches where  BranchId=@BranchId and AppSettingId=3 ", branchParameters).FirstOrDefault();
+        }
+    }
+
+    /// <summary>
+    /// Returns every setting key and value joined to the given branch; the list is empty if the
+    /// branch has none.
+    /// </summary>
+    private static List<AppSettingModel> GetAppSettingByBranchCode(int branchCode)
+    {
+        StringBuilder query = new StringBuilder();
+        query.AppendLine("SELECT AB.AppSettingId, A.KeySetting, AB.ValueSetting FROM AppSettings A");
+        query.AppendLine("INNER JOIN AppSettingsBranches AB on A.AppSettingId=AB.AppSettingId");
+        query.AppendLine("INNER JOIN Branches B on AB.BranchId = B.BranchId");
+        query.AppendLine("WHERE B.BranchId=@BranchId");
+
+        return DapperDataLayer.Query<AppSettingModel>(ErpClientConnectionString, query.ToString(), new Dictionary<string, object> { { "BranchId", branchCode } });
+    }
+}
