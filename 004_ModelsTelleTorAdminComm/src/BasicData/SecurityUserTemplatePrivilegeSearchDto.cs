@@ -1,5 +1,4 @@
 using FluentValidation;
-using Models.TelleTor.Validator.Enums;
 using System.Collections.Generic;
 
 namespace Models.TelleTor.AdminComm.BasicData

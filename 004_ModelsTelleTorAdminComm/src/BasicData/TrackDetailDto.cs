@@ -1,5 +1,4 @@
 using FluentValidation;
-using Models.TelleTor.Validator.Enums;
 
 namespace Models.TelleTor.AdminComm.BasicData
 {

@@ -1,6 +1,5 @@
 using FluentValidation;
 using Models.TelleTor.Resource;
-using Models.TelleTor.Validator.Enums;
 using SharedKernel.TelleTor;
 
 namespace Models.TelleTor.AdminComm.BasicData
