@@ -21,6 +21,7 @@ if [ ! -d "$datadir/mysql" ]; then
 fi
 nohup mariadbd --user=root --datadir="$datadir" --socket="$sock" --bind-address=127.0.0.1 --port=3306 \
   --lower-case-table-names=1 --skip-name-resolve --max-connections=500 \
+  --character-set-server=utf8mb4 --collation-server=utf8mb4_unicode_ci \
   --log-error="$datadir/error.log" --pid-file="$datadir/mysqld.pid" >/dev/null 2>&1 &
 for _ in $(seq 1 60); do
   mariadb-admin --protocol=tcp -h127.0.0.1 -P3306 -uroot ping >/dev/null 2>&1 && break

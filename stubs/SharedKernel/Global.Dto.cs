@@ -29,3 +29,21 @@ namespace SharedKernel.Global.Dto
         public string Arabic_Name { get; set; }
     }
 }
+
+namespace SharedKernel.Global.Dto
+{
+    /// <summary>A row of the ERP client's Branches table, with the branch's settings.</summary>
+    public class BranchModel
+    {
+        public int BranchId { get; set; }
+        public string DCenterFolderName { get; set; }
+        public List<AppSettingModel> BranchAppSettings { get; set; }
+    }
+
+    public class AppSettingModel
+    {
+        public int AppSettingId { get; set; }
+        public string KeySetting { get; set; }
+        public string ValueSetting { get; set; }
+    }
+}

@@ -1,6 +1,6 @@
 using SharedKernel.Global;
 using SharedKernel.Global.Dto;
-using SST.Dapper;
+using DALTATO.Dapper;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;

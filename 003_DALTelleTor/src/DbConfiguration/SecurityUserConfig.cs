@@ -3,7 +3,7 @@ namespace DAL.TelleTor.DbConfiguration;
 using DAL.TelleTor.Entities;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata.Builders;
-using SharedKernel.DAL;
+using SharedKernel.TelleTor;
 using SharedKernel.Global;
 
 public class SecurityUserConfig : IEntityTypeConfiguration<SecurityUser>

@@ -5,7 +5,6 @@ using DAL.TelleTor.Model;
 using DAL.TelleTor.Repositories;
 using Microsoft.EntityFrameworkCore;
 using SharedKernel.Global;
-using SharedKernel.Global.Common;
 using SharedKernel.Global.Dto;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using DAL.TelleTor.ApplicationContext;
-using SharedKernel.DAL.Common.Genaric;
 using SharedKernel.Global.Entities;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,6 @@
-using SharedKernel.DAL.Common.Genaric;
 using SharedKernel.Global.Dto;
 using SharedKernel.Global.Entities;
 using System.Collections.Generic;
-using SharedKernel.Global.Common;
 using SharedKernel.Global;
 
 namespace DAL.TelleTor.IRepositories

@@ -1,4 +1,4 @@
-using SharedKernel.SSTCollection.Helper;
+using SharedKernel.TelleTor.Helper;
 using System;
 using System.Collections.Generic;
 

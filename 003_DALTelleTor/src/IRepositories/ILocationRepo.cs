@@ -1,4 +1,3 @@
-using SharedKernel.DAL.Common.Genaric;
 using SharedKernel.Global.Entities;
 using System.Collections.Generic;
 

@@ -22,7 +22,7 @@ namespace DAL.TelleTor.IRepositories
         /// The caller supplies the reading date, so the stored time follows the caller's clock.
         /// </summary>
         void MarkAsRead(int id, int userCode, DateTime readingDate);
-        void UpdateNotificationActionTaken(int entityCode, int authorityCode, int? notificationTypeCode);
+        void UpdateNotificationActionTaken(int entityCode, int authorityCode, int? notificationTypeCode = null);
         int? GetNotificationEntityCode(int notificationCode);
         int GetNotificationTypeCodeByCode(int notificationCode);
         /// <summary>

@@ -30,4 +30,9 @@ public class LocationRepo : GenericReadRepository<Location>, ILocationRepo
         _context.Dispose();
         _context = null;
     }
+
+    public List<Location> GetListLocationsByIds(List<int> listlocationCode)
+    {
+        return _context.Location.Where(p => listlocationCode.Contains(p.LocationCode)).ToList();
+    }
 }

@@ -3,7 +3,6 @@ using DAL.TelleTor.Entities;
 using DAL.TelleTor.Entities.AdminComm.BasicData;
 using DAL.TelleTor.IRepositories;
 using Microsoft.EntityFrameworkCore;
-using SharedKernel.DAL.IRepositories;
 using System;
 using System.Linq;
 
@@ -54,6 +53,21 @@ namespace DAL.TelleTor.Repositories
             // Returns 0 when no user has this employee code.
             return _dbContext.SecurityUsers
             .Where(p => p.EmployeeCode == employeeCode).Select(p => p.SecurityUserCode).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Like GetSecurityUser for several codes at once: code and the two names only; unknown
+        /// codes are skipped.
+        /// </summary>
+        public List<SecurityUser> GetSecurityUserByIdz(List<int> listUserId)
+        {
+            return _dbContext.SecurityUsers
+            .Where(p => listUserId.Contains(p.SecurityUserCode)).Select(p => new SecurityUser()
+            {
+                SecurityUserCode = p.SecurityUserCode,
+                Arabic_Name = p.Arabic_Name,
+                Name = p.Name,
+            }).ToList();
         }
     }
 }

@@ -1,6 +1,5 @@
 #nullable disable
 using DAL.TelleTor.Entities.AdminComm.BasicData;
-using SharedKernel.Global.EF;
 using System;
 using System.Collections.Generic;
 

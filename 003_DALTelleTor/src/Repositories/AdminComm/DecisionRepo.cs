@@ -73,6 +73,19 @@ namespace DAL.TelleTor.Repositories.AdminComm
         {
             return _context.AcDecisions.AsQueryable();
         }
+
+        /// <summary>
+        /// Counts the decisions GetDecisions would list: issued by one of the authorities, or final
+        /// and sent to one of them; at the location, or anywhere when it is null.
+        /// </summary>
+        public int GetDecisionsCount(List<int?> myAuthoritiesIdz, byte? locationCode)
+        {
+            return _context.AcDecisions
+                .Where(p => myAuthoritiesIdz.Contains(p.AuthorityCode)
+                    || (p.IsDraft == false && p.DecisionAuthorities.Any(a => myAuthoritiesIdz.Contains(a.AuthorityCode))))
+                .Where(p => locationCode == null || p.LocationCode == locationCode || p.DecisionLocations.Any(l => l.LocationCode == locationCode))
+                .Count();
+        }
         public AcDecision GetById(int id)
         {
             return _context.AcDecisions.Include(p => p.DecisionFiles)

@@ -1,4 +1,5 @@
 using DAL.TelleTor.ApplicationContext;
+using DAL.TelleTor.Entities;
 using DAL.TelleTor.Entities.AdminComm.BasicData;
 using DAL.TelleTor.IRepositories.AdminComm;
 using Microsoft.EntityFrameworkCore;
@@ -52,6 +53,15 @@ namespace DAL.TelleTor.Repositories.AdminComm
                                        && (!p.EndDate.HasValue || p.EndDate.Value >= DateTime.Today))
                                        .Where(x => x.SecurityUserCodeNavigation.IsActive)
                                        .Select(p => p.SecurityUserCode).ToList();
+        }
+
+        /// <summary>
+        /// The users that GetAuthoritiesUsersCodList names, each once.
+        /// </summary>
+        public List<SecurityUser> GetAuthoritiesUsers(List<int> listAuthorityCodes)
+        {
+            var userCodes = GetAuthoritiesUsersCodList(listAuthorityCodes);
+            return _dbContext.SecurityUsers.Where(p => userCodes.Contains(p.SecurityUserCode)).ToList();
         }
 
         /// <summary>

@@ -60,5 +60,32 @@ namespace DAL.TelleTor.Repositories.AdminComm
           var authorityCodes=  _context.AC_Authority.Where(x=>locationCodez.Contains(x.LocationCode)).Select(x=>x.AuthorityCode).ToList();
             return _context.TransactionAuthorityImages.Where(p => p.TransactionCode == transactionCode && authorityCodes.Contains(p.AuthorityCode)).ToList();
         }
+
+        /// <summary>
+        /// The transaction's copies at those locations become the given list: copies no longer
+        /// listed are removed, new ones added, and those kept keep their receipt. Nothing is
+        /// written until the caller saves.
+        /// </summary>
+        public void SaveSendTransactionImageAuthorities(List<TransactionAuthorityImage> transactionAuthorities, byte currentLocationCode, List<byte?> locationCodez)
+        {
+            var existing = GetImageTransactionAuthorities(transactionAuthorities[0].TransactionCode, locationCodez);
+            var authorityCodes = transactionAuthorities.Select(p => p.AuthorityCode).ToList();
+            _context.TransactionAuthorityImages.RemoveRange(existing.Where(p => !authorityCodes.Contains(p.AuthorityCode)));
+            _context.TransactionAuthorityImages.AddRange(transactionAuthorities.Where(p => !existing.Any(e => e.AuthorityCode == p.AuthorityCode)));
+        }
+
+        /// <summary>
+        /// Records the receipt of the transaction's copies sent to the user's authorities; copies
+        /// already received keep their first receipt. Nothing is written until the caller saves.
+        /// </summary>
+        public void ReceivingTransactionAuthorityImage(int transactionCode, DateTime receivingDate, int userCode, List<int?> authorityCodes)
+        {
+            foreach (var image in _context.TransactionAuthorityImages.Where(p => p.TransactionCode == transactionCode
+                && authorityCodes.Contains(p.AuthorityCode) && p.ReceivingDate == null).ToList())
+            {
+                image.ReceivingDate = receivingDate;
+                image.ReceivingBy = userCode;
+            }
+        }
     }
 }

@@ -11,9 +11,9 @@ namespace DAL.TelleTor.Repositories.AdminComm;
 /// </summary>
 public class TransactionAuthorityRepo : ITransactionAuthorityRepo<AcTransactionAuthority>
 {
-    private SSTCollectionContext _context;
+    private TelleTorContext _context;
 
-    public TransactionAuthorityRepo(SSTCollectionContext context)
+    public TransactionAuthorityRepo(TelleTorContext context)
     {
         _context = context;
     }

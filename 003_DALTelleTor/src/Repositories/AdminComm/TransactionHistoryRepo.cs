@@ -10,9 +10,9 @@ namespace DAL.TelleTor.Repositories.AdminComm;
 /// </summary>
 public class TransactionHistoryRepo : ITransactionHistoryRepo<AcTransactionHistory>
 {
-    private SSTCollectionContext _context;
+    private TelleTorContext _context;
 
-    public TransactionHistoryRepo(SSTCollectionContext context)
+    public TransactionHistoryRepo(TelleTorContext context)
     {
         _context = context;
     }

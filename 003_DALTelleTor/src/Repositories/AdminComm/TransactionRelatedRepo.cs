@@ -9,9 +9,9 @@ namespace DAL.TelleTor.Repositories.AdminComm;
 /// </summary>
 public class TransactionRelatedRepo : ITransactionRelatedRepo<AcTransactionRelated>
 {
-    private SSTCollectionContext _context;
+    private TelleTorContext _context;
 
-    public TransactionRelatedRepo(SSTCollectionContext context)
+    public TransactionRelatedRepo(TelleTorContext context)
     {
         _context = context;
     }

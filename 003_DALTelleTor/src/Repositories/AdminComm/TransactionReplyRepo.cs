@@ -9,9 +9,9 @@ namespace DAL.TelleTor.Repositories.AdminComm;
 
 public class TransactionReplyRepo : ITransactionReplyRepo<AcTransactionReply>
 {
-    private SSTCollectionContext _context;
+    private TelleTorContext _context;
 
-    public TransactionReplyRepo(SSTCollectionContext context)
+    public TransactionReplyRepo(TelleTorContext context)
     {
         _context = context;
     }

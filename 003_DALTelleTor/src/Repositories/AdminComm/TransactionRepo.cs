@@ -2,12 +2,8 @@ using DAL.TelleTor.ApplicationContext;
 using DAL.TelleTor.Entities.AdminComm;
 using DAL.TelleTor.Entities.AdminComm.BasicData;
 using DAL.TelleTor.IRepositories.AdminComm;
-using DAL.TelleTor.IRepositories.Settings;
 using DAL.TelleTor.Model;
-using DAL.TelleTor.Repositories.Settings;
 using Microsoft.EntityFrameworkCore;
-using SharedKernel.Global.Enum;
-using SharedKernel.GlobalConstants;
 using DALTATO.Dapper;
 using DALTATO.Exceptions;
 using DALTATO.ExtensionMethods;
@@ -15,10 +11,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using static DAL.TelleTor.Enums.BasicDataEnums;
-using static SharedKernel.Global.Enum.AdminCommEnums;
-using static SharedKernel.Global.Enum.GeneralSettingsEnums;
-using static SharedKernel.GlobalConstants.BasicDataKeyWord;
 
 namespace DAL.TelleTor.Repositories.AdminComm
 {

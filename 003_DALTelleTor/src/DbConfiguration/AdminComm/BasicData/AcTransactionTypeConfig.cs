@@ -1,5 +1,4 @@
 using DAL.TelleTor.Entities.AdminComm.BasicData;
-using DAL.TelleTor.Interfaces.Admincomm;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata.Builders;
 

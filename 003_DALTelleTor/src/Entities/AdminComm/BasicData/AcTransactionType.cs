@@ -1,5 +1,4 @@
 #nullable disable
-using SharedKernel.Global.EF;
 using System.Collections.Generic;
 
 namespace DAL.TelleTor.Entities.AdminComm.BasicData

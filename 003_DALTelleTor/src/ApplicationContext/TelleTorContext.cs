@@ -1,5 +1,3 @@
-using DAL.TelleTor.Configurations.AdminComm.BasicData;
-using DAL.TelleTor.Configurations.AdminComm.Basics;
 using DAL.TelleTor.Entities;
 using DAL.TelleTor.Entities.AdminComm;
 using DAL.TelleTor.IRepositories;
@@ -19,7 +17,7 @@ namespace DAL.TelleTor.ApplicationContext
     /// EF Core context for the correspondence workflow; it also maps shared HR and location tables
     /// it reads but never migrates.
     /// </summary>
-    public class SSTCollectionContext : DbContext
+    public class TelleTorContext : DbContext
     {
 
 
@@ -27,13 +25,13 @@ namespace DAL.TelleTor.ApplicationContext
 
         private string connectionString;
 
-        public SSTCollectionContext(DbContextOptions<SSTCollectionContext> options) : base(options) { }
+        public TelleTorContext(DbContextOptions<TelleTorContext> options) : base(options) { }
 
         /// <summary>
         /// The stored connection string is never read: OnConfiguring always points at
         /// ConnectionManager.BranchConnectionString.
         /// </summary>
-        public SSTCollectionContext(string connectionString)
+        public TelleTorContext(string connectionString)
         {
             this.connectionString = connectionString;
         }
@@ -48,16 +46,16 @@ namespace DAL.TelleTor.ApplicationContext
             public OptionsBuild()
             {
                 Setting = new AppConfiguration();
-                OpsBuilder = new DbContextOptionsBuilder<SSTCollectionContext>();
-                // Options built here still pass through OnConfiguring, which calls UseSqlServer
+                OpsBuilder = new DbContextOptionsBuilder<TelleTorContext>();
+                // Options built here still pass through OnConfiguring, which calls UseMySql
                 // again and replaces this connection.
-                OpsBuilder.UseSqlServer(Setting.SqlConnectionString);
+                OpsBuilder.UseMySql(Setting.SqlConnectionString, ServerVersion.Parse("10.11-mariadb"));
                 DbOptions = OpsBuilder.Options;
 
             }
 
-            public DbContextOptions<SSTCollectionContext> DbOptions { get; set; }
-            public DbContextOptionsBuilder<SSTCollectionContext> OpsBuilder { get; set; }
+            public DbContextOptions<TelleTorContext> DbOptions { get; set; }
+            public DbContextOptionsBuilder<TelleTorContext> OpsBuilder { get; set; }
 
             AppConfiguration Setting { get; set; } = null;
         }
@@ -67,14 +65,12 @@ namespace DAL.TelleTor.ApplicationContext
         #region OnConfiguring
         /// <summary>
         /// Runs for every constructor, including the DI one, so options passed in from outside have
-        /// their SQL Server connection replaced here.
+        /// their connection replaced here.
         /// </summary>
         protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
         {
             base.OnConfiguring(optionsBuilder);
-            // Compatibility level 110 makes EF Core generate SQL for the older server dialect,
-            // avoiding constructs such as OPENJSON for Contains over collections.
-            optionsBuilder.UseSqlServer(ConnectionManager.BranchConnectionString, o => o.UseCompatibilityLevel(110));
+            optionsBuilder.UseMySql(ConnectionManager.BranchConnectionString, ServerVersion.Parse("10.11-mariadb"));
         }
         #endregion
 
