@@ -1,7 +1,6 @@
 using DAL.TelleTor;
 using DAL.TelleTor.ApplicationContext;
 using DAL.TelleTor.Entities.AdminComm.BasicData;
-using Microsoft.EntityFrameworkCore;
 using MySqlConnector;
 using Xunit;
 
@@ -13,16 +12,8 @@ public class DalTests
     [Fact]
     public void Commit_WithLogData_WritesAuditRowToLogDatabase()
     {
-        ConnectionManager.dbServer = "127.0.0.1";
-        ConnectionManager.dbName = "TelleTor";
-        ConnectionManager.logDbName = "TelleTorLog";
-        ConnectionManager.SetAppConnectionString();
-        var options = new DbContextOptionsBuilder<TelleTorContext>()
-            .UseMySql(ConnectionManager.BranchConnectionString, ServerVersion.Parse("10.11-mariadb"), x => x.MigrationsAssembly("Migrations.TelleTor")).Options;
-        using var context = new TelleTorContext(options);
-        context.Database.Migrate();
-
-        string name = "N2 " + Guid.NewGuid().ToString("N")[..8];
+        using var context = TestDb.Context();
+        string name = TestDb.Unique("N2");
         using var unitOfWork = new DAL.TelleTor.UnitOfWork.UnitOfWork(context);
         unitOfWork.LogData = HeaderData.CreateLogData("127.0.0.1", 1, 2000, "tester", true);
         unitOfWork.Repository<AcActionType>().Add(new AcActionType { Name = name, Arabic_Name = name, NeedReply = false });

@@ -11,6 +11,15 @@ namespace DAL.TelleTor
         CEOApprov = 3,
         CEORefus = 4,
         Penalty = 5,
-        CloseEnquiry = 6
+        CloseEnquiry = 6,
+        // The reply workflow's names: New, the accountant's and the releaser's replies, the
+        // releaser's or the CEO's forwarded response, the CEO's reply, the completed response.
+        New = Pending,
+        AccountantReply = AuthorityReply,
+        ReleaserReply = DepartmentReply,
+        CEOForwardResponse = CEOApprov,
+        CEOReply = CEORefus,
+        CompleteResponse = CloseEnquiry,
+        ReleaserForwardResponse = 7
     }
 }

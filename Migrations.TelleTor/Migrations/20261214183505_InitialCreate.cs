@@ -1966,6 +1966,150 @@ namespace Migrations.TelleTor.Migrations
                 name: "IX_SecurityUserLocation_SecurityUserCode",
                 table: "SecurityUserLocation",
                 column: "SecurityUserCode");
+
+            // Fixed codes the code looks up by value: transaction and employee-request statuses,
+            // the default priority degree (3), and an e-mail template type with its default
+            // template for each EmailTemplateCodes value.
+            migrationBuilder.InsertData(
+                table: "AC_TransactionStatus",
+                columns: new[] { "TransactionStatusCode", "Name", "Arabic_Name", "StatusColor", "IsVisible" },
+                values: new object[,]
+                {
+                    { 1, "Draft", "مسودة", "#9e9e9e", true },
+                    { 2, "At administrative communications", "لدى الاتصالات الإدارية", "#2196f3", true },
+                    { 3, "At the CEO", "لدى الرئيس التنفيذي", "#673ab7", true },
+                    { 4, "Under action", "قيد الإجراء", "#ff9800", true },
+                    { 5, "Closed", "مغلقة", "#4caf50", true },
+                    { 6, "New", "جديدة", "#03a9f4", true },
+                    { 7, "Referred", "محالة", "#795548", true },
+                    { 8, "Skipped", "متجاوزة", "#607d8b", true },
+                    { 9, "Exported", "مصدرة", "#009688", true },
+                    { 10, "Closed and filed", "مغلقة ومحفوظة", "#8bc34a", true },
+                    { 11, "Pending on authority", "معلقة لدى جهة", "#ffc107", true },
+                    { 12, "Under reply", "قيد الرد", "#ff5722", true },
+                    { 13, "Completed", "مكتملة", "#4caf50", true },
+                    { 14, "Stopped", "موقوفة", "#f44336", true },
+                    { 15, "Cancelled", "ملغاة", "#000000", true },
+                    { 16, "Delivered", "مسلمة", "#3f51b5", true },
+                    { 17, "Exported to correspondence", "محولة إلى معاملة", "#00bcd4", true },
+                    { 18, "Related", "مرتبطة", "#9c27b0", true },
+                    { 19, "Returned", "معادة", "#e91e63", true },
+                    { 20, "Opened", "مفتوحة", "#cddc39", true },
+                    { 21, "Ignored", "مهملة", "#bdbdbd", true },
+                    { 22, "Modification requested", "مطلوب تعديل الرد", "#ff9800", true }
+                });
+            migrationBuilder.InsertData(
+                table: "AC_EmpTransactionStatus",
+                columns: new[] { "EmpTransactionStatusCode", "Name", "Arabic_Name", "StatusColor" },
+                values: new object[,]
+                {
+                    { 1, "In progress", "قيد التنفيذ", "#03a9f4" },
+                    { 2, "Update requested", "مطلوب تحديث", "#ff9800" },
+                    { 3, "Sent to administrative communications", "مرسلة للاتصالات الإدارية", "#2196f3" },
+                    { 4, "To be closed", "للإغلاق", "#4caf50" },
+                    { 5, "Converted to a transaction", "محولة إلى معاملة", "#009688" }
+                });
+            migrationBuilder.InsertData(
+                table: "AC_PriorityDegree",
+                columns: new[] { "PriorityDegreeCode", "Name", "Arabic_Name", "Duration", "DurationType", "DegreeColor" },
+                values: new object[,]
+                {
+                    { 1, "Very urgent", "عاجل جدا", 1, 1, "#f44336" },
+                    { 2, "Urgent", "عاجل", 2, 1, "#ff9800" },
+                    { 3, "Normal", "عادي", 5, 1, "#4caf50" }
+                });
+            migrationBuilder.InsertData(
+                table: "EmailTemplateType",
+                columns: new[] { "EmailTemplateTypeCode", "Name", "Arabic_Name", "IsEditable", "AppModuleCode", "RequestTypeCode", "HaveUserAccount" },
+                values: new object[,]
+                {
+                    { 1, "Ac Add Reply To General Authority Only", "Ac Add Reply To General Authority Only", false, 1, null, false },
+                    { 2, "Ac Hr Notify", "Ac Hr Notify", false, 1, null, false },
+                    { 3, "Ac New Enquiry", "Ac New Enquiry", false, 1, null, false },
+                    { 4, "Ac Send Reply To General Auth", "Ac Send Reply To General Auth", false, 1, null, false },
+                    { 5, "Ac Take Action On Reply", "Ac Take Action On Reply", false, 1, null, false },
+                    { 6, "Ac Take Action On Reply From General Auth", "Ac Take Action On Reply From General Auth", false, 1, null, false },
+                    { 7, "Action Notification", "Action Notification", false, 1, null, false },
+                    { 8, "Add Employee Transaction", "Add Employee Transaction", false, 1, null, false },
+                    { 9, "Admin Comm Decision Signed Code", "Admin Comm Decision Signed Code", false, 1, null, false },
+                    { 10, "All Transaction Notifications", "All Transaction Notifications", false, 1, null, false },
+                    { 11, "Edit Employee Transaction", "Edit Employee Transaction", false, 1, null, false },
+                    { 12, "For Referals", "For Referals", false, 1, null, false },
+                    { 13, "Inquiry Reply For Company", "Inquiry Reply For Company", false, 1, null, false },
+                    { 14, "Inquiry Reply Stopped", "Inquiry Reply Stopped", false, 1, null, false },
+                    { 15, "Mail To Authority To Delivert", "Mail To Authority To Delivert", false, 1, null, false },
+                    { 16, "Mail To Authority To Export", "Mail To Authority To Export", false, 1, null, false },
+                    { 17, "New Transaction Notification", "New Transaction Notification", false, 1, null, false },
+                    { 18, "Request Update Employee Transaction", "Request Update Employee Transaction", false, 1, null, false },
+                    { 19, "Send Email", "Send Email", false, 1, null, false },
+                    { 20, "Share Transaction", "Share Transaction", false, 1, null, false },
+                    { 21, "Sign Approval Reassign Approval", "Sign Approval Reassign Approval", false, 1, null, false },
+                    { 22, "Source Transaction Returned", "Source Transaction Returned", false, 1, null, false },
+                    { 23, "Transaction Archiving Approval", "Transaction Archiving Approval", false, 1, null, false },
+                    { 24, "Transaction Deactivation", "Transaction Deactivation", false, 1, null, false },
+                    { 25, "Transaction Has New Action", "Transaction Has New Action", false, 1, null, false },
+                    { 26, "Transaction Has New Authority", "Transaction Has New Authority", false, 1, null, false },
+                    { 27, "Transaction Inquiry Send To Department", "Transaction Inquiry Send To Department", false, 1, null, false },
+                    { 28, "Transaction Letter Edit", "Transaction Letter Edit", false, 1, null, false },
+                    { 29, "Transaction Modification Notification", "Transaction Modification Notification", false, 1, null, false },
+                    { 30, "Transaction New Decision", "Transaction New Decision", false, 1, null, false },
+                    { 31, "Transaction New Replies", "Transaction New Replies", false, 1, null, false },
+                    { 32, "Transaction Re Archive", "Transaction Re Archive", false, 1, null, false },
+                    { 33, "Transaction Reactive", "Transaction Reactive", false, 1, null, false },
+                    { 34, "Transaction Referral To Department - Authority Notification", "Transaction Referral To Department - Authority Notification", false, 1, null, false },
+                    { 35, "Transaction Referral To Department - Emp Notification", "Transaction Referral To Department - Emp Notification", false, 1, null, false },
+                    { 36, "Transaction Referred To Unit Of Location", "Transaction Referred To Unit Of Location", false, 1, null, false },
+                    { 37, "Transaction Refusal Approval", "Transaction Refusal Approval", false, 1, null, false },
+                    { 38, "Transfer Transaction Approval", "Transfer Transaction Approval", false, 1, null, false },
+                    { 39, "Transfer Transaction New Decision", "Transfer Transaction New Decision", false, 1, null, false },
+                    { 40, "Update Request For General Auth", "Update Request For General Auth", false, 1, null, false }
+                });
+            migrationBuilder.InsertData(
+                table: "EmailTemplate",
+                columns: new[] { "EmailTemplateCode", "Name", "Arabic_Name", "EmailTemplateTypeCode", "Subject", "Body", "IsDefault" },
+                values: new object[,]
+                {
+                    { 1, "Ac Add Reply To General Authority Only", "Ac Add Reply To General Authority Only", 1, "Ac Add Reply To General Authority Only", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 2, "Ac Hr Notify", "Ac Hr Notify", 2, "Ac Hr Notify", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 3, "Ac New Enquiry", "Ac New Enquiry", 3, "Ac New Enquiry", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 4, "Ac Send Reply To General Auth", "Ac Send Reply To General Auth", 4, "Ac Send Reply To General Auth", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 5, "Ac Take Action On Reply", "Ac Take Action On Reply", 5, "Ac Take Action On Reply", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 6, "Ac Take Action On Reply From General Auth", "Ac Take Action On Reply From General Auth", 6, "Ac Take Action On Reply From General Auth", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 7, "Action Notification", "Action Notification", 7, "Action Notification", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 8, "Add Employee Transaction", "Add Employee Transaction", 8, "Add Employee Transaction", "<p>@Model.EmployeeName, @Model.TransactionDate: @Model.Subject</p>", true },
+                    { 9, "Admin Comm Decision Signed Code", "Admin Comm Decision Signed Code", 9, "Admin Comm Decision Signed Code", "<p>Decision @Model.DecisionEncode (@Model.DecisionType, @Model.DecisionDate): @Model.Subject</p>", true },
+                    { 10, "All Transaction Notifications", "All Transaction Notifications", 10, "All Transaction Notifications", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 11, "Edit Employee Transaction", "Edit Employee Transaction", 11, "Edit Employee Transaction", "<p>@Model.EmployeeName, @Model.TransactionDate: @Model.Subject</p>", true },
+                    { 12, "For Referals", "For Referals", 12, "For Referals", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 13, "Inquiry Reply For Company", "Inquiry Reply For Company", 13, "Inquiry Reply For Company", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 14, "Inquiry Reply Stopped", "Inquiry Reply Stopped", 14, "Inquiry Reply Stopped", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 15, "Mail To Authority To Delivert", "Mail To Authority To Delivert", 15, "Mail To Authority To Delivert", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 16, "Mail To Authority To Export", "Mail To Authority To Export", 16, "Mail To Authority To Export", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 17, "New Transaction Notification", "New Transaction Notification", 17, "New Transaction Notification", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 18, "Request Update Employee Transaction", "Request Update Employee Transaction", 18, "Request Update Employee Transaction", "<p>@Model.EmployeeName, @Model.TransactionDate: @Model.Subject</p>", true },
+                    { 19, "Send Email", "Send Email", 19, "Send Email", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 20, "Share Transaction", "Share Transaction", 20, "Share Transaction", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 21, "Sign Approval Reassign Approval", "Sign Approval Reassign Approval", 21, "Sign Approval Reassign Approval", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 22, "Source Transaction Returned", "Source Transaction Returned", 22, "Source Transaction Returned", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 23, "Transaction Archiving Approval", "Transaction Archiving Approval", 23, "Transaction Archiving Approval", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 24, "Transaction Deactivation", "Transaction Deactivation", 24, "Transaction Deactivation", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 25, "Transaction Has New Action", "Transaction Has New Action", 25, "Transaction Has New Action", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 26, "Transaction Has New Authority", "Transaction Has New Authority", 26, "Transaction Has New Authority", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 27, "Transaction Inquiry Send To Department", "Transaction Inquiry Send To Department", 27, "Transaction Inquiry Send To Department", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 28, "Transaction Letter Edit", "Transaction Letter Edit", 28, "Transaction Letter Edit", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 29, "Transaction Modification Notification", "Transaction Modification Notification", 29, "Transaction Modification Notification", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 30, "Transaction New Decision", "Transaction New Decision", 30, "Transaction New Decision", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 31, "Transaction New Replies", "Transaction New Replies", 31, "Transaction New Replies", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 32, "Transaction Re Archive", "Transaction Re Archive", 32, "Transaction Re Archive", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 33, "Transaction Reactive", "Transaction Reactive", 33, "Transaction Reactive", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 34, "Transaction Referral To Department - Authority Notification", "Transaction Referral To Department - Authority Notification", 34, "Transaction Referral To Department - Authority Notification", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 35, "Transaction Referral To Department - Emp Notification", "Transaction Referral To Department - Emp Notification", 35, "Transaction Referral To Department - Emp Notification", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 36, "Transaction Referred To Unit Of Location", "Transaction Referred To Unit Of Location", 36, "Transaction Referred To Unit Of Location", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 37, "Transaction Refusal Approval", "Transaction Refusal Approval", 37, "Transaction Refusal Approval", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 38, "Transfer Transaction Approval", "Transfer Transaction Approval", 38, "Transfer Transaction Approval", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 39, "Transfer Transaction New Decision", "Transfer Transaction New Decision", 39, "Transfer Transaction New Decision", "<p>Transaction @Model.TransactionEncode</p>", true },
+                    { 40, "Update Request For General Auth", "Update Request For General Auth", 40, "Update Request For General Auth", "<p>Transaction @Model.TransactionEncode</p>", true }
+                });
         }
 
         /// <inheritdoc />

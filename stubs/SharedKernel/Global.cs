@@ -5,9 +5,15 @@ using MySqlConnector;
 namespace SharedKernel.Global
 {
     /// <summary>The UI language; Arabic is 1, as the given SQL expects.</summary>
-    public enum Languages { Arabic = 1, English = 2 }
+    public enum Languages { Arabic = 1, ar = 1, RTL = 1, English = 2 }
 
     public enum DropDownTextKinds { General, ArabicName }
+
+    /// <summary>Where a transaction comes from.</summary>
+    public enum TransactionSource { Outgoing = 1, Internal = 2 }
+
+    /// <summary>The module a mail is sent for.</summary>
+    public enum SystemModules { AdminComm = 1, AdminCommunication = 1, AdminCommunications = 1, Correspondence = 1 }
 
     public static class PropertiesDataTypeSQL
     {

@@ -1,9 +1,7 @@
 using AutoMapper;
-using BLL.TelleTor.Interfaces;
 using DAL.TelleTor.ApplicationContext;
 using DAL.TelleTor.Entities.AdminComm;
 using DAL.TelleTor.Entities.AdminComm.BasicData;
-using DAL.TelleTor.Entities.Global;
 using DAL.TelleTor.UnitOfWork;
 using Microsoft.EntityFrameworkCore;
 using System.Collections.Generic;
@@ -26,11 +24,11 @@ namespace BLL.TelleTor.AppService.AdminComm
         }
         public int GetNextTransactionSerial(byte locationCode, byte? year, bool isExternal)
         {
-            // DefaultIfEmpty(0) makes the first serial for a location, year and direction come out
-            // as 1 instead of failing on an empty Max. With existing serials 4 and 9 the result is
+            // An empty Max (null) counts as 0, so the first serial for a location, year and direction
+            // comes out as 1. With existing serials 4 and 9 the result is
             // 10. A null year matches only rows whose year is also null.
             return _unitOfWork.TransactionRepo.GetAllQueryable().Where(p => p.LocationCode == locationCode && p.IsExternal == isExternal && p.TransactionYear == year)
-                .Select(x => x.TransactionSerial).DefaultIfEmpty(0).Max() + 1;
+                .Max(x => x.TransactionSerial).GetValueOrDefault() + 1;
 
         }
         public int? GetDelegatedAuthority(int authorityCode,DateTime transactionDate)

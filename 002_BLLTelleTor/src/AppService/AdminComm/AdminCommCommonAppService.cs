@@ -1,5 +1,4 @@
 using AutoMapper;
-using BLL.TelleTor.AppService.AdminComm.Helpers;
 using BLL.TelleTor.IAppService;
 using BLL.TelleTor.IAppService.AdminComm;
 using DAL.TelleTor;
@@ -7,26 +6,17 @@ using DAL.TelleTor.Entities;
 using DAL.TelleTor.Entities.AdminComm;
 using DAL.TelleTor.Entities.AdminComm.BasicData;
 using Models.TelleTor.Resource;
-using DAL.TelleTor.Settings;
 using DAL.TelleTor.UnitOfWork;
 using Microsoft.EntityFrameworkCore.Query;
 using Models.TelleTor;
 using Models.TelleTor.AdminComm;
 using Models.TelleTor.AdminComm.BasicData;
-using Models.TelleTor.AdminComm.Reports;
-using Models.TelleTor.DocManagement;
-using Models.TelleTor.EService;
-using Models.TelleTor.Settings;
 using SharedKernel.TelleTor;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
-using Models.TelleTor.Global;
-using DAL.TelleTor.DtoConvertor.AdminCommConvertor;
 using System.Security.Cryptography.X509Certificates;
-using Transaction = DAL.TelleTor.Entities.AdminComm.Transaction;
-using DAL.TelleTor.Entities.AdminCommReports;
 namespace BLL.TelleTor.AppService.AdminComm
 {
     public class AdminCommCommonAppService : IAdminCommCommonAppService, ILogData
@@ -39,6 +29,29 @@ namespace BLL.TelleTor.AppService.AdminComm
         public AdminCommCommonAppService(IUnitOfWork unitOfWork)
         {
             _unitOfWork = unitOfWork;
+        }
+
+        /// <summary>
+        /// Open transactions (neither draft nor closed) issued by the authorities (InOutType 2,
+        /// out) or sent to them (InOutType 1, in), newest first.
+        /// </summary>
+        public List<TransactionForNotificationDto> GetActiveInOutTransactions(List<int> myAuthoritiesIdz)
+        {
+            return _unitOfWork.TransactionRepo.GetAllQueryable()
+                .Where(p => p.TransactionStatusCode != TransactionStatus.Draft && p.TransactionStatusCode != TransactionStatus.Closed)
+                .Where(p => myAuthoritiesIdz.Contains(p.AuthorityCode) || p.TransactionAuthorities.Any(a => myAuthoritiesIdz.Contains(a.AuthorityCode)))
+                .OrderByDescending(p => p.TransactionDate)
+                .Select(p => new TransactionForNotificationDto
+                {
+                    TransactionCode = p.TransactionCode,
+                    TransactionSerial = p.TransactionSerial,
+                    InOutType = (byte)(myAuthoritiesIdz.Contains(p.AuthorityCode) ? 2 : 1),
+                    TransactionYear = p.TransactionYear,
+                    AuthoritySerial = p.AuthoritySerial,
+                    LocationCode = p.LocationCode,
+                    TransactionDate = p.TransactionDate,
+                    Subject = p.Subject
+                }).ToList();
         }
 
         public List<NotificationDto> GetACActionNotifications(int userCode)

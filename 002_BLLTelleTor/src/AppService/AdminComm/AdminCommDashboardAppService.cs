@@ -14,7 +14,6 @@ using DAL.TelleTor.ApplicationContext;
 using DAL.TelleTor;
 using Models.TelleTor.AdminComm.BasicData;
 using Models.TelleTor.Resource;
-using Models.SharedKernel.Global;
 using Models.TelleTor;
 using SharedKernel.Global;
 using DALTATO.ExtensionMethods;
@@ -516,6 +515,11 @@ namespace BLL.TelleTor.AppService.AdminComm
                                               AuthorityCode = x.AuthorityCode
                                           }).ToList()
                           }).ToList();
+        }
+
+        private List<AuthorityDto> GetAuthoritiesUserLocations(List<int> srchUserLocations)
+        {
+            return new BasicData.AuthorityAppService(_unitOfWork, _mapper).GetAuthoritiesUserLocations(srchUserLocations);
         }
 
         ///GetTransactionAuthoritiesPercentageDashboard

@@ -7,7 +7,6 @@ using DAL.TelleTor.Entities.AdminComm.BasicData;
 using DAL.TelleTor.UnitOfWork;
 using LoggingDB;
 using Models.TelleTor.AdminComm;
-using Models.TelleTor.COL.Dto;
 using Models.TelleTor.Resource;
 using SharedKernel.BLL;
 using SharedKernel.Global;
@@ -382,7 +381,7 @@ namespace BLL.TelleTor.AppService.AdminComm
         /// </summary>
         private bool SendMail(int entityCode, string notificationUrl, List<int> listAuthorityCodes, EmailTemplateDto emailTemplate)
         {
-            var receiverUsers = GetAuthoritiesUsers(listAuthorityCodes);
+            var receiverUsers = _unitOfWork.SecurityUserAuthorityRepo.GetAuthoritiesUsers(listAuthorityCodes);
 
             var toMailList = _unitOfWork.CommonRepo.GetToMailingList(receiverUsers, emailTemplate.EmailTemplateTypeCode);
 

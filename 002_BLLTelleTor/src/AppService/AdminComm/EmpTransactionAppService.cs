@@ -3,6 +3,7 @@ using BLL.TelleTor.IAppService;
 using BLL.TelleTor.IAppService.AdminComm;
 using DAL.TelleTor;
 using DAL.TelleTor.ApplicationContext;
+using DAL.TelleTor.Entities;
 using DAL.TelleTor.Entities.AdminComm;
 using DAL.TelleTor.Entities.AdminComm.BasicData;
 using DAL.TelleTor.IRepositories.AdminComm;

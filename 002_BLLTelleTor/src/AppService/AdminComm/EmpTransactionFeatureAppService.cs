@@ -1,6 +1,5 @@
 using AutoMapper;
 using BLL.TelleTor.IAppService;
-using BLL.TelleTor.IAppService.ILocalService;
 using BLL.TelleTor.IAppService.AdminComm;
 using BLL.TelleTor.Helper;
 using DAL.TelleTor;
@@ -8,17 +7,11 @@ using DAL.TelleTor.Entities;
 using DAL.TelleTor.Entities.AdminComm;
 using DAL.TelleTor.Entities.AdminComm.BasicData;
 using DAL.TelleTor.Model;
-using DAL.TelleTor.Model.Dapper;
 using DAL.TelleTor.UnitOfWork;
 using LoggingDB;
 using Models.TelleTor.AdminComm;
 using Models.TelleTor.AdminComm.BasicData;
-using Models.TelleTor.AdminComm.Reports;
-using Models.TelleTor.AdminComm.SearchModel;
-using Models.TelleTor.Classification;
-using Models.TelleTor.ProgramsBudgetInformation;
 using Models.TelleTor.Resource;
-using Models.TelleTor.SecurityUser;
 using SharedKernel.BLL;
 using SharedKernel.Global;
 using SharedKernel.Global.Dto;
@@ -64,7 +57,7 @@ namespace BLL.TelleTor.AppService.AdminComm
             model.EmpTransactionSubject = _AcEmpTransaction.Subject;
             model.PriorityDegreeCode = _AcEmpTransaction.PriorityDegreeCode;
             model.EmpTransactionCode = _AcEmpTransaction.EmpTransactionCode;
-            model.TransactionSerial = GetNextTransactionSerial(locationCode, year);
+            model.TransactionSerial = GetNextTransactionSerial(locationCode, year, false);
             model.ActionTypesList = GetActionTypes();
 
             int authorityCode = ApplicationContext.ConnectionManager.ActionBy;

@@ -1,3 +1,4 @@
+using DALTATO.ExtensionMethods.Paging;
 using AutoMapper;
 using BLL.TelleTor.IAppService.AdminComm;
 using DAL.TelleTor;
@@ -541,6 +542,58 @@ namespace BLL.TelleTor.AppService.AdminComm
             {
                 Directory.Delete(Path.Combine(ApplicationContext.AppConfiguration.AdminCommTransactionFolder, id.ToString("0000000")), true);
             }
+        }
+
+        /// <summary>
+        /// Transactions issued by the caller's authorities at the location, this year's and the
+        /// earlier ones still open, with the search filters; newest first unless a sort is given.
+        /// </summary>
+        public PagingResult<TransactionGridDto> GetOutgoingTransactions(TransactionSearch search, DateTime dateTime)
+        {
+            if (search.PagingRequest.Sort == null)
+            {
+                search.PagingRequest.Sort = [new SortObject { ColumnName = "TransactionDate", SortDirection = SortDirection.Descending }];
+            }
+            var year = DateTime.UtcNow.Year;
+            var locationCode = search.LocationCode ?? 0;
+            var isExternal = Convert.ToBoolean(search.SrchIsExternal);
+            var myAuthoritiesIdz = search.MyAuthoritiesIdz ?? new List<int?>();
+            return _unitOfWork.TransactionRepo.GetAllQueryable()
+                .Where(p => myAuthoritiesIdz.Contains(p.AuthorityCode))
+                .Where(p => p.LocationCode == locationCode || p.AC_TransactionLocation.Any(s => s.LocationCode == locationCode))
+                .Where(p => p.TransactionDate.Year == year || p.TransactionStatusCode != TransactionStatus.ClosedAndArchived)
+                .Where(p => search.SrchTransactionSerial == null || p.TransactionSerial == search.SrchTransactionSerial)
+                .Where(p => string.IsNullOrEmpty(search.SrchSubject) || p.Subject.Contains(search.SrchSubject))
+                .Where(p => search.SrchTransactionDate == null || p.TransactionDate.Date >= search.SrchTransactionDate)
+                .Where(p => search.SrchToTransactionDate == null || p.TransactionDate.Date <= search.SrchToTransactionDate)
+                .Where(p => search.SrchPriorityDegreeCode == null || p.PriorityDegreeCode == search.SrchPriorityDegreeCode)
+                .Where(p => search.SrchTransactionStatusCode == null || p.TransactionStatusCode == search.SrchTransactionStatusCode)
+                .Where(p => search.SrchIsExternal == null || p.IsExternal == isExternal)
+                .Where(p => search.SrchExportAuthorityCode == null || p.TransactionAuthorities.Any(a => a.AuthorityCode == search.SrchExportAuthorityCode))
+                .Where(p => search.SrchTransactionCategoryCode == null || p.TransactionCategoryCode == search.SrchTransactionCategoryCode)
+                .Select(p => new TransactionGridDto
+                {
+                    TransactionCode = p.TransactionCode,
+                    TransactionSerial = p.TransactionSerial,
+                    TransactionYear = p.TransactionYear,
+                    AuthoritySerial = p.AuthoritySerial,
+                    TransactionDate = p.TransactionDate,
+                    AuthorityName = ApplicationContext.AppConfiguration.IsArabicLanguage ? p.AuthorityRelease.Arabic_Name : p.AuthorityRelease.Name,
+                    TransactionCategoryName = ApplicationContext.AppConfiguration.IsArabicLanguage ? p.TransactionCategoryCodeNavigation.Arabic_Name : p.TransactionCategoryCodeNavigation.Name,
+                    Subject = p.Subject.Length > 100 ? p.Subject.Substring(0, 100) + " ..." : p.Subject,
+                    PriorityDegreeName = ApplicationContext.AppConfiguration.IsArabicLanguage ? p.PriorityDegree.Arabic_Name : p.PriorityDegree.Name,
+                    TransactionStatusCode = p.TransactionStatusCode,
+                    TransactionStatusName = ApplicationContext.AppConfiguration.IsArabicLanguage ? p.TransactionStatusCodeNavigation.Arabic_Name : p.TransactionStatusCodeNavigation.Name,
+                    StatusColor = p.TransactionStatusCodeNavigation.StatusColor,
+                    CreatedBy = p.CreatedBy,
+                    LocationCode = p.LocationCode,
+                    IsExternal = p.IsExternal,
+                    PriorityDegree = new PriorityDegreeDto { DegreeColor = p.PriorityDegree.DegreeColor },
+                    LocationInTransaction = p.LocationCode == locationCode,
+                    IsTransactionHasMultiLocation = p.AC_TransactionLocation.Any(),
+                    HaveReplies = p.TransactionReplies.Any()
+                })
+                .ToPagingResult(search.PagingRequest);
         }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using DALTATO.ExtensionMethods.Paging;
 using AutoMapper;
 using BLL.TelleTor.Helper;
 using BLL.TelleTor.IAppService;
@@ -14,7 +15,6 @@ using SharedKernel.Global;
 using SharedKernel.Global.Dto;
 using SharedKernel.Global.Entities;
 using SharedKernel.Global.Helper;
-using SharedKernel.SSTCollection;
 
 namespace BLL.TelleTor.AppService.AdminComm
 {
@@ -323,7 +323,7 @@ namespace BLL.TelleTor.AppService.AdminComm
             if (usersNotifi.Count > 0)
             {
                 var mailValue = GetEmailTemplate(transactionEnquiry.TransactionCode);
-                SSTCollectionHelper.SendNotificationToUser(_unitOfWork, usersNotifi, model.TransactionEnquiryId, mailValue, model.NotificationUrl);
+                TelleTorHelper.SendNotificationToUser(_unitOfWork, usersNotifi, model.TransactionEnquiryId, mailValue, model.NotificationUrl);
                 _unitOfWork.Commit();
             }
             return true;
@@ -378,7 +378,7 @@ namespace BLL.TelleTor.AppService.AdminComm
         /// </summary>
         private EmailTemplateDto GetEmailTemplate(int transactionCode)
         {
-            const int templateCode = (int)EmailTemplateCodes.AllTransactionNotifications;
+            const int templateCode = (int)SharedKernel.TelleTor.EmailTemplateCodes.AllTransactionNotifications;
             TransactionMinDetailModel transactionMinDetailModel =
                 _unitOfWork.TransactionRepo.GetTransactionMinDetail(transactionCode, ApplicationContext.AppConfiguration.IsArabicLanguage);
             EmailTemplateModel emailTemplateModel = _unitOfWork.CommonRepo.GetEmailTemplate(templateCode);
@@ -430,6 +430,55 @@ namespace BLL.TelleTor.AppService.AdminComm
 
             return replyDetails;
         }
+        /// <summary>
+        /// The enquiries the dashboard's reply search finds for the user, newest first unless a
+        /// sort is given.
+        /// </summary>
+        public PagingResult<TransactionEnquiryGridDto> GetTransEnquiryReplySerch(TransactionSearch search, int? userCode)
+        {
+            search.PagingRequest.Sort ??= [new SortObject { ColumnName = "CreationDate", SortDirection = SortDirection.Descending }];
+            return ToEnquiryGrid(new AdminCommDashboardAppService(_unitOfWork, _mapper).GetTransEnquiryForReplySearch(search, 0, userCode))
+                .ToPagingResult(search.PagingRequest);
+        }
+
+        /// <summary>
+        /// The enquiries of the transaction (of all, without a code) sent to the caller's
+        /// authorities, newest first unless a sort is given.
+        /// </summary>
+        public PagingResult<TransactionEnquiryGridDto> GetTransEnquiryByAuthority(TransEnquirySearch search)
+        {
+            var myAuthorities = _unitOfWork.SecurityUserAuthorityRepo.GetAllQueryable()
+                .Where(p => p.SecurityUserCode == ApplicationContext.ConnectionManager.ActionBy && !p.IsDeleted).Select(p => p.AuthorityCode).ToList();
+            search.PagingRequest.Sort ??= [new SortObject { ColumnName = "CreationDate", SortDirection = SortDirection.Descending }];
+            return ToEnquiryGrid(_unitOfWork.TransEnquiryRepo.GetAllQueryable()
+                    .Where(p => search.TransactionCode == null || p.TransactionCode == search.TransactionCode)
+                    .Where(p => myAuthorities.Contains(p.AuthorityCode)))
+                .ToPagingResult(search.PagingRequest);
+        }
+
+        private IQueryable<TransactionEnquiryGridDto> ToEnquiryGrid(IQueryable<AcTransactionEnquiry> enquiries)
+        {
+            var authorities = _unitOfWork.AuthorityRepo.GetAllQueryable();
+            var users = _unitOfWork.SecurityUserRepo.GetAllQueryable();
+            bool isArabic = ApplicationContext.AppConfiguration.IsArabicLanguage;
+            return enquiries.Select(p => new TransactionEnquiryGridDto
+            {
+                TransactionEnquiryId = p.TransactionEnquiryId,
+                TransactionCode = p.TransactionCode,
+                AuthorityCode = p.AuthorityCode,
+                Content = p.Content,
+                Status = p.Status,
+                CreationDate = p.CreationDate,
+                PenaltyDepartmentCode = p.PenaltyDepartmentCode,
+                AuthorityName = authorities.Where(a => a.AuthorityCode == p.AuthorityCode).Select(a => isArabic ? a.Arabic_Name : a.Name).FirstOrDefault(),
+                ReplyContent = p.ReplyContent,
+                AuthorityUserCode = p.AuthorityUserCode,
+                AuthorityUserName = users.Where(u => u.SecurityUserCode == p.AuthorityUserCode).Select(u => isArabic ? u.Arabic_Name : u.Name).FirstOrDefault(),
+                LastUserCode = p.TransactionEnquiryReplies.OrderByDescending(r => r.TransEnquiryReplyId).Select(r => (int?)r.UserCode).FirstOrDefault(),
+                TransactionSubject = p.TransactionNavigation.Subject
+            });
+        }
+
         /// <summary>
         /// Resolves notification to enquiry to transaction to serial. A missing entity code falls
         /// back to 0.

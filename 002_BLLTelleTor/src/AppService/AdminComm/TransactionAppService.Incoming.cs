@@ -8,11 +8,9 @@ using DAL.TelleTor.Entities.AdminComm.BasicData;
 using DAL.TelleTor.UnitOfWork;
 using LoggingDB;
 using Models.TelleTor.AdminComm;
-using Models.TelleTor.AdminComm.Search;
-using Models.TelleTor.AdminComm.Std;
+using Models.TelleTor.AdminComm.BasicData;
 using Models.TelleTor.Resource;
 using SharedKernel.BLL;
-using SharedKernel.BLL.DependencyInjection;
 using SharedKernel.Global;
 using SharedKernel.Global.Dto;
 using SharedKernel.Global.Entities;
@@ -57,7 +55,7 @@ public class IncomingTransactionAppService : TransactionAppService, IIncomingTra
 
     public List<TransactionGridDto> GetIncomingTransaction_Read(TransactionSearch search, DateTime dateTime)
     {
-        return GetIncomingTransactionsQueryable(search, dateTime, false).ToList();
+        return GetIncomingTransactionsQueryable(search, dateTime, false, search.UserAuthorityCode).ToList();
     }
 
     public IncomingTransPrepareStatisticsDto GetStatistics(TransactionSearch search)
@@ -356,7 +354,7 @@ public class IncomingTransactionAppService : TransactionAppService, IIncomingTra
     {
         if (!model.TransactionEnquiryId.HasValue)
         {
-            model.Status = (int)SharedKernel.TelleTor.TransactionEnquiryStatus.Pending;
+            model.Status = (int)DAL.TelleTor.TransactionEnquiryStatus.Pending;
         }
         var ac_PendingOnOneAuthority = Convert.ToBoolean(_unitOfWork.ConfigParametersRepo.GetConfigParameterValueByKey(Convert.ToString(ConfigParametersKeys.ACPendingOnOneAuthority)));
         var pendingAuthorities = GetPendingAuthorities(model.TransactionCode, ac_PendingOnOneAuthority);
@@ -384,6 +382,15 @@ public class IncomingTransactionAppService : TransactionAppService, IIncomingTra
         // Returns whether any user was found to notify, and the enquiry rows are saved either way.
         return employee != null && employee.Count > 0;
 
+    }
+
+    /// <summary>
+    /// The transaction's enquiries, one page of them, as AutoMapping maps them.
+    /// </summary>
+    public PagingResult<TransactionEnquiryDto> GetTransactionEnquiry(int transactionCode, PagingRequest pagingRequest)
+    {
+        return _mapper.ProjectTo<TransactionEnquiryDto>(_unitOfWork.TransEnquiryRepo.GetAllQueryable().Where(p => p.TransactionCode == transactionCode))
+            .ToPagingResult(pagingRequest);
     }
 
     /// <summary>

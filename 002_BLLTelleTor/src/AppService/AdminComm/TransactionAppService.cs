@@ -10,10 +10,6 @@ using Microsoft.EntityFrameworkCore;
 using Models.TelleTor;
 using Models.TelleTor.AdminComm;
 using Models.TelleTor.AdminComm.BasicData;
-using Models.TelleTor.AdminComm.Reports;
-using Models.TelleTor.AdminComm.Reports.Common;
-using Models.TelleTor.General;
-using Models.TelleTor.SharedKernel;
 using SharedKernel.Global.Helper;
 using DALTATO.ExtensionMethods;
 using System;
@@ -504,11 +500,11 @@ namespace BLL.TelleTor.AppService.AdminComm
                     Subject = p.Subject.Length > 100 ? p.Subject.Substring(0, 100) + " ..." : p.Subject,
                     PriorityDegreeName = ApplicationContext.AppConfiguration.IsArabicLanguage ? p.PriorityDegree.Arabic_Name : p.PriorityDegree.Name,
                     TransactionStatusCode = p.TransactionStatusCode,
-                    TransactionStatusName = ApplicationContext.AppConfiguration.IsArabicLanguage ? p.TransactionStatusCodeNavigation.Arabic_Name + p.TransactionReplies.OrderByDescending(o => o.TransactionReplyCode)
+                    TransactionStatusName = ApplicationContext.AppConfiguration.IsArabicLanguage ? p.TransactionStatusCodeNavigation.Arabic_Name + (p.TransactionReplies.OrderByDescending(o => o.TransactionReplyCode)
                                 .Any(f => f.TransactionCode == p.TransactionCode && f.ReplyStatusCode == AcReplyStatus_e.ResponseModified)
-                        == true ? " -  مطلوب تعديل الرد" : string.Empty
-                : p.TransactionStatusCodeNavigation.Name + p.TransactionReplies.OrderByDescending(o => o.TransactionReplyCode).Any(f => f.TransactionCode == p.TransactionCode && f.ReplyStatusCode == AcReplyStatus_e.ResponseModified) == true
-                    ? " - Updating Reply  Requested " : string.Empty,
+                        == true ? " -  مطلوب تعديل الرد" : string.Empty)
+                : p.TransactionStatusCodeNavigation.Name + (p.TransactionReplies.OrderByDescending(o => o.TransactionReplyCode).Any(f => f.TransactionCode == p.TransactionCode && f.ReplyStatusCode == AcReplyStatus_e.ResponseModified) == true
+                    ? " - Updating Reply  Requested " : string.Empty),
                     StatusColor = p.TransactionStatusCodeNavigation.StatusColor,
                     CreatedBy = p.CreatedBy,
                     LocationCode = p.LocationCode,
@@ -628,7 +624,7 @@ namespace BLL.TelleTor.AppService.AdminComm
             transactionHistory!.TransactionHistoryCode = 0;
             transactionHistory.AuthorityExportCode = userAuth;
             transactionHistory.AuthorityReleaseCode = userAuthorityCode;
-            transactionHistory.TransactionStatusCode = (byte?)TransactionStatus.New;
+            transactionHistory.TransactionStatusCode = (byte)TransactionStatus.New;
             transactionHistory.ChangeDate = clientDateTime;
             transactionHistory.ChangeDateHijri = changeDateHijri;
             transactionHistory.ChangedBy = securityUserCode;
@@ -665,7 +661,7 @@ namespace BLL.TelleTor.AppService.AdminComm
             // handles it.
             transactionHistory!.AuthorityExportCode = acAuthorityCode;
             transactionHistory.AuthorityReleaseCode = acAuthorityCode;
-            transactionHistory.TransactionStatusCode = (byte?)TransactionStatus.Skipped;
+            transactionHistory.TransactionStatusCode = (byte)TransactionStatus.Skipped;
             transactionHistory.ChangeDate = clientDateTime;
             transactionHistory.ChangeDateHijri = changeDateHijri;
             transactionHistory.ChangedBy = securityUserCode;
@@ -684,6 +680,33 @@ namespace BLL.TelleTor.AppService.AdminComm
             // has no export authority.
             return pendingAuthorityCode ?? 0;
         }
+        /// <summary>
+        /// The caller's incoming transactions before any search filter, chosen by the kind of
+        /// authority as GetIncomingTransactionsQueryable chooses them; the counters add the
+        /// location and year rules.
+        /// </summary>
+        protected IQueryable<AcTransaction> GetTransactionsCountBaseQuary(TransactionSearch search)
+        {
+            var myAuthoritiesIdz = search.MyAuthoritiesIdz ?? new List<int?>();
+            var authorityKind = myAuthoritiesIdz.Count() <= 1
+                ? _unitOfWork.AuthorityRepo.GetAllQueryable().Where(p => myAuthoritiesIdz.Contains(p.AuthorityCode)).Select(p => p.AuthorityKind).FirstOrDefault()
+                : AuthorityKind.StaffAuthority;
+            var transactions = _unitOfWork.TransactionRepo.GetAllQueryable();
+            if (authorityKind == AuthorityKind.FatherAuthority)
+            {
+                return transactions.Where(p => p.TransactionStatusCode != TransactionStatus.New && p.TransactionStatusCode != TransactionStatus.Skipped
+                    && !myAuthoritiesIdz.Contains(p.AuthorityCode));
+            }
+            if (authorityKind == AuthorityKind.StaffAuthority && search.SrchACMode == AcMode.Inquiries)
+            {
+                return transactions.Where(p => p.TransactionStatusCode != TransactionStatus.New && !myAuthoritiesIdz.Contains(p.AuthorityCode));
+            }
+            return transactions.Where(p => (p.TransactionAuthorities.Any(a => myAuthoritiesIdz.Contains(a.AuthorityCode))
+                    || p.TransactionAuthorityImages.Any(a => myAuthoritiesIdz.Contains(a.AuthorityCode)))
+                && (p.TransactionStatusCode == TransactionStatus.Export
+                    || p.TransactionStatusCode == TransactionStatus.ClosedAndArchived || p.TransactionStatusCode == TransactionStatus.ClosedAndFiled));
+        }
+
         public int GetIncomingTransactionsCount(TransactionSearch search)
         {
             var year = DateTime.UtcNow.Year;

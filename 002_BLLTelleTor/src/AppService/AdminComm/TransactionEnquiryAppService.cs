@@ -2,15 +2,12 @@ using DAL.TelleTor.UnitOfWork;
 using AutoMapper;
 using DAL.TelleTor;
 using System.Linq.Expressions;
-using DAL.TelleTor.Repository;
 using DAL.TelleTor.Entities.AdminComm;
 using BLL.TelleTor.IAppService.AdminComm;
 using DAL.TelleTor.Entities.AdminComm.BasicData;
 using DALTATO.ExtensionMethods.Paging;
 using Models.TelleTor.AdminComm;
-using AC = DALTATO.ExtensionMethods.AutomaticMapper;
 using AD = DAL.TelleTor.ApplicationContext;
-using DALTATO.ExtensionMethods.Extensions;
 using Models.TelleTor.AdminComm.BasicData;
 
 namespace BLL.TelleTor.AppService.AdminComm

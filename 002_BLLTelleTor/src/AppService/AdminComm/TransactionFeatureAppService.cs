@@ -6,7 +6,6 @@ using DAL.TelleTor;
 using DAL.TelleTor.Entities;
 using DAL.TelleTor.Entities.AdminComm;
 using DAL.TelleTor.Entities.AdminComm.BasicData;
-using DAL.TelleTor.Entities.TelleTor;
 
 using DAL.TelleTor.Model;
 using DAL.TelleTor.UnitOfWork;
@@ -21,8 +20,6 @@ using SharedKernel.TelleTor;
 using LoggingDB;
 using Models.TelleTor.Resource;
 using SharedKernel.Global;
-using SharedKernel.Global.Extensions;
-using SharedKernel.Global.Models;
 using System.Text;
 
 using DALTATO.Encryption;
@@ -46,6 +43,66 @@ namespace BLL.TelleTor.AppService.AdminComm
         }
 
         #region Send Transaction Image
+
+        /// <summary>
+        /// The active authorities of the locations, but the transaction's own (only the given one
+        /// when set), each with the copy already sent to it, if any.
+        /// </summary>
+        public List<TransactionAuthorityImageDto> GetAuthoritiesForSendTransactionImage(TransFeatureTransImageSearchDto searchDto)
+        {
+            var locationCodes = searchDto.ListLocationCode ?? new List<byte?>();
+            var transactionAuthorityCode = _unitOfWork.TransactionRepo.GetAllQueryable().Where(p => p.TransactionCode == searchDto.TransactionCode).Select(p => p.AuthorityCode).FirstOrDefault();
+            var images = _unitOfWork.TransactionAuthorityImageRepo.GetImageTransactionAuthorities(searchDto.TransactionCode, locationCodes);
+            return _unitOfWork.AuthorityRepo.GetAllQueryable()
+                .Where(p => locationCodes.Contains(p.LocationCode) && p.IsActive && p.AuthorityCode != transactionAuthorityCode)
+                .Where(p => searchDto.AuthorityCode == null || p.AuthorityCode == searchDto.AuthorityCode)
+                .ToList()
+                .Select(p =>
+                {
+                    var image = images.FirstOrDefault(i => i.AuthorityCode == p.AuthorityCode);
+                    return new TransactionAuthorityImageDto
+                    {
+                        TransactionAuthorityImageCode = image?.TransactionAuthorityImageCode,
+                        TransactionCode = searchDto.TransactionCode,
+                        AuthorityCode = p.AuthorityCode,
+                        ActionTypeCode = image?.ActionTypeCode,
+                        SendImageDate = image?.SendImageDate,
+                        SendImageBy = image?.SendImageBy,
+                        ReceivingDate = image?.ReceivingDate,
+                        ReceivingBy = image?.ReceivingBy,
+                        AuthoritySerial = p.AuthoritySerial,
+                        AuthorityName = ApplicationContext.AppConfiguration.IsArabicLanguage ? p.Arabic_Name : p.Name,
+                        locationCode = locationCodes
+                    };
+                }).ToList();
+        }
+
+        /// <summary>
+        /// The active authorities of the location the caller may export from, with isDelegate
+        /// also those delegated to the caller's authorities; the transaction's current one is
+        /// selected.
+        /// </summary>
+        public List<TransAuthorityCustomForFeatureDto> GetUserExportAuthorities(byte locationCode, int? transAuthorityCode, int? transactionCode, bool isDelegate)
+        {
+            int userCode = ApplicationContext.ConnectionManager.ActionBy;
+            var authorityCodes = _unitOfWork.Repository<AcSecurityUserExportAuthority>().GetAllQueryable()
+                .Where(p => p.SecurityUserCode == userCode).Select(p => p.AuthorityCode).ToList();
+            if (isDelegate)
+            {
+                authorityCodes.AddRange(GetUserAuthorities(userCode, locationCode).Where(p => p.IsDelegate).Select(p => p.AuthorityCode.GetValueOrDefault()));
+            }
+            bool isArabic = ApplicationContext.AppConfiguration.IsArabicLanguage;
+            return _unitOfWork.AuthorityRepo.GetAllQueryable()
+                .Where(p => p.LocationCode == locationCode && p.IsActive && authorityCodes.Contains(p.AuthorityCode))
+                .Select(p => new TransAuthorityCustomForFeatureDto
+                {
+                    TransactionCode = transactionCode ?? 0,
+                    AuthorityCode = p.AuthorityCode,
+                    AuthoritySerial = p.AuthoritySerial,
+                    AuthorityName = isArabic ? p.Arabic_Name : p.Name,
+                    IsSelected = p.AuthorityCode == transAuthorityCode
+                }).ToList();
+        }
 
         public List<TransAuthorityCustomForFeatureDto> GetTransactionAuthorities(TransFeatureAuthoritySearchDto searchDto)
         {
@@ -677,13 +734,13 @@ namespace BLL.TelleTor.AppService.AdminComm
             foreach (var userLocation in userLocations)
             {
                 search.MyAuthoritiesIdz = _unitOfWork.SecurityUserAuthorityRepo.GetAllQueryable().Where(p => !p.IsDeleted).Where(w => w.SecurityUserCode == search.SrchSecurityUserCode && w.AuthorityCodeNavigation.LocationCode == userLocation.LocationCode)
-                                                        .Select(a => a.AuthorityCode).ToList();
+                                                        .Select(a => (int?)a.AuthorityCode).ToList();
                 var obj = new PendingTransactionLocationDto();
                 obj.LocationCode = userLocation.LocationCode;
                 obj.LocationName = userLocation.LocationName;
                 obj.LocationNameAr = userLocation.LocationNameAr;
                 search.LocationCode = userLocation.LocationCode;
-                obj.PendingTransactionCount = GetPendingTransactionsCountForLayout(search);
+                obj.PendingTransactionCount = new IncomingTransactionAppService(_unitOfWork, _mapper).GetPendingTransactionsCount(search);
                 result.Add(obj);
             }
             return result;

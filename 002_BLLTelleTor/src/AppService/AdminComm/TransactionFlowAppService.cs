@@ -1,6 +1,5 @@
 using AutoMapper;
 using BLL.TelleTor.IAppService.AdminComm;
-using BLL.TelleTor.Resource.Common;
 using DAL.TelleTor;
 using DAL.TelleTor.ApplicationContext;
 using DAL.TelleTor.UnitOfWork;
@@ -8,8 +7,6 @@ using LoggingDB;
 using Microsoft.EntityFrameworkCore;
 using Models.TelleTor.AdminComm;
 using Models.TelleTor.AdminComm.BasicData;
-using Models.TelleTor.Resource.AdminComm;
-using Models.TelleTor.Resource.Common;
 using SharedKernel.BLL;
 using SharedKernel.Global;
 using SharedKernel.Global.Dto;
@@ -23,9 +20,6 @@ using System.Transactions;
 using DAL.TelleTor.Entities.AdminComm;
 using DAL.TelleTor.Entities.AdminComm.BasicData;
 using BLL.TelleTor.Helper;
-using SharedKernel.TelleTor.Dto;
-using DAL.TelleTor.Model.AdminComm;
-using DAL.TelleTor.Model.Common;
 using DAL.TelleTor.Entities;
 using DAL.TelleTor.Model;
 using Models.TelleTor;
@@ -728,8 +722,8 @@ namespace BLL.TelleTor.AppService.AdminComm
             // and the mail recipients use this value, while the reply row and the transaction's
             // export authority use the model's value, which may have been replaced by a delegate.
             int exportAuthorityCode = model.ExportAuthorityCode;
-            AuthorityKind authorityKindExported = (AuthorityKind)_unitOfWork.AuthorityRepo.GetAuthorityKind(model.ExportAuthorityCode);
-            AuthorityKind authorityKind = (AuthorityKind)_unitOfWork.AuthorityRepo.GetAuthorityKind(model.AuthorityCode);
+            byte authorityKindExported = _unitOfWork.AuthorityRepo.GetAuthorityKind(model.ExportAuthorityCode);
+            byte authorityKind = _unitOfWork.AuthorityRepo.GetAuthorityKind(model.AuthorityCode);
             bool canExportTransaction = Convert.ToBoolean(_unitOfWork.ConfigParametersRepo.GetConfigParameterValueByKey(Convert.ToString(ConfigParametersKeys.AcCanExportTransaction)));
             // This applies to a ToDepartment reply aimed at a Department authority, sent by a
             // non-Manager authority, when the AcCanExportTransaction setting is on. The reply is
@@ -1310,6 +1304,59 @@ namespace BLL.TelleTor.AppService.AdminComm
             // The result is further limited to authorities this user is allowed to export to, so
             // the list can be empty.
             return _unitOfWork.Repository<AcSecurityUserExportAuthority>().GetAllQueryable().Where(p => p.SecurityUserCode == userCode && lstAuthoritiesIds.Contains(p.AuthorityCode)).Select(p => p.AuthorityCode).ToList();
+        }
+
+        /// <summary>
+        /// The transaction's replies with their names and files; unless replies of other
+        /// authorities may be seen, only those the user's authorities wrote or received.
+        /// </summary>
+        private IQueryable<TransactionReplyForTransFlowDto> GetTransactionRepliesIQueryable(TransactionFlowSearch searchFlow, bool viewRepliesOfOtherAuthorities)
+        {
+            var userAuthorities = searchFlow.UserAuthorities ?? new List<int?>();
+            return _unitOfWork.TransactionReplyRepo.GetAllQueryable()
+                .Where(p => p.TransactionCode == searchFlow.TransactionCode)
+                .Where(p => viewRepliesOfOtherAuthorities || userAuthorities.Contains(p.AuthorityCode) || userAuthorities.Contains(p.ExportAuthorityCode))
+                .Select(p => new TransactionReplyForTransFlowDto
+                {
+                    TransactionReplyCode = p.TransactionReplyCode,
+                    TransactionCode = p.TransactionCode,
+                    ConfidentialityDegree = p.ConfidentialityDegree,
+                    BodyConfidentialityDegree = p.BodyConfidentialityDegree,
+                    AuthorityCode = p.AuthorityCode,
+                    ReplyStatusCode = p.ReplyStatusCode,
+                    ReplyBody = p.ReplyBody,
+                    CreatedBy = p.CreatedBy,
+                    CreationDate = p.CreationDate,
+                    ExportAuthorityCode = p.ExportAuthorityCode,
+                    PriorityDegreeCode = p.PriorityDegreeCode,
+                    TransactionTemplateCode = p.TransactionTemplateCode,
+                    AuthorityContent = p.AuthorityContent,
+                    AuthorityName = AppConfiguration.IsArabicLanguage ? p.AuthorityCodeNavigation.Arabic_Name : p.AuthorityCodeNavigation.Name,
+                    CreatedByName = AppConfiguration.IsArabicLanguage ? p.CreatedByNavigation.Arabic_Name : p.CreatedByNavigation.Name,
+                    ReplyStatusName = AppConfiguration.IsArabicLanguage ? p.ReplyStatusCodeNavigation.Arabic_Name : p.ReplyStatusCodeNavigation.Name,
+                    ExportAuthorityName = AppConfiguration.IsArabicLanguage ? p.ExportAuthorityCodeNavigation.Arabic_Name : p.ExportAuthorityCodeNavigation.Name,
+                    ActionName = AppConfiguration.IsArabicLanguage ? p.ActionTypeNavigation.Arabic_Name : p.ActionTypeNavigation.Name,
+                    TransactionReplyFiles = p.TransactionReplyFiles.Select(f => new TransactionReplyFileDto
+                    {
+                        TransactionReplyFileCode = f.TransactionReplyFileCode,
+                        TransactionReplyCode = f.TransactionReplyCode,
+                        FilePath = f.FilePath
+                    }).ToList()
+                });
+        }
+
+        /// <summary>
+        /// The authorities a reply may go to. Pending on one authority: those the user may export
+        /// to, but the replying one; otherwise as GetReplyAuthoritiesWhenPendingOnMultiAuthority
+        /// rules.
+        /// </summary>
+        private List<AuthorityDto> GetReplyAuthorities(int transactionCode, int authorityCode, bool isEdit, bool isPendingOnOneAuthority, int userCode, byte locationCode)
+        {
+            List<int> authorityCodes = isPendingOnOneAuthority
+                ? _unitOfWork.Repository<AcSecurityUserExportAuthority>().GetAllQueryable()
+                    .Where(p => p.SecurityUserCode == userCode && p.AuthorityCode != authorityCode).Select(p => p.AuthorityCode).ToList()
+                : GetReplyAuthoritiesWhenPendingOnMultiAuthority(transactionCode, authorityCode, isEdit, userCode);
+            return _mapper.Map<List<AuthorityDto>>(_unitOfWork.AuthorityRepo.GetAllQueryable().Where(p => authorityCodes.Contains(p.AuthorityCode)).ToList());
         }
 
         public List<TransactionHistoryDetailDto> GetTransReplayHistory(int transactionReplyCode)

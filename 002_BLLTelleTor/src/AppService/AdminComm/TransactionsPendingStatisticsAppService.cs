@@ -6,7 +6,6 @@ using DAL.TelleTor.Entities.AdminComm;
 using DAL.TelleTor.UnitOfWork;
 using Models.TelleTor.AdminComm;
 using Models.TelleTor.AdminComm.BasicData;
-using Models.TelleTor.AdminComm.Data;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,8 +6,8 @@ using DAL.TelleTor.UnitOfWork;
 using Models.TelleTor.AdminComm.BasicData;
 using DAL.TelleTor.Entities.AdminComm.BasicData;
 using Models.TelleTor.Resource;
-using SST.ExtensionMethods.Paging;
-using SST.Exceptions;
+using DALTATO.ExtensionMethods.Paging;
+using DALTATO.Exceptions;
 
 namespace BLL.TelleTor.AppService.AdminComm.BasicData
 {

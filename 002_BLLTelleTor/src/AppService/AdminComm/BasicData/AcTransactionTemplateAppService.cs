@@ -8,6 +8,7 @@ using BLL.TelleTor.IAppService;
 using DAL.TelleTor;
 using SharedKernel.Global.Dto;
 using Models.TelleTor.AdminComm.BasicData;
+using Models.TelleTor;
 
 using Models.TelleTor.Resource;
 using SharedKernel.Global;
@@ -265,7 +266,7 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
         /// </summary>
         public List<SecurityUserDto> GetUsersByGroupIdz(int locationCode,List<int> groupIdz)
         {
-            return _unitOfWork.Repository<SharedKernel.Global.Entities.SecurityUser>()
+            return _unitOfWork.Repository<DAL.TelleTor.Entities.SecurityUser>()
                     .GetAll()
                     .Join(_unitOfWork.Repository<SecurityUserLocation>().GetAll(), user => user.SecurityUserCode, loc => loc.SecurityUserCode, (user, loc) => new { user, loc })
                     .Where(x => x.user.IsEditable && x.user.IsActive && groupIdz.Contains(x.user.SecurityGroupCode) && x.loc.LocationCode == locationCode)
@@ -302,7 +303,7 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
                 {
                     TransactionTemplateCode = searchDto.TransactionTemplateCode,
                     EmailTemplateTypeCode = searchDto.EmailTemplateTypeCode,
-                    SecurityUserCode = user.SecurityUserCode,
+                    SecurityUserCode = user.SecurityUserCode.GetValueOrDefault(),
                     SecurityUserName = DAL.TelleTor.ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? user.Arabic_Name : user.Name,
                     IsSelected = secUserIdz.Contains((int)user.SecurityUserCode)
                 });

@@ -2,13 +2,14 @@ using AutoMapper;
 using BLL.TelleTor.IAppService;
 using BLL.TelleTor.IAppService.AdminComm.BasicData;
 using DAL.TelleTor;
+using DAL.TelleTor.ApplicationContext;
 using DAL.TelleTor.Entities.AdminComm.BasicData;
 using DAL.TelleTor.UnitOfWork;
 using Microsoft.EntityFrameworkCore;
 using Models.TelleTor.AdminComm.BasicData;
-using SST.ExtensionMethods;
-using SST.ExtensionMethods.Paging;
-using SST.Exceptions;
+using DALTATO.ExtensionMethods;
+using DALTATO.ExtensionMethods.Paging;
+using DALTATO.Exceptions;
 using Models.TelleTor.Resource;
 
 namespace BLL.TelleTor.AppService.AdminComm.BasicData
@@ -32,11 +33,11 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
                  {
                      DelegationCode = p.DelegationCode,
                      AuthorityCode = p.AuthorityCode,
-                     AuthorityName = AppConfiguration.CurrentLanguage == (int)LanguageCode.Arabic ? p.AuthorityCodeNavigation.Arabic_Name : p.AuthorityCodeNavigation.Name,
-                     DelegatedAuthorityName = AppConfiguration.CurrentLanguage == (int)LanguageCode.Arabic ? p.DelegatorAuthorityCodeNavigation.Arabic_Name : p.DelegatorAuthorityCodeNavigation.Name,
+                     AuthorityName = (int)AppConfiguration.CurrentLanguage == (int)LanguageCode.Arabic ? p.AuthorityCodeNavigation.Arabic_Name : p.AuthorityCodeNavigation.Name,
+                     DelegatedAuthorityName = (int)AppConfiguration.CurrentLanguage == (int)LanguageCode.Arabic ? p.DelegatorAuthorityCodeNavigation.Arabic_Name : p.DelegatorAuthorityCodeNavigation.Name,
                      FromDate = p.FromDate,
                      ToDate = p.ToDate,
-                     CreatorName = AppConfiguration.CurrentLanguage == (int)LanguageCode.Arabic ? p.CreatedByNavigation.Arabic_Name : p.CreatedByNavigation.Name,
+                     CreatorName = (int)AppConfiguration.CurrentLanguage == (int)LanguageCode.Arabic ? p.CreatedByNavigation.Arabic_Name : p.CreatedByNavigation.Name,
                      CreationDate = p.CreationDate
                  }).ToList();
         }
@@ -60,11 +61,11 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
                  {
                      DelegationCode = p.DelegationCode,
                      AuthorityCode = p.AuthorityCode,
-                     AuthorityName = AppConfiguration.CurrentLanguage == (int)LanguageCode.Arabic ? p.AuthorityCodeNavigation.Arabic_Name : p.AuthorityCodeNavigation.Name,
-                     DelegatedAuthorityName = AppConfiguration.CurrentLanguage == (int)LanguageCode.Arabic ? p.DelegatorAuthorityCodeNavigation.Arabic_Name : p.DelegatorAuthorityCodeNavigation.Name,
+                     AuthorityName = (int)AppConfiguration.CurrentLanguage == (int)LanguageCode.Arabic ? p.AuthorityCodeNavigation.Arabic_Name : p.AuthorityCodeNavigation.Name,
+                     DelegatedAuthorityName = (int)AppConfiguration.CurrentLanguage == (int)LanguageCode.Arabic ? p.DelegatorAuthorityCodeNavigation.Arabic_Name : p.DelegatorAuthorityCodeNavigation.Name,
                      FromDate = p.FromDate,
                      ToDate = p.ToDate,
-                     CreatorName = AppConfiguration.CurrentLanguage == (int)LanguageCode.Arabic ? p.CreatedByNavigation.Arabic_Name : p.CreatedByNavigation.Name,
+                     CreatorName = (int)AppConfiguration.CurrentLanguage == (int)LanguageCode.Arabic ? p.CreatedByNavigation.Arabic_Name : p.CreatedByNavigation.Name,
                      CreationDate = p.CreationDate
                  }).ToPagingResult(search.PagingRequest);
         }

@@ -8,8 +8,8 @@ using DAL.TelleTor.UnitOfWork;
 using Microsoft.EntityFrameworkCore;
 using Models.TelleTor.AdminComm;
 using Models.TelleTor.AdminComm.BasicData;
-using SST.ExtensionMethods.Paging;
-using SST.Exceptions;
+using DALTATO.ExtensionMethods.Paging;
+using DALTATO.Exceptions;
 using Models.TelleTor.Resource;
 
 namespace BLL.TelleTor.AppService.AdminComm.BasicData

@@ -43,11 +43,11 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
                         {
                             EmployeeCode = s.EmployeeCode,
                             EmployeeTrackCode = s.EmployeeTrackCode,
-                            EmployeeName = AppConfiguration.CurrentLanguage == 1 ? s.EmployeeCodeNavigation.Arabic_Name : s.EmployeeCodeNavigation.Name,
+                            EmployeeName = (int)AppConfiguration.CurrentLanguage == 1 ? s.EmployeeCodeNavigation.Arabic_Name : s.EmployeeCodeNavigation.Name,
                             TransactionTypeCode = s.TransactionTypeCode,
-                            TransactionTypeName = AppConfiguration.CurrentLanguage == 1 ? s.TransactionTypeCodeNavigation.Arabic_Name : s.TransactionTypeCodeNavigation.Name,
+                            TransactionTypeName = (int)AppConfiguration.CurrentLanguage == 1 ? s.TransactionTypeCodeNavigation.Arabic_Name : s.TransactionTypeCodeNavigation.Name,
                             TrackCode = s.TrackCode,
-                            TrackName = AppConfiguration.CurrentLanguage == 1 ? s.TrackCodeNavigation.Arabic_Name : s.TrackCodeNavigation.Name,
+                            TrackName = (int)AppConfiguration.CurrentLanguage == 1 ? s.TrackCodeNavigation.Arabic_Name : s.TrackCodeNavigation.Name,
                         }).ToList();
             return employeeTrack;
         }
@@ -94,13 +94,13 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
                         {
                             EmployeeCode = s.EmployeeCode,
                             EmployeeTrackCode = s.EmployeeTrackCode,
-                            EmployeeName = AppConfiguration.CurrentLanguage == 1 ? s.EmployeeCodeNavigation.Arabic_Name : s.EmployeeCodeNavigation.Name,
+                            EmployeeName = (int)AppConfiguration.CurrentLanguage == 1 ? s.EmployeeCodeNavigation.Arabic_Name : s.EmployeeCodeNavigation.Name,
                             TransactionTypeCode = s.TransactionTypeCode,
-                            TransactionTypeName = AppConfiguration.CurrentLanguage == 1 ? s.TransactionTypeCodeNavigation.Arabic_Name : s.TransactionTypeCodeNavigation.Name,
+                            TransactionTypeName = (int)AppConfiguration.CurrentLanguage == 1 ? s.TransactionTypeCodeNavigation.Arabic_Name : s.TransactionTypeCodeNavigation.Name,
                             TrackCode = s.TrackCode,
-                            TrackName = AppConfiguration.CurrentLanguage == 1 ? s.TrackCodeNavigation.Arabic_Name : s.TrackCodeNavigation.Name,
+                            TrackName = (int)AppConfiguration.CurrentLanguage == 1 ? s.TrackCodeNavigation.Arabic_Name : s.TrackCodeNavigation.Name,
                             SectionCode = s.EmployeeCodeNavigation.SectionCode,
-                            SectionName = AppConfiguration.CurrentLanguage == 1 ? s.EmployeeCodeNavigation.Section.Arabic_Name : s.EmployeeCodeNavigation.Section.Name
+                            SectionName = (int)AppConfiguration.CurrentLanguage == 1 ? s.EmployeeCodeNavigation.Section.Arabic_Name : s.EmployeeCodeNavigation.Section.Name
                         });
 
                 // Paging is applied to the query, so only the requested page is materialised.
@@ -143,7 +143,7 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
                 {
 
                     TrackCode = s.TrackCode,
-                    TrackName = AppConfiguration.CurrentLanguage == 1 ? s.TrackCodeNavigation.Arabic_Name : s.TrackCodeNavigation.Name,
+                    TrackName = (int)AppConfiguration.CurrentLanguage == 1 ? s.TrackCodeNavigation.Arabic_Name : s.TrackCodeNavigation.Name,
                     TransactionType = new TransactionTypeDto { IsTrackRequired = s.TransactionTypeCodeNavigation.IsTrackRequired },
                 }).SingleOrDefault();
             return employeeTrack;

@@ -227,7 +227,7 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
         #region Common Functions 
         public List<int> GetUsersByGroup(int locationCode, int groupCode)
         {
-            var users = _unitOfWork.Repository<SharedKernel.Global.Entities.SecurityUser>().GetAllQueryable();
+            var users = _unitOfWork.Repository<DAL.TelleTor.Entities.SecurityUser>().GetAllQueryable();
             var securityUserLocation = _unitOfWork.Repository<DAL.TelleTor.Entities.AdminComm.BasicData.SecurityUserLocation>().GetAllQueryable();
 
             // The join yields one row per user and location. Distinct makes sure each user code

@@ -12,8 +12,8 @@ using Models.TelleTor;
 using Models.TelleTor.AdminComm.BasicData;
 using Models.TelleTor.Resource;
 using SharedKernel.Global.Entities;
-using SST.Exceptions;
-using SST.ExtensionMethods.Paging;
+using DALTATO.Exceptions;
+using DALTATO.ExtensionMethods.Paging;
 using System.Linq.Expressions;
 
 namespace BLL.TelleTor.AppService.AdminComm.BasicData
@@ -312,7 +312,7 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
                 _unitOfWork.Repository<SecurityUser>().GetAllQueryable(),
                 e => e.EmployeeCode.ToString(), s => s.UserName,
                 (e, s) => new { Employee = e, User = s }).Where(x => x.User.SecurityUserCode == actionBy).
-                Select(x => x.Employee.LocationCode).Single();
+                Select(x => x.Employee.LocationCode).Single().GetValueOrDefault();
 
             return locationCode;
         }
@@ -377,6 +377,27 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
         /// <summary>
         /// Unlike the list method below, this one does not filter by date range or active user.
         /// </summary>
+        /// <summary>
+        /// The active, editable users of the location, as AdminCommCommon lists them unfiltered.
+        /// </summary>
+        public List<SecurityUserDto> GetSecurityUserByLocation(byte locationCode)
+        {
+            return new AdminCommCommonAppService(_unitOfWork).GetSecurityUserByLocation(locationCode, null);
+        }
+
+        /// <summary>
+        /// The location's users narrowed to the given user; 0 keeps them all.
+        /// </summary>
+        public List<SecurityUserDto> GetSecurityUserByLocation(byte locationCode, int securityUserCode)
+        {
+            return GetSecurityUserByLocation(locationCode).Where(p => securityUserCode == 0 || p.SecurityUserCode == securityUserCode).ToList();
+        }
+
+        public List<AuthorityDto> GetAuthoritiesUserLocations(List<int> srchUserLocations)
+        {
+            return new AuthorityAppService(_unitOfWork, _mapper).GetAuthoritiesUserLocations(srchUserLocations);
+        }
+
         public List<SecurityUserDto> GetAuthorityUsers(int authorityCode)
         {
             var listUser = _unitOfWork.Repository<SecurityUserAuthority>().GetAllQueryable()

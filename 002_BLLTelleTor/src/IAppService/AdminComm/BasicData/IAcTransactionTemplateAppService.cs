@@ -1,3 +1,4 @@
+using Models.TelleTor;
 using Models.TelleTor.AdminComm.BasicData;
 using SharedKernel.Global.Dto;
 using DALTATO.ExtensionMethods.Paging;
