@@ -1,4 +1,3 @@
-using API.TelleTor.Resources.AdminComm;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
 using SharedKernel.Global.Exceptions;

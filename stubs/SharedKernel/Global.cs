@@ -12,6 +12,13 @@ namespace SharedKernel.Global
     /// <summary>Where a transaction comes from.</summary>
     public enum TransactionSource { Outgoing = 1, Internal = 2 }
 
+    /// <summary>Audit menu codes: SystemMenu.SystemMenuCode values.</summary>
+    public enum SystemMenus
+    {
+        AdminComm_OutgoingTransaction = 2001, AdminComm_OutgoingReferral = 2002,
+        AdminCommExternalTransactions = 2003, AdminCommInternalTransactions = 2004,
+    }
+
     /// <summary>The module a mail is sent for.</summary>
     public enum SystemModules { AdminComm = 1, AdminCommunication = 1, AdminCommunications = 1, Correspondence = 1 }
 

@@ -3,7 +3,6 @@ using BLL.TelleTor.IAppService.AdminComm.BasicData;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
 using Models.TelleTor.AdminComm.BasicData;
-using Models.TelleTor.Global.Lookups;
 using SharedKernel.Global.Exceptions;
 using SharedKernel.Global.Filters;
 using DALTATO.ApiCoreBase;
@@ -11,7 +10,6 @@ using DALTATO.Integration;
 using DAL.TelleTor;
 using SharedKernel.Global.Helper;
 using DALTATO.ExtensionMethods.Paging;
-using SharedKernel.Global.Enums;
 
 namespace API.TelleTor.Controllers.AdminComm.BasicData;
 

@@ -3,6 +3,7 @@ using DAL.TelleTor.ApplicationContext;
 using DAL.TelleTor.Repositories;
 using DAL.TelleTor.UnitOfWork;
 using FluentValidation;
+using FluentValidation.AspNetCore;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.ResponseCompression;
@@ -76,7 +77,7 @@ namespace API.TelleTor
                 Microsoft.AspNetCore.Mvc.Razor.LanguageViewLocationExpanderFormat.Suffix).AddNewtonsoftJson(options =>
                     options.SerializerSettings.ReferenceLoopHandling = Newtonsoft.Json.ReferenceLoopHandling.Ignore);
             services.AddDbContext<DAL.TelleTor.ApplicationContext.TelleTorContext>(options => {
-                options.UseSqlServer(ConnectionStringData.GetConnectionString(null, ServerName, Database), x => x.MigrationsAssembly("Migrations.TelleTor"));
+                options.UseMySql(ConnectionStringData.GetConnectionString(null, ServerName, Database), ServerVersion.Parse("10.11-mariadb"), x => x.MigrationsAssembly("Migrations.TelleTor"));
             }, ServiceLifetime.Transient, ServiceLifetime.Scoped);
             services.AddControllersWithViews().AddNewtonsoftJson(options =>
             options.SerializerSettings.ReferenceLoopHandling = Newtonsoft.Json.ReferenceLoopHandling.Ignore);
@@ -88,6 +89,8 @@ namespace API.TelleTor
               
             AddAppServices(services);
             AddValidator(services);
+            services.AddFluentValidationAutoValidation();
+            SharedKernel.BLL.ExtensionMethods.PickupDirectory = Configuration.GetValue<string>("Mail:PickupDirectory");
 
            
             
@@ -142,7 +145,6 @@ namespace API.TelleTor
             services.AddScoped(typeof(ITransactionAppService), typeof(BLL.TelleTor.AppService.AdminComm.TransactionAppService));
             services.AddScoped(typeof(ITransEnquiryReplyAppService), typeof(BLL.TelleTor.AppService.AdminComm.TransEnquiryReplyAppService));
             services.AddScoped(typeof(IOutgoingTransactionAppService), typeof(BLL.TelleTor.AppService.AdminComm.OutgoingTransactionAppService));
-            services.AddScoped(typeof(ITransactionAppService), typeof(BLL.TelleTor.AppService.AdminComm.TransactionAppService)); 
             services.AddScoped(typeof(ITransactionFlowAppService), typeof(BLL.TelleTor.AppService.AdminComm.TransactionFlowAppService));
             services.AddScoped(typeof(IIncomingTransactionAppService), typeof(BLL.TelleTor.AppService.AdminComm.IncomingTransactionAppService));
             services.AddScoped(typeof(ITransactionFeatureAppService), typeof(BLL.TelleTor.AppService.AdminComm.TransactionFeatureAppService));

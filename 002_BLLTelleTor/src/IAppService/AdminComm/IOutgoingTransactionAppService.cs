@@ -14,7 +14,7 @@ public interface IOutgoingTransactionAppService : ILogData, ISendMailData
     /// A null id is accepted, as opposed to an existing record id.
     /// </summary>
     TransactionPrepareSaveDto GetPrepareToSave(int? id, byte locationCode, DateTime dateTime);
-    bool Save(TransactionSaveDto model, bool isAdd, DateTime dateTime);
+    bool Save(TransactionSaveDto model, bool isNew, DateTime dateTime);
     /// <summary>
     /// The mode is passed with the id, so deletion depends on it.
     /// </summary>
@@ -26,7 +26,7 @@ public interface IOutgoingTransactionAppService : ILogData, ISendMailData
     /// The AC variant also takes isExternal and the caller's authority code.
     /// </summary>
     TransactionPrepareSaveDto GetPrepareToSaveAC(int? id, byte locationCode, bool isExternal, int authorityCode, DateTime dateTime);
-    bool SaveAC(TransactionSaveDto model, bool isAdd, DateTime dateTime);
+    bool SaveAC(TransactionSaveDto model, bool isNew, DateTime dateTime);
 
     List<SecurityUserDto> GetAuthorityUsers(int authorityCode);
 

@@ -1,0 +1,45 @@
+using System.Net;
+using System.Net.Http.Json;
+using DAL.TelleTor.ApplicationContext;
+using Models.TelleTor.AdminComm.BasicData;
+using Xunit;
+
+namespace TelleTor.Tests;
+
+[Collection("api")]
+public class ProgramTests(ApiFactory factory)
+{
+    /// <summary>N1: a request with the caller's headers migrates the branch database, loads the branch and its settings, and answers.</summary>
+    [Fact]
+    public async Task Request_LoadsBranchAndSettings_AndAnswers()
+    {
+        var list = await factory.Caller(culture: "ar").GetAsync("/api/PriorityDegree/GetPriorityDegreeList").Result.Read<List<PriorityDegreeDto>>();
+
+        Assert.Contains(list, p => p.PriorityDegreeCode == 3);
+        Assert.Equal("Branch1", ConnectionManager.Branch.DCenterFolderName);
+        Assert.Contains(ConnectionManager.Branch.BranchAppSettings, s => s.KeySetting == "CountryCode");
+        Assert.Equal("SA", ConnectionManager.CountryCode);
+    }
+
+    /// <summary>J5 through the program: a priority degree is saved and read back; a body the validator rejects answers 400.</summary>
+    [Fact]
+    public async Task PriorityDegree_SavedAndReadBack_InvalidBodyAnswers400()
+    {
+        var client = factory.Caller();
+        var degree = new PriorityDegreeDto
+        {
+            Name = TestDb.Unique("Urgent"), Arabic_Name = TestDb.Unique("عاجل"), Duration = 2, DurationType = 1, DegreeColor = "#f00",
+            TransactionReminderTime = 1, ReminderTimeDurationType = 1, ReminderTimeDuration = 1, ReminderTypeRepeat = 1, ReminderDurationRepeat = 1, CalculationOfReminderDuration = 1
+        };
+        (await client.PostAsJsonAsync("/api/PriorityDegree", degree)).EnsureSuccessStatusCode();
+        var saved = (await client.GetAsync("/api/PriorityDegree/GetPriorityDegreeList").Result.Read<List<PriorityDegreeDto>>()).Single(p => p.Name == degree.Name);
+        var read = await client.GetAsync($"/api/PriorityDegree/{saved.PriorityDegreeCode}").Result.Read<PriorityDegreeDto>();
+        Assert.Equal(degree.Arabic_Name, read.Arabic_Name);
+        Assert.Equal("#f00", read.DegreeColor);
+
+        degree.Name = "";
+        var bad = await client.PostAsJsonAsync("/api/PriorityDegree", degree);
+        Assert.Equal(HttpStatusCode.BadRequest, bad.StatusCode);
+        Assert.Contains("Name required", await bad.Content.ReadAsStringAsync());
+    }
+}
