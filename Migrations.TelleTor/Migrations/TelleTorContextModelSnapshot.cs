@@ -734,7 +734,6 @@ namespace Migrations.TelleTor.Migrations
                         .HasColumnType("varchar(20)");
 
                     b.Property<bool>("IsActive")
-                        .ValueGeneratedOnAdd()
                         .HasColumnType("tinyint(1)")
                         .HasDefaultValueSql("((1))");
 

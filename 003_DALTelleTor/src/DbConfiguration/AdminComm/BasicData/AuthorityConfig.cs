@@ -31,8 +31,10 @@ public class AuthorityConfig : IEntityTypeConfiguration<AC_Authority>
         b.Property(e => e.ExternalAuthoritySerial)
             .IsRequired(false)
             .HasMaxLength(20);
+        // Always sent, so an inactive authority is stored inactive; the default serves other writers.
         b.Property(e => e.IsActive)
-            .HasDefaultValueSql("((1))");
+            .HasDefaultValueSql("((1))")
+            .ValueGeneratedNever();
         b.Property(e => e.ShortName)
             .IsRequired(false)
             .HasMaxLength(50);
