@@ -39,6 +39,12 @@ public class ApiCollection : ICollectionFixture<ApiFactory>
 
 public static class HttpExtensions
 {
+    public static async Task Ok(this Task<HttpResponseMessage> request)
+    {
+        var response = await request;
+        Assert.True(response.IsSuccessStatusCode, $"{(int)response.StatusCode}: {await response.Content.ReadAsStringAsync()}");
+    }
+
     public static async Task<T> Read<T>(this HttpResponseMessage response)
     {
         Assert.True(response.IsSuccessStatusCode, $"{(int)response.StatusCode}: {await response.Content.ReadAsStringAsync()}");

@@ -19,14 +19,14 @@ public class BasicDataTests(ApiFactory factory)
     async Task<(T first, T second)> Crud<T>(string route, string list, Func<string, T> make, Func<T, string> nameOf, Func<T, int?> idOf, bool delete = true)
     {
         string name1 = TestDb.Unique("A"), name2 = TestDb.Unique("B");
-        (await client.PostAsJsonAsync(route, make(name1))).EnsureSuccessStatusCode();
-        (await client.PostAsJsonAsync(route, make(name2))).EnsureSuccessStatusCode();
+        await client.PostAsJsonAsync(route, make(name1)).Ok();
+        await client.PostAsJsonAsync(route, make(name2)).Ok();
         var all = await (await client.GetAsync($"{route}/{list}")).Read<List<T>>();
         int id1 = idOf(all.Single(p => nameOf(p) == name1)).Value, id2 = idOf(all.Single(p => nameOf(p) == name2)).Value;
 
         Assert.Equal(name1, nameOf(await (await client.GetAsync($"{route}/{id1}")).Read<T>()));
         string renamed = TestDb.Unique("C");
-        (await client.PutAsJsonAsync($"{route}/{id1}", make(renamed))).EnsureSuccessStatusCode();
+        await client.PutAsJsonAsync($"{route}/{id1}", make(renamed)).Ok();
         var first = await (await client.GetAsync($"{route}/{id1}")).Read<T>();
         Assert.Equal(renamed, nameOf(first));
 
@@ -36,7 +36,7 @@ public class BasicDataTests(ApiFactory factory)
         var second = all.Single(p => idOf(p) == id2);
         if (delete)
         {
-            (await client.DeleteAsync($"{route}/{id2}")).EnsureSuccessStatusCode();
+            await client.DeleteAsync($"{route}/{id2}").Ok();
             var gone = await client.GetAsync($"{route}/{id2}");
             Assert.Equal(HttpStatusCode.BadRequest, gone.StatusCode);
             Assert.Contains("Data Does Not Exist", await gone.Content.ReadAsStringAsync());
@@ -57,22 +57,22 @@ public class BasicDataTests(ApiFactory factory)
         AuthorityDto Make(string name) => new() { AuthoritySerial = name[^6..], Name = name, Arabic_Name = "ع " + name, ShortName = "S", LocationCode = 1, AuthorityKind = 3, AuthorityLevel = 2, IsActive = false };
         var route = "/api/Authority";
         string name1 = TestDb.Unique("A"), name2 = TestDb.Unique("B");
-        (await client.PostAsJsonAsync(route, Make(name1))).EnsureSuccessStatusCode();
-        (await client.PostAsJsonAsync(route, Make(name2))).EnsureSuccessStatusCode();
+        await client.PostAsJsonAsync(route, Make(name1)).Ok();
+        await client.PostAsJsonAsync(route, Make(name2)).Ok();
         var all = await (await client.GetAsync(route)).Read<List<AuthorityDto>>();
         var first = all.Single(p => p.Name == name1);
         var read = await (await client.GetAsync($"{route}/{first.AuthorityCode}")).Read<AuthorityDto>();
         Assert.Equal((1, 3, (byte?)2, false), (read.LocationCode, read.AuthorityKind, read.AuthorityLevel, read.IsActive));
 
         read.Name = TestDb.Unique("C");
-        (await client.PutAsJsonAsync($"{route}/{first.AuthorityCode}", read)).EnsureSuccessStatusCode();
+        await client.PutAsJsonAsync($"{route}/{first.AuthorityCode}", read).Ok();
         Assert.Equal(read.Name, (await (await client.GetAsync($"{route}/{first.AuthorityCode}")).Read<AuthorityDto>()).Name);
         var page = await (await client.PostAsJsonAsync($"{route}/GetAllSearch?locationCode=1", new PagingRequest { PageSize = 1000 })).Read<PagingResult<AuthorityDto>>();
         Assert.Contains(page.Items, p => p.Name == name2);
 
         await AssertRejected(await client.PostAsJsonAsync(route, Make(name2)), "This Arabic_Name is already exist");
         int second = all.Single(p => p.Name == name2).AuthorityCode.Value;
-        (await client.DeleteAsync($"{route}/{second}")).EnsureSuccessStatusCode();
+        await client.DeleteAsync($"{route}/{second}").Ok();
         Assert.Equal(HttpStatusCode.BadRequest, (await client.GetAsync($"{route}/{second}")).StatusCode);
     }
 

@@ -31,7 +31,7 @@ public class ProgramTests(ApiFactory factory)
             Name = TestDb.Unique("Urgent"), Arabic_Name = TestDb.Unique("عاجل"), Duration = 2, DurationType = 1, DegreeColor = "#f00",
             TransactionReminderTime = 1, ReminderTimeDurationType = 1, ReminderTimeDuration = 1, ReminderTypeRepeat = 1, ReminderDurationRepeat = 1, CalculationOfReminderDuration = 1
         };
-        (await client.PostAsJsonAsync("/api/PriorityDegree", degree)).EnsureSuccessStatusCode();
+        await client.PostAsJsonAsync("/api/PriorityDegree", degree).Ok();
         var saved = (await client.GetAsync("/api/PriorityDegree/GetPriorityDegreeList").Result.Read<List<PriorityDegreeDto>>()).Single(p => p.Name == degree.Name);
         var read = await client.GetAsync($"/api/PriorityDegree/{saved.PriorityDegreeCode}").Result.Read<PriorityDegreeDto>();
         Assert.Equal(degree.Arabic_Name, read.Arabic_Name);

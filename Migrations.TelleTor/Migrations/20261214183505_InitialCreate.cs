@@ -1968,7 +1968,9 @@ namespace Migrations.TelleTor.Migrations
                 column: "SecurityUserCode");
 
             // Fixed codes the code looks up by value: transaction and employee-request statuses,
-            // the default priority degree (3), and an e-mail template type with its default
+            // the default priority degree (3), the user types that tracks and
+            // privilege levels name (1-5 as Utilities.UserType, 16, 17), the content template types
+            // (118 transaction, 119 reply), and an e-mail template type with its default
             // template for each EmailTemplateCodes value.
             migrationBuilder.InsertData(
                 table: "AC_TransactionStatus",
@@ -2019,6 +2021,19 @@ namespace Migrations.TelleTor.Migrations
                     { 3, "Normal", "عادي", 5, 1, "#4caf50" }
                 });
             migrationBuilder.InsertData(
+                table: "UserType",
+                columns: new[] { "UserTypeCode", "Name", "Arabic_Name", "HaveEmployee", "IsVisible" },
+                values: new object[,]
+                {
+                    { 1, "Administrative manager", "المدير الإداري", true, true },
+                    { 2, "Manager", "المدير المباشر", true, true },
+                    { 3, "Department manager", "مدير الإدارة", true, true },
+                    { 4, "Division manager", "مدير القطاع", true, true },
+                    { 5, "Employee", "الموظف", true, true },
+                    { 16, "Correspondence clerk", "كاتب الاتصالات", false, true },
+                    { 17, "Correspondence supervisor", "مشرف الاتصالات", false, true }
+                });
+            migrationBuilder.InsertData(
                 table: "EmailTemplateType",
                 columns: new[] { "EmailTemplateTypeCode", "Name", "Arabic_Name", "IsEditable", "AppModuleCode", "RequestTypeCode", "HaveUserAccount" },
                 values: new object[,]
@@ -2062,7 +2077,9 @@ namespace Migrations.TelleTor.Migrations
                     { 37, "Transaction Refusal Approval", "Transaction Refusal Approval", false, 1, null, false },
                     { 38, "Transfer Transaction Approval", "Transfer Transaction Approval", false, 1, null, false },
                     { 39, "Transfer Transaction New Decision", "Transfer Transaction New Decision", false, 1, null, false },
-                    { 40, "Update Request For General Auth", "Update Request For General Auth", false, 1, null, false }
+                    { 40, "Update Request For General Auth", "Update Request For General Auth", false, 1, null, false },
+                    { 118, "Transaction content", "محتوى المعاملة", true, 1, null, false },
+                    { 119, "Reply content", "محتوى الرد", true, 1, null, false }
                 });
             migrationBuilder.InsertData(
                 table: "EmailTemplate",

@@ -2,9 +2,9 @@
 -- tables of the branch database (the AdminComm migrations leave them out and point their keys at
 -- them), the ERP client database with the branch and its settings, and the log database's audit
 -- table. Idempotent: tables are created if missing and rows inserted if missing.
-CREATE DATABASE IF NOT EXISTS TelleTor CHARACTER SET utf8mb4 COLLATE utf8mb4_unicode_ci;
-CREATE DATABASE IF NOT EXISTS TelleTorLog CHARACTER SET utf8mb4 COLLATE utf8mb4_unicode_ci;
-CREATE DATABASE IF NOT EXISTS `SST.ERP_Client` CHARACTER SET utf8mb4 COLLATE utf8mb4_unicode_ci;
+CREATE DATABASE IF NOT EXISTS TelleTor CHARACTER SET utf8mb4 COLLATE utf8mb4_general_ci;
+CREATE DATABASE IF NOT EXISTS TelleTorLog CHARACTER SET utf8mb4 COLLATE utf8mb4_general_ci;
+CREATE DATABASE IF NOT EXISTS `SST.ERP_Client` CHARACTER SET utf8mb4 COLLATE utf8mb4_general_ci;
 
 USE `SST.ERP_Client`;
 CREATE TABLE IF NOT EXISTS Branches (BranchId int PRIMARY KEY, Name varchar(250), Arabic_Name varchar(500), DCenterFolderName varchar(250));
@@ -54,11 +54,12 @@ INSERT IGNORE INTO Employees VALUES
   (3, 'Dana Fahad', 'دانة فهد', 'dana@telletor.test', 'S2', 'DV1', 2, 1, 1, NULL, NULL),
   (4, 'Hadi Omar', 'هادي عمر', 'hadi@telletor.test', 'S2', 'DV1', 2, 1, 1, NULL, NULL);
 INSERT IGNORE INTO EmployeesExtend VALUES (1, NULL), (2, 1), (3, 1), (4, 3);
+-- A user's UserName is its employee's code, as the ERP links them.
 INSERT IGNORE INTO SecurityUser (SecurityUserCode, SecurityGroupCode, UserName, Name, Arabic_Name, Email, EmployeeCode) VALUES
-  (1, 1, 'amal', 'Amal Saleh', 'أمل صالح', 'amal@telletor.test', 1),
-  (2, 1, 'badr', 'Badr Nasser', 'بدر ناصر', 'badr@telletor.test', 2),
-  (3, 1, 'dana', 'Dana Fahad', 'دانة فهد', 'dana@telletor.test', 3),
-  (4, 2, 'hadi', 'Hadi Omar', 'هادي عمر', 'hadi@telletor.test', 4);
+  (1, 1, '1', 'Amal Saleh', 'أمل صالح', 'amal@telletor.test', 1),
+  (2, 1, '2', 'Badr Nasser', 'بدر ناصر', 'badr@telletor.test', 2),
+  (3, 1, '3', 'Dana Fahad', 'دانة فهد', 'dana@telletor.test', 3),
+  (4, 2, '4', 'Hadi Omar', 'هادي عمر', 'hadi@telletor.test', 4);
 INSERT IGNORE INTO SecurityGroupDetail VALUES (1, 2033), (1, 2040), (1, 2057), (1, 2090), (1, 7025), (1, 7026), (1, 7027), (1, 7028), (1, 7029), (1, 7030);
 INSERT IGNORE INTO SecurityUserDetail VALUES (4, 2040);
 INSERT IGNORE INTO SystemMenu VALUES (2000, 'Administrative communication', 'الاتصالات الإدارية'),

@@ -266,7 +266,11 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
                 throw new CustomException(AdminCommRes.MsgCannotDeleteDefaultAuthority);
             }
 
-            _unitOfWork.Repository<SecurityUserAuthority>().Remove(entity);
+            // Marked deleted rather than removed: its history rows keep pointing at it, and every
+            // reader leaves deleted rows out.
+            entity.IsDeleted = true;
+            entity.DeletedBy = ConnectionManager.ActionBy;
+            entity.DeletedDate = DateTime.Now;
 
             return _unitOfWork.Commit();
         }
