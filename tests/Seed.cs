@@ -25,3 +25,22 @@ public static class Seed
         return page.Items.Single().SecurityUserAuthorityCode.Value;
     }
 }
+
+public static class SeedMore
+{
+    public static async Task<int> TransactionType(HttpClient client)
+    {
+        string name = TestDb.Unique("Type");
+        await client.PostAsJsonAsync("/api/TransactionType", new TransactionTypeDto { Name = name, Arabic_Name = name, IsTrackRequired = true }).Ok();
+        return (await (await client.GetAsync("/api/TransactionType/GetTransactionTypesList")).Read<List<TransactionTypeDto>>()).Single(p => p.Name == name).TransactionTypeCode.Value;
+    }
+
+    /// <summary>A two-step track (manager, then department manager) for the transaction type.</summary>
+    public static async Task<int> Track(HttpClient client, int transactionType)
+    {
+        string name = TestDb.Unique("Track");
+        var track = new AC_TrackDto { Name = name, Arabic_Name = name, TransactionTypeCode = transactionType, AC_TrackDetail = [new TrackDetailDto { StepNumber = 1, UserTypeCode = 2 }, new TrackDetailDto { StepNumber = 2, UserTypeCode = 3 }] };
+        await client.PostAsJsonAsync("/api/AcTrack", track).Ok();
+        return (await (await client.GetAsync("/api/AcTrack/GetAcTrackList")).Read<List<AC_TrackDto>>()).Single(p => p.Name == name).TrackCode.Value;
+    }
+}

@@ -126,6 +126,7 @@ public class ACTrackAppService(IUnitOfWork unitOfWork,
             // The route id wins over any TrackCode in the model, so a different track is never
             // overwritten.
             AcTrackModel.TrackCode = id;
+            AcTrackModel.AC_TrackDetail.ToList().ForEach(p => p.TrackCode = id);
             _unitOfWork.Repository<AcTrackDetail>().AddRange(AcTrackModel.AC_TrackDetail);
             _unitOfWork.Repository<AcTrack>().Edit(id, AcTrackModel);
             int status = _unitOfWork.Commit();
