@@ -20,6 +20,12 @@ public class ApiFactory : WebApplicationFactory<API.TelleTor.Program>
         }));
     }
 
+    protected override void Dispose(bool disposing)
+    {
+        base.Dispose(disposing);
+        if (Directory.Exists(Root)) Directory.Delete(Root, true);
+    }
+
     /// <summary>A caller: the user code, branch 1, a culture, mails on.</summary>
     public HttpClient Caller(int actionBy = 1, string culture = "en")
     {

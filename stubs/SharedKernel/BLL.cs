@@ -27,7 +27,7 @@ namespace SharedKernel.BLL
             var recipients = (to ?? []).Where(p => !string.IsNullOrWhiteSpace(p.EMail)).ToList();
             if (!isSendMail || recipients.Count == 0 || string.IsNullOrEmpty(PickupDirectory)) return Task.CompletedTask;
 
-            using var message = new MailMessage { From = new MailAddress(From), Subject = subject ?? string.Empty, IsBodyHtml = true };
+            using var message = new MailMessage { From = new MailAddress(From), Subject = subject ?? string.Empty, SubjectEncoding = System.Text.Encoding.UTF8, IsBodyHtml = true };
             recipients.ForEach(p => message.To.Add(new MailAddress(p.EMail, p.Name)));
             (cc ?? []).Where(p => !string.IsNullOrWhiteSpace(p.EMail)).ToList().ForEach(p => message.CC.Add(new MailAddress(p.EMail, p.Name)));
             message.Headers.Add("X-Module", module.ToString());
@@ -42,7 +42,8 @@ namespace SharedKernel.BLL
                 images.Add(image);
                 return $"src=\"cid:{image.ContentId}\"";
             });
-            var view = AlternateView.CreateAlternateViewFromString(html, null, MediaTypeNames.Text.Html);
+            var view = AlternateView.CreateAlternateViewFromString(html, System.Text.Encoding.UTF8, MediaTypeNames.Text.Html);
+            view.TransferEncoding = TransferEncoding.EightBit;
             images.ForEach(view.LinkedResources.Add);
             message.AlternateViews.Add(view);
 

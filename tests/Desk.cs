@@ -1,0 +1,45 @@
+using System.Net.Http.Json;
+using DAL.TelleTor.Entities;
+using Models.TelleTor.AdminComm;
+using Models.TelleTor.AdminComm.BasicData;
+
+namespace TelleTor.Tests;
+
+/// <summary>
+/// A correspondence desk at location 1: a sender authority held by user 1, a recipient held by
+/// user 2, an AC authority held by user 3; every user takes every kind of mail.
+/// </summary>
+public class Desk
+{
+    public int Sender, Recipient, Ac;
+
+    public static async Task<Desk> Open(HttpClient client)
+    {
+        var desk = new Desk { Sender = await Seed.Authority(client), Recipient = await Seed.Authority(client), Ac = await Seed.Authority(client, kind: 2) };
+        await Seed.AssignUser(client, 1, desk.Sender);
+        await Seed.AssignUser(client, 2, desk.Recipient);
+        await Seed.AssignUser(client, 3, desk.Ac);
+        using var context = TestDb.Context();
+        var subscribed = context.SecurityUserEmailNotification.Select(p => new { p.SecurityUserCode, p.EmailTemplateTypeCode }).ToList();
+        foreach (int user in new[] { 1, 2, 3, 4 })
+            foreach (int type in Enumerable.Range(1, 40).Where(t => !subscribed.Any(s => s.SecurityUserCode == user && s.EmailTemplateTypeCode == t)))
+                context.SecurityUserEmailNotification.Add(new SecurityUserEmailNotification { SecurityUserCode = user, EmailTemplateTypeCode = type });
+        context.SaveChanges();
+        return desk;
+    }
+
+    /// <summary>A letter from the sender to the recipient, through the AC authority, with one attached file.</summary>
+    public TransactionSaveDto Letter(byte status, string subject = null) => new()
+    {
+        LocationCode = 1, AuthorityCode = Sender, CreatedBy = 1, Subject = subject ?? TestDb.Unique("Letter"), Body = "<p>Body</p>", PriorityDegreeCode = 3,
+        TransactionDate = DateTime.Today, TransactionDateHijri = SharedKernel.Global.Helper.DateUtilities.ConvertDateToHijri(DateTime.Today), TransactionStatusCode = status, IsMainLocation = true, MainLocationCode = 1, CurrentUserLocationCode = 1,
+        AuthorityExportCode = Ac, UserAuthorityCode = Sender, TransactionAuthorities = [new TransactionAuthorityDto { AuthorityCode = Recipient, NeedReply = true }],
+        TransactionHistories = [], TransactionFiles = [new TransactionFileDto { FilePath = "letter.txt", Content = "letter"u8.ToArray() }],
+    };
+
+    public static DAL.TelleTor.Entities.AdminComm.AcTransaction Find(string subject)
+    {
+        using var context = TestDb.Context();
+        return context.AcTransactions.Single(p => p.Subject == subject);
+    }
+}
