@@ -43,3 +43,19 @@ public class Desk
         return context.AcTransactions.Single(p => p.Subject == subject);
     }
 }
+
+public static class DeskExtensions
+{
+    /// <summary>The AC desk numbers a letter from the sender and distributes it to the recipient (J18); returns its code.</summary>
+    public static async Task<int> Registered(this Desk desk, HttpClient ac, string subject = null)
+    {
+        var letter = desk.Letter(BLL.TelleTor.TransactionStatus.Closed, subject);
+        letter.TransactionSerial = 800000 + Random.Shared.Next(99999);
+        letter.TransactionYear = (byte)(DateTime.Today.Year % 100);
+        letter.UserAuthorityCode = desk.Ac;
+        await ac.PostAsJsonAsync("/api/OutgoingTransaction/AddACOutgoingTransaction", letter).Ok();
+        return Desk.Find(letter.Subject).TransactionCode;
+    }
+
+    public static TransactionSearch Inbox(int authority) => new() { MyAuthoritiesIdz = [authority], LocationCode = 1, SrchACMode = 27, UserAuthorityCode = authority };
+}

@@ -1994,8 +1994,6 @@ namespace Migrations.TelleTor.Migrations
                     { 15, "Cancelled", "ملغاة", "#000000", true },
                     { 16, "Delivered", "مسلمة", "#3f51b5", true },
                     { 17, "Exported to correspondence", "محولة إلى معاملة", "#00bcd4", true },
-                    { 18, "Related", "مرتبطة", "#9c27b0", true },
-                    { 19, "Returned", "معادة", "#e91e63", true },
                     { 20, "Opened", "مفتوحة", "#cddc39", true },
                     { 21, "Ignored", "مهملة", "#bdbdbd", true },
                     { 22, "Modification requested", "مطلوب تعديل الرد", "#ff9800", true }

@@ -26,8 +26,8 @@ namespace SharedKernel.TelleTor
         TransferTransactionApproval, TransferTransactionNewDecision, UpdateRequestForGeneralAuth,
     }
 
-    /// <summary>AC_TransactionStatus codes for related and returned transactions.</summary>
-    public enum TransactionStatusCodes { Related = 18, Returned = 19 }
+    /// <summary>AC_TransactionStatus codes of a referral: referred on (exported, 9) or returned to its sender (1).</summary>
+    public enum TransactionStatusCodes { Related = 9, Returned = 1 }
 
     public static class Language
     {
