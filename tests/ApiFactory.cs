@@ -26,6 +26,11 @@ public class ApiFactory : WebApplicationFactory<API.TelleTor.Program>
         if (Directory.Exists(Root)) Directory.Delete(Root, true);
     }
 
+    /// <summary>The last mail delivered to the address whose text holds the given part, or null.</summary>
+    public string Mail(string address, string part) => Directory.Exists(MailFolder)
+        ? Directory.GetFiles(MailFolder, "*.eml").Select(File.ReadAllText).LastOrDefault(m => m.Contains(address) && m.Contains(part))
+        : null;
+
     /// <summary>A caller: the user code, branch 1, a culture, mails on.</summary>
     public HttpClient Caller(int actionBy = 1, string culture = "en")
     {

@@ -15,10 +15,6 @@ public class OutgoingTests(ApiFactory factory)
 
     string TransactionFolder(int code) => Path.Combine(factory.Root, "erp_DC", "Branch1", "AC", "Trans", code.ToString("0000000"));
 
-    string MailTo(string address, string subjectPart) => Directory.Exists(factory.MailFolder)
-        ? Directory.GetFiles(factory.MailFolder, "*.eml").Select(File.ReadAllText).LastOrDefault(m => m.Contains(address) && m.Contains(subjectPart))
-        : null;
-
     /// <summary>J17: a draft is saved with its file, then sent: a history row, a notification and a mail to the AC desk's users.</summary>
     [Fact]
     public async Task ComposeSaveAndSend()
@@ -43,7 +39,7 @@ public class OutgoingTests(ApiFactory factory)
         var notification = context.Notifications.Include(p => p.NotificationUsers).Single(p => p.EntityCode == saved.TransactionCode);
         Assert.Contains(notification.NotificationUsers, p => p.UserCode == 3);
         Assert.Equal((int)SharedKernel.TelleTor.EmailTemplateCodes.NewTransactionNotification, notification.NotificationTypeCode);
-        Assert.Contains(letter.Subject, MailTo("dana@telletor.test", "New Transaction Notification"));
+        Assert.Contains(letter.Subject, factory.Mail("dana@telletor.test", "New Transaction Notification"));
 
         letter.Subject = "";
         Assert.Equal(HttpStatusCode.BadRequest, (await client.PostAsJsonAsync("/api/OutgoingTransaction", letter)).StatusCode);
@@ -69,7 +65,7 @@ public class OutgoingTests(ApiFactory factory)
             Assert.Equal(desk.Recipient, context.TransactionHistories.Single(p => p.TransactionCode == saved.TransactionCode).AuthorityExportCode);
             Assert.Contains(context.Notifications.Include(p => p.NotificationUsers).Single(p => p.EntityCode == saved.TransactionCode).NotificationUsers, p => p.UserCode == 2);
         }
-        Assert.NotNull(MailTo("badr@telletor.test", "Action Notification"));
+        Assert.NotNull(factory.Mail("badr@telletor.test", "Action Notification"));
         var next = await (await client.GetAsync($"/api/OutgoingTransaction/GetPrepareToSaveAC?locationCode=1&isExternal=true&authorityCode={desk.Sender}")).Read<TransactionPrepareSaveDto>();
         Assert.Equal(letter.TransactionSerial + 1, next.TransactionGetByIdDto.TransactionSerial);
 

@@ -93,6 +93,8 @@ namespace BLL.TelleTor.AppService.AdminComm
                 _unitOfWork.TransactionAuthorityImageRepo.ReceivingTransactionAuthorityImage(search.TransactionCode.GetValueOrDefault(), dateTime, ConnectionManager.ActionBy, search.UserAuthorities);
             }
             viewModel.Departments = _unitOfWork.DepartmentRepo.GetDepartments(search.LocationCode.GetValueOrDefault(), DropDownTextKinds.General);
+            // Saves the read mark and the receipt of the copies.
+            _unitOfWork.Commit();
             return viewModel;
         }
 
@@ -483,7 +485,7 @@ namespace BLL.TelleTor.AppService.AdminComm
                     model.NotificationUrl = model.NotificationUrl;
 
                     EmailTemplateCodes emailTemplateCode = model.IsUpdateRequest ? EmailTemplateCodes.UpdateRequestForGeneralAuth : EmailTemplateCodes.AcAddReplyToGeneralAuthorityOnly;
-                    templateForGeneralAuth = GetEmailTemplate(model.TransactionCode, (int)TransactionReplyHistoryStatusCode.Approved, emailTemplateCode);
+                    templateForGeneralAuth = GetEmailTemplate(transactionReply.TransactionReplyCode, (int)TransactionReplyHistoryStatusCode.Approved, emailTemplateCode);
 
                     lstUserToSendEmail = _unitOfWork.SecurityUserAuthorityRepo.GetAuthoritiesUsers(new List<int> { model.AuthorityExportCode });
 
