@@ -13,13 +13,13 @@ public class Desk
 {
     public int Sender, Recipient, Ac;
 
-    public static async Task<Desk> Open(HttpClient client)
+    public static async Task<Desk> Open(HttpClient client, string database = "TelleTor")
     {
         var desk = new Desk { Sender = await Seed.Authority(client), Recipient = await Seed.Authority(client), Ac = await Seed.Authority(client, kind: 2) };
         await Seed.AssignUser(client, 1, desk.Sender);
         await Seed.AssignUser(client, 2, desk.Recipient);
         await Seed.AssignUser(client, 3, desk.Ac);
-        using var context = TestDb.Context();
+        using var context = TestDb.Context(database);
         var subscribed = context.SecurityUserEmailNotification.Select(p => new { p.SecurityUserCode, p.EmailTemplateTypeCode }).ToList();
         foreach (int user in new[] { 1, 2, 3, 4 })
             foreach (int type in Enumerable.Range(1, 40).Where(t => !subscribed.Any(s => s.SecurityUserCode == user && s.EmailTemplateTypeCode == t)))
@@ -37,9 +37,9 @@ public class Desk
         TransactionHistories = [], TransactionFiles = [new TransactionFileDto { FilePath = "letter.txt", Content = "letter"u8.ToArray() }],
     };
 
-    public static DAL.TelleTor.Entities.AdminComm.AcTransaction Find(string subject)
+    public static DAL.TelleTor.Entities.AdminComm.AcTransaction Find(string subject, string database = "TelleTor")
     {
-        using var context = TestDb.Context();
+        using var context = TestDb.Context(database);
         return context.AcTransactions.Single(p => p.Subject == subject);
     }
 }
@@ -47,14 +47,24 @@ public class Desk
 public static class DeskExtensions
 {
     /// <summary>The AC desk numbers a letter from the sender and distributes it to the recipient (J18); returns its code.</summary>
-    public static async Task<int> Registered(this Desk desk, HttpClient ac, string subject = null)
+    public static async Task<int> Registered(this Desk desk, HttpClient ac, string subject = null, string database = "TelleTor")
     {
         var letter = desk.Letter(BLL.TelleTor.TransactionStatus.Closed, subject);
         letter.TransactionSerial = 800000 + Random.Shared.Next(99999);
         letter.TransactionYear = (byte)(DateTime.Today.Year % 100);
         letter.UserAuthorityCode = desk.Ac;
         await ac.PostAsJsonAsync("/api/OutgoingTransaction/AddACOutgoingTransaction", letter).Ok();
-        return Desk.Find(letter.Subject).TransactionCode;
+        return Desk.Find(letter.Subject, database).TransactionCode;
+    }
+
+    /// <summary>The AC desk refers the transaction on to the authority (J22).</summary>
+    public static async Task Referred(this Desk desk, HttpClient ac, int transaction, int authority)
+    {
+        var referral = desk.Letter(BLL.TelleTor.TransactionStatus.Export);
+        (referral.TransactionCode, referral.TransactionSerial, referral.TransactionYear) = (transaction, 800000 + Random.Shared.Next(99999), (byte)(DateTime.Today.Year % 100));
+        (referral.ACAuthorityCode, referral.UserAuthorityCode, referral.CreationDate, referral.CreationDateHijri) = (desk.Ac, desk.Ac, DateTime.Today, "");
+        referral.TransactionAuthorities = [new TransactionAuthorityDto { TransactionCode = transaction, AuthorityCode = authority, NeedReply = true }];
+        await ac.PostAsJsonAsync("/api/IncomingTransaction/SaveReferralTransaction", referral).Ok();
     }
 
     public static TransactionSearch Inbox(int authority) => new() { MyAuthoritiesIdz = [authority], LocationCode = 1, SrchACMode = 27, UserAuthorityCode = authority };

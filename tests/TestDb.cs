@@ -6,10 +6,10 @@ namespace TelleTor.Tests;
 /// <summary>The branch database as Startup joins it: ConnectionManager's strings, the migrations assembly, migrated.</summary>
 public static class TestDb
 {
-    public static TelleTorContext Context()
+    public static TelleTorContext Context(string database = "TelleTor")
     {
         ConnectionManager.dbServer = "127.0.0.1";
-        ConnectionManager.dbName = "TelleTor";
+        ConnectionManager.dbName = database;
         ConnectionManager.logDbName = "TelleTorLog";
         ConnectionManager.SetAppConnectionString();
         var context = new TelleTorContext(new DbContextOptionsBuilder<TelleTorContext>()

@@ -211,6 +211,8 @@ namespace BLL.TelleTor.AppService.AdminComm
             auditLogs.AddRange(_unitOfWork.CommitTransaction());
 
             transaction.Complete();
+            // Ended here, so the reads that build the mails below run outside the completed scope.
+            transaction.Dispose();
 
             _unitOfWork.LogSaveChangesData(auditLogs);
 
@@ -319,6 +321,8 @@ namespace BLL.TelleTor.AppService.AdminComm
             auditLogs.AddRange(_unitOfWork.CommitTransaction());
 
             transaction.Complete();
+            // Ended here, so the reads that build the mails below run outside the completed scope.
+            transaction.Dispose();
 
             _unitOfWork.LogSaveChangesData(auditLogs);
 
@@ -394,7 +398,7 @@ namespace BLL.TelleTor.AppService.AdminComm
             StringBuilder sqlQuery = new();
             foreach (var tableName in tableNames)
             {
-                sqlQuery.AppendLine($"Delete From {tableName} ");
+                sqlQuery.AppendLine($"Delete From {tableName};");
             }
             DapperDataLayer.Execute(connectionString, sqlQuery.ToString());
 
@@ -523,6 +527,7 @@ namespace BLL.TelleTor.AppService.AdminComm
             List<SecurityUser> listNotificationUser = _unitOfWork.SecurityUserAuthorityRepo.GetAuthoritiesUsers(new List<int> { dto.AuthorityCode });
 
             SendNotificationToUser(dto.TransactionCode, emailTemplateDto, dto.NotificationUrl, listNotificationUser.Select(p => p.SecurityUserCode).ToList());
+            _unitOfWork.Commit();
             SendMail(dto.TransactionCode, ApplicationContext.AppConfiguration.EmailFilesFolder, listNotificationUser, emailTemplateDto);
             return listNotificationUser != null && listNotificationUser.Count > 0;
         }
@@ -641,6 +646,8 @@ namespace BLL.TelleTor.AppService.AdminComm
             #endregion
 
             transaction.Complete();
+            // Ended here, so the reads that build the mails below run outside the completed scope.
+            transaction.Dispose();
 
             _unitOfWork.LogSaveChangesData(auditLogs);
 
@@ -704,6 +711,8 @@ namespace BLL.TelleTor.AppService.AdminComm
             auditLogs.AddRange(_unitOfWork.CommitTransaction());
 
             transaction.Complete();
+            // Ended here, so the reads that build the mails below run outside the completed scope.
+            transaction.Dispose();
 
             _unitOfWork.LogSaveChangesData(auditLogs);
 
