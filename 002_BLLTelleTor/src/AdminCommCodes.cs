@@ -124,5 +124,6 @@ namespace BLL.TelleTor
 
     public enum LanguageCode { Arabic = SharedKernel.Global.Languages.Arabic }
 
-    public enum SystemEntityCodes { Adm_Decisions = 1 }
+    /// <summary>Entity kinds, as the notification type their notifications carry.</summary>
+    public enum SystemEntityCodes { Adm_Decisions = EmailTemplateCodes.AdminCommDecisionSignedCode }
 }

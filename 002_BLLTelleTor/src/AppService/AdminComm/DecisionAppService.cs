@@ -232,7 +232,7 @@ namespace BLL.TelleTor.AppService.AdminComm
                 {
                     var listAuthoritiesCodes = model.DecisionAuthorities.Select(p => p.AuthorityCode).ToList();
 
-                    SendNotificationToUser(model.DecisionCode.GetValueOrDefault(), emailTemplate, model.NotificationUrl, listAuthoritiesCodes);
+                    SendNotificationToUser(model.DecisionCode.GetValueOrDefault(), emailTemplate, model.NotificationUrl, _unitOfWork.SecurityUserAuthorityRepo.GetAuthoritiesUsersCodList(listAuthoritiesCodes));
                 }
 
                 // Picks up the rows added by the notification step, so they are committed and
@@ -429,6 +429,7 @@ namespace BLL.TelleTor.AppService.AdminComm
         public void Delete(int id)
         {
             _unitOfWork.DecisionRepo.Remove(id);
+            _unitOfWork.Commit();
         }
 
         /// <summary>
@@ -462,6 +463,7 @@ namespace BLL.TelleTor.AppService.AdminComm
             var entityTypeCodes = new int[] { (int)SystemEntityCodes.Adm_Decisions };
             var notificationCode = _unitOfWork.NotificationRepo.GetNotificationCodeByEntityCodeAndType(entityCode, entityTypeCodes);
             _unitOfWork.NotificationRepo.MarkAsRead(notificationCode, ConnectionManager.ActionBy, date);
+            _unitOfWork.Commit();
             return decision;
         }
         /// <summary>
