@@ -19,13 +19,19 @@ public class Desk
         await Seed.AssignUser(client, 1, desk.Sender);
         await Seed.AssignUser(client, 2, desk.Recipient);
         await Seed.AssignUser(client, 3, desk.Ac);
+        Subscribe(database);
+        return desk;
+    }
+
+    /// <summary>Every user takes every kind of mail.</summary>
+    public static void Subscribe(string database = "TelleTor")
+    {
         using var context = TestDb.Context(database);
         var subscribed = context.SecurityUserEmailNotification.Select(p => new { p.SecurityUserCode, p.EmailTemplateTypeCode }).ToList();
         foreach (int user in new[] { 1, 2, 3, 4 })
             foreach (int type in Enumerable.Range(1, 40).Where(t => !subscribed.Any(s => s.SecurityUserCode == user && s.EmailTemplateTypeCode == t)))
                 context.SecurityUserEmailNotification.Add(new SecurityUserEmailNotification { SecurityUserCode = user, EmailTemplateTypeCode = type });
         context.SaveChanges();
-        return desk;
     }
 
     /// <summary>A letter from the sender to the recipient, through the AC authority, with one attached file.</summary>

@@ -91,10 +91,14 @@ namespace BLL.TelleTor
 
     public enum TransEnquirySearchStatus { Open = 1, New = 2, UnderReply = 3, PendingByEnquirer = 4, Closed = 5 }
 
-    /// <summary>AC_EmpTransactionStatus codes (the DAL sets 2, 3 and 4 itself).</summary>
-    public enum EmpTransactionStatuses { InProgress = 1, Update = 2, Referral = 3, Close = 4 }
+    /// <summary>
+    /// AC_EmpTransactionStatus codes: 1 a draft (the only one that can be deleted); 2 waiting on
+    /// its approver, 3 sent to administrative communications and 4 to be closed, as the DAL sets
+    /// them.
+    /// </summary>
+    public enum EmpTransactionStatuses { Update = 2, Referral = 3, InProgress = 5, Close = 7 }
 
-    public enum EmpTransactionStatus { Transactioned = 5 }
+    public enum EmpTransactionStatus { Transactioned = 6 }
 
     public enum EmpTransactionRoutings { System = 1, User = 2 }
 

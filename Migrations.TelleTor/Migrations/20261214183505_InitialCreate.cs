@@ -2003,11 +2003,13 @@ namespace Migrations.TelleTor.Migrations
                 columns: new[] { "EmpTransactionStatusCode", "Name", "Arabic_Name", "StatusColor" },
                 values: new object[,]
                 {
-                    { 1, "In progress", "قيد التنفيذ", "#03a9f4" },
-                    { 2, "Update requested", "مطلوب تحديث", "#ff9800" },
+                    { 1, "Draft", "مسودة", "#9e9e9e" },
+                    { 2, "Awaiting action", "بانتظار الإجراء", "#ff9800" },
                     { 3, "Sent to administrative communications", "مرسلة للاتصالات الإدارية", "#2196f3" },
-                    { 4, "To be closed", "للإغلاق", "#4caf50" },
-                    { 5, "Converted to a transaction", "محولة إلى معاملة", "#009688" }
+                    { 4, "To be closed", "للإغلاق", "#8bc34a" },
+                    { 5, "In progress", "قيد التنفيذ", "#03a9f4" },
+                    { 6, "Converted to a transaction", "محولة إلى معاملة", "#009688" },
+                    { 7, "Closed", "مغلقة", "#4caf50" }
                 });
             migrationBuilder.InsertData(
                 table: "AC_PriorityDegree",

@@ -45,7 +45,7 @@ CREATE TABLE IF NOT EXISTS SecurityUserDetail (SecurityUserID int, PrivilegeID i
 
 INSERT IGNORE INTO Location VALUES (1, 'Head office', 'المقر الرئيسي', 0, 1), (2, 'Branch office', 'الفرع', 0, 0);
 INSERT IGNORE INTO Divisions VALUES ('DV1', 'Administration', 'الإدارة', 1, NULL);
-INSERT IGNORE INTO Departments VALUES ('D1', 'Correspondence', 'الاتصالات الإدارية', 'DV1', 0, 1), ('D2', 'Finance', 'المالية', 'DV1', 0, 3);
+INSERT IGNORE INTO Departments VALUES ('D1', 'Correspondence', 'الاتصالات الإدارية', 'DV1', 0, 2), ('D2', 'Finance', 'المالية', 'DV1', 0, 1);
 INSERT IGNORE INTO Sections VALUES ('S1', 'Archive', 'الأرشيف', 'D1', 1), ('S2', 'Accounts', 'الحسابات', 'D2', 3);
 INSERT IGNORE INTO HRStatus VALUES (1, 'On duty', 1), (2, 'Resigned', 0);
 INSERT IGNORE INTO Employees VALUES

@@ -277,8 +277,8 @@ namespace BLL.TelleTor.AppService.AdminComm
             {
                 case (int)TransactionStatus.Exported:
                     emailTemplateCode = EmailTemplateCodes.MailToAuthorityToExport;
-                    // For Exported, ACAuthorityCode is passed as the single notified user code.
-                    listNotificationUser = new List<int>() { model.ACAuthorityCode };
+                    // For Exported, the users of the AC authority are notified.
+                    listNotificationUser = _unitOfWork.SecurityUserAuthorityRepo.GetAuthoritiesUsersCodList(new List<int>() { model.ACAuthorityCode });
                     break;
 
 
@@ -287,7 +287,7 @@ namespace BLL.TelleTor.AppService.AdminComm
 
                     List<int> lstUsers =
                     [.. model.TransactionAuthorities.Select(p => p.AuthorityCode)];
-                    listNotificationUser = lstUsers;
+                    listNotificationUser = _unitOfWork.SecurityUserAuthorityRepo.GetAuthoritiesUsersCodList(lstUsers);
                     break;
             }
 
