@@ -180,8 +180,8 @@ namespace API.TelleTor.Controllers.AdminComm
         {
             try
             {
-                _appService.PrepareUpdateTransaction(empTransactionCode);
-                return GetOk(System.Net.HttpStatusCode.OK);
+                var result = _appService.PrepareUpdateTransaction(empTransactionCode);
+                return GetOk(result);
             }
             catch (Exception exception)
             {

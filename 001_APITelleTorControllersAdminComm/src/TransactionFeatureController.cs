@@ -260,9 +260,9 @@ namespace API.TelleTor.Controllers.AdminComm
         {
             try
             {
-                _appService.GetPendingTransactionLocation(search);
+                var result = _appService.GetPendingTransactionLocation(search);
 
-                return GetOk(System.Net.HttpStatusCode.OK);
+                return GetOk(result);
             }
             catch (Exception exp)
             {

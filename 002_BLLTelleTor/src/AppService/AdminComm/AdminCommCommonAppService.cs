@@ -32,13 +32,16 @@ namespace BLL.TelleTor.AppService.AdminComm
         }
 
         /// <summary>
-        /// Open transactions (neither draft nor closed) issued by the authorities (InOutType 2,
-        /// out) or sent to them (InOutType 1, in), newest first.
+        /// Active transactions (past drafts; this year's, or earlier ones not closed, as the
+        /// counters take them) issued by the authorities (InOutType 2, out) or sent to them
+        /// (InOutType 1, in), newest first.
         /// </summary>
         public List<TransactionForNotificationDto> GetActiveInOutTransactions(List<int> myAuthoritiesIdz)
         {
+            var year = DateTime.UtcNow.Year;
             return _unitOfWork.TransactionRepo.GetAllQueryable()
-                .Where(p => p.TransactionStatusCode != TransactionStatus.Draft && p.TransactionStatusCode != TransactionStatus.Closed)
+                .Where(p => p.TransactionStatusCode != TransactionStatus.Draft)
+                .Where(p => p.TransactionDate.Year == year || p.TransactionStatusCode != TransactionStatus.ClosedAndArchived)
                 .Where(p => myAuthoritiesIdz.Contains(p.AuthorityCode) || p.TransactionAuthorities.Any(a => myAuthoritiesIdz.Contains(a.AuthorityCode)))
                 .OrderByDescending(p => p.TransactionDate)
                 .Select(p => new TransactionForNotificationDto
