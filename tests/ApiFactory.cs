@@ -56,6 +56,14 @@ public static class HttpExtensions
         Assert.True(response.IsSuccessStatusCode, $"{(int)response.StatusCode}: {await response.Content.ReadAsStringAsync()}");
     }
 
+    /// <summary>The call answers 400 with the message.</summary>
+    public static async Task Rejected(this Task<HttpResponseMessage> request, string message)
+    {
+        var response = await request;
+        Assert.Equal(System.Net.HttpStatusCode.BadRequest, response.StatusCode);
+        Assert.Contains(message, await response.Content.ReadAsStringAsync());
+    }
+
     public static async Task<T> Read<T>(this HttpResponseMessage response)
     {
         Assert.True(response.IsSuccessStatusCode, $"{(int)response.StatusCode}: {await response.Content.ReadAsStringAsync()}");

@@ -13,11 +13,6 @@ public class BasicDataAccessTests(ApiFactory factory)
 {
     readonly HttpClient client = factory.Caller();
 
-    static async Task AssertRejected(HttpResponseMessage response, string message)
-    {
-        Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
-        Assert.Contains(message, await response.Content.ReadAsStringAsync());
-    }
 
     /// <summary>J4: users assigned to authorities; the first must be the default; the default cannot be deleted; the user pickers list the location's users.</summary>
     [Fact]
@@ -30,7 +25,7 @@ public class BasicDataAccessTests(ApiFactory factory)
             context.SaveChanges();
         }
         var first = new SecurityUserAuthorityDto { SecurityUserCode = 3, AuthorityCode = a, LocationCode = 1, IsDefault = false, StartDate = DateTime.Today };
-        await AssertRejected(await client.PostAsJsonAsync("/api/UserAuthorities", first), "default authority");
+        await client.PostAsJsonAsync("/api/UserAuthorities", first).Rejected("default authority");
 
         int assignment = await Seed.AssignUser(client, 3, a);
         int other = await Seed.AssignUser(client, 3, b, isDefault: false);
@@ -40,7 +35,7 @@ public class BasicDataAccessTests(ApiFactory factory)
         await client.PutAsJsonAsync($"/api/UserAuthorities/{other}", read).Ok();
         Assert.Equal(DateTime.Today.AddMonths(2), (await (await client.GetAsync($"/api/UserAuthorities/{other}")).Read<SecurityUserAuthorityDto>()).EndDate);
 
-        await AssertRejected(await client.DeleteAsync($"/api/UserAuthorities/{assignment}"), "default");
+        await client.DeleteAsync($"/api/UserAuthorities/{assignment}").Rejected("default");
         await client.DeleteAsync($"/api/UserAuthorities/{other}").Ok();
         var page = await (await client.PostAsJsonAsync("/api/UserAuthorities/GetAllSearch", new UserAuthoritiesSearchDto { SrcUserCode = 3, SrcAuthorityCode = b })).Read<PagingResult<SecurityUserAuthorityDto>>();
         Assert.Empty(page.Items);
@@ -77,7 +72,7 @@ public class BasicDataAccessTests(ApiFactory factory)
 
         var delegation = new AuthorityDelegationDto { AuthorityCode = delegated, DelegatorAuthorityCode = own, FromDate = DateTime.Today.AddDays(-1), ToDate = DateTime.Today.AddDays(2), RowStatusCode = 1 };
         await client.PostAsJsonAsync("/api/AcAuthorityDelegation", delegation).Ok();
-        await AssertRejected(await client.PostAsJsonAsync("/api/AcAuthorityDelegation", delegation), "Delegation for this authority exist");
+        await client.PostAsJsonAsync("/api/AcAuthorityDelegation", delegation).Rejected("Delegation for this authority exist");
         var mine = await (await client.GetAsync("/api/Authority/GetUserAuthorities?userCode=4&locationCode=1")).Read<List<AuthorityDto>>();
         Assert.Contains(mine, p => p.AuthorityCode == own && !p.IsDelegate);
         Assert.Contains(mine, p => p.AuthorityCode == delegated && p.IsDelegate);

@@ -44,11 +44,6 @@ public class BasicDataTests(ApiFactory factory)
         return (first, second);
     }
 
-    async Task AssertRejected(HttpResponseMessage response, string message)
-    {
-        Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
-        Assert.Contains(message, await response.Content.ReadAsStringAsync());
-    }
 
     /// <summary>J1: authorities; the DTO carries location, kind and level; an inactive one stays inactive; a duplicate Arabic name is refused.</summary>
     [Fact]
@@ -70,7 +65,7 @@ public class BasicDataTests(ApiFactory factory)
         var page = await (await client.PostAsJsonAsync($"{route}/GetAllSearch?locationCode=1", new PagingRequest { PageSize = 1000 })).Read<PagingResult<AuthorityDto>>();
         Assert.Contains(page.Items, p => p.Name == name2);
 
-        await AssertRejected(await client.PostAsJsonAsync(route, Make(name2)), "This Arabic_Name is already exist");
+        await client.PostAsJsonAsync(route, Make(name2)).Rejected("This Arabic_Name is already exist");
         int second = all.Single(p => p.Name == name2).AuthorityCode.Value;
         await client.DeleteAsync($"{route}/{second}").Ok();
         Assert.Equal(HttpStatusCode.BadRequest, (await client.GetAsync($"{route}/{second}")).StatusCode);
@@ -88,7 +83,7 @@ public class BasicDataTests(ApiFactory factory)
         await Crud("/api/PriorityDegree", "GetPriorityDegreeList", Make, p => p.Name, p => p.PriorityDegreeCode);
         var bad = Make(TestDb.Unique("D"));
         bad.Duration = 0;
-        await AssertRejected(await client.PostAsJsonAsync("/api/PriorityDegree", bad), "Duration");
+        await client.PostAsJsonAsync("/api/PriorityDegree", bad).Rejected("Duration");
     }
 
     /// <summary>J6: transaction types; an empty name is refused.</summary>
@@ -97,7 +92,7 @@ public class BasicDataTests(ApiFactory factory)
     {
         TransactionTypeDto Make(string name) => new() { Name = name, Arabic_Name = name, IsTrackRequired = true };
         await Crud("/api/TransactionType", "GetTransactionTypesList", Make, p => p.Name, p => p.TransactionTypeCode);
-        await AssertRejected(await client.PostAsJsonAsync("/api/TransactionType", Make("")), "Name required");
+        await client.PostAsJsonAsync("/api/TransactionType", Make("")).Rejected("Name required");
     }
 
     /// <summary>J7: transaction categories; an empty Arabic name is refused.</summary>
@@ -106,7 +101,7 @@ public class BasicDataTests(ApiFactory factory)
     {
         TransactionCategoryDto Make(string name) => new() { Name = name, Arabic_Name = name };
         await Crud("/api/TransactionCategory", "GetTransactionCategoriesList", Make, p => p.Name, p => p.TransactionCategoryCode);
-        await AssertRejected(await client.PostAsJsonAsync("/api/TransactionCategory", new TransactionCategoryDto { Name = "x", Arabic_Name = "" }), "Arabic_Name required");
+        await client.PostAsJsonAsync("/api/TransactionCategory", new TransactionCategoryDto { Name = "x", Arabic_Name = "" }).Rejected("Arabic_Name required");
     }
 
     /// <summary>J8: transaction statuses (no delete); the filtered list leaves out codes 1 and 2; a missing id is refused.</summary>
@@ -118,7 +113,7 @@ public class BasicDataTests(ApiFactory factory)
         var filtered = await (await client.GetAsync("/api/TransactionStatus/GetTransactionStatusesFilterd")).Read<List<TransactionStatusDto>>();
         Assert.DoesNotContain(filtered, p => p.TransactionStatusCode is 1 or 2);
         Assert.Contains(filtered, p => p.TransactionStatusCode == 5);
-        await AssertRejected(await client.GetAsync("/api/TransactionStatus/999999"), "Data Does Not Exist");
+        await client.GetAsync("/api/TransactionStatus/999999").Rejected("Data Does Not Exist");
     }
 
     /// <summary>J9: decision types; a serial already used is refused.</summary>
@@ -129,7 +124,7 @@ public class BasicDataTests(ApiFactory factory)
         var (first, _) = await Crud("/api/AcDecisionType", "GetAllList", Make, p => p.Name, p => p.DecisionTypeCode);
         var copy = Make(TestDb.Unique("E"));
         copy.DecisionTypeSerial = first.DecisionTypeSerial;
-        await AssertRejected(await client.PostAsJsonAsync("/api/AcDecisionType", copy), "Serial already exist");
+        await client.PostAsJsonAsync("/api/AcDecisionType", copy).Rejected("Serial already exist");
     }
 
     /// <summary>J10: action types; an empty name is refused.</summary>
@@ -138,7 +133,7 @@ public class BasicDataTests(ApiFactory factory)
     {
         ActionTypeDto Make(string name) => new() { Name = name, Arabic_Name = name, NeedReply = true };
         await Crud("/api/AcActionType", "GetActionTypesList", Make, p => p.Name, p => p.ActionTypeCode);
-        await AssertRejected(await client.PostAsJsonAsync("/api/AcActionType", Make("")), "Name required");
+        await client.PostAsJsonAsync("/api/AcActionType", Make("")).Rejected("Name required");
     }
 
     /// <summary>J16: the fixed lookup lists.</summary>

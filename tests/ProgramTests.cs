@@ -13,7 +13,7 @@ public class ProgramTests(ApiFactory factory)
     [Fact]
     public async Task Request_LoadsBranchAndSettings_AndAnswers()
     {
-        var list = await factory.Caller(culture: "ar").GetAsync("/api/PriorityDegree/GetPriorityDegreeList").Result.Read<List<PriorityDegreeDto>>();
+        var list = await (await factory.Caller(culture: "ar").GetAsync("/api/PriorityDegree/GetPriorityDegreeList")).Read<List<PriorityDegreeDto>>();
 
         Assert.Contains(list, p => p.PriorityDegreeCode == 3);
         Assert.Equal("Branch1", ConnectionManager.Branch.DCenterFolderName);
@@ -32,8 +32,8 @@ public class ProgramTests(ApiFactory factory)
             TransactionReminderTime = 1, ReminderTimeDurationType = 1, ReminderTimeDuration = 1, ReminderTypeRepeat = 1, ReminderDurationRepeat = 1, CalculationOfReminderDuration = 1
         };
         await client.PostAsJsonAsync("/api/PriorityDegree", degree).Ok();
-        var saved = (await client.GetAsync("/api/PriorityDegree/GetPriorityDegreeList").Result.Read<List<PriorityDegreeDto>>()).Single(p => p.Name == degree.Name);
-        var read = await client.GetAsync($"/api/PriorityDegree/{saved.PriorityDegreeCode}").Result.Read<PriorityDegreeDto>();
+        var saved = (await (await client.GetAsync("/api/PriorityDegree/GetPriorityDegreeList")).Read<List<PriorityDegreeDto>>()).Single(p => p.Name == degree.Name);
+        var read = await (await client.GetAsync($"/api/PriorityDegree/{saved.PriorityDegreeCode}")).Read<PriorityDegreeDto>();
         Assert.Equal(degree.Arabic_Name, read.Arabic_Name);
         Assert.Equal("#f00", read.DegreeColor);
 

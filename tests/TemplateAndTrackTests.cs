@@ -11,11 +11,6 @@ public class TemplateAndTrackTests(ApiFactory factory)
 {
     readonly HttpClient client = factory.Caller();
 
-    static async Task AssertRejected(HttpResponseMessage response, string message)
-    {
-        Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
-        Assert.Contains(message, await response.Content.ReadAsStringAsync());
-    }
 
     /// <summary>J11: tracks with their steps; an edit replaces the steps; a track given to an employee cannot be deleted.</summary>
     [Fact]
@@ -32,7 +27,7 @@ public class TemplateAndTrackTests(ApiFactory factory)
         Assert.Equal(new[] { track, other }.Order(), page.Items.Select(p => p.TrackCode.Value).Order());
 
         await client.PostAsJsonAsync("/api/AcEmployeeTrack", new AcEmployeeTrackSaveDto { IsAdd = false, EmployeeTrack = [new EmployeeTrackDto { EmployeeCode = 2, TransactionTypeCode = type, TrackCode = track }] }).Ok();
-        await AssertRejected(await client.DeleteAsync($"/api/AcTrack/{track}"), "Track");
+        await client.DeleteAsync($"/api/AcTrack/{track}").Rejected("Track");
         await client.DeleteAsync($"/api/AcTrack/{other}").Ok();
         Assert.DoesNotContain(await (await client.GetAsync("/api/AcTrack/GetAcTrackList")).Read<List<AC_TrackDto>>(), p => p.TrackCode == other);
     }
@@ -53,9 +48,9 @@ public class TemplateAndTrackTests(ApiFactory factory)
         Assert.Contains(page.Items, p => p.TrackCode == track);
 
         save.IsAdd = true;
-        await AssertRejected(await client.PostAsJsonAsync("/api/AcEmployeeTrack", save), "");
+        await client.PostAsJsonAsync("/api/AcEmployeeTrack", save).Rejected("");
         save.EmployeeTrack.ForEach(p => p.TrackCode = -1);
-        await AssertRejected(await client.PostAsJsonAsync("/api/AcEmployeeTrack", save), "Enter track");
+        await client.PostAsJsonAsync("/api/AcEmployeeTrack", save).Rejected("Enter track");
     }
 
     /// <summary>J13 and J14: content templates with one default per type, granted to a user and to a group; a second default is refused.</summary>
@@ -87,7 +82,7 @@ public class TemplateAndTrackTests(ApiFactory factory)
 
         await client.DeleteAsync($"/api/TransactionTemplate/{t2}").ContinueWith(_ => { });
         await client.PostAsJsonAsync("/api/TransactionTemplate", Make(TestDb.Unique("D"), true));
-        await AssertRejected(await client.PostAsJsonAsync("/api/TransactionTemplate", Make(TestDb.Unique("E"), true)), "default");
+        await client.PostAsJsonAsync("/api/TransactionTemplate", Make(TestDb.Unique("E"), true)).Rejected("default");
     }
 
     /// <summary>J15: correspondence privileges of a user: levels, transaction types and export authorities at a location.</summary>
