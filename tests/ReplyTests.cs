@@ -15,12 +15,11 @@ public class ReplyTests(ApiFactory factory)
 {
     readonly HttpClient ac = factory.Caller(3), recipient = factory.Caller(2);
 
-    /// <summary>A reply-content template, a default referral template, and user 2's right to answer to the desk's sender.</summary>
+    /// <summary>A reply-content template and user 2's right to answer to the desk's sender.</summary>
     async Task<int> Prepare(Desk desk)
     {
         string name = TestDb.Unique("Reply");
         await ac.PostAsJsonAsync("/api/TransactionTemplate", new TransactionTemplateDto { Name = name, Arabic_Name = name[^10..], EmailTemplateTypeCode = 119, Body = "<p>To @Model.Authority: @Model.AuthorityContent</p>" }).Ok();
-        await ac.PostAsJsonAsync("/api/TransactionTemplate", new TransactionTemplateDto { Name = TestDb.Unique("Referral"), Arabic_Name = "إحالة", EmailTemplateTypeCode = (int)Codes.ForReferals, Body = "<p>Referred to @Model.Authority</p>", IsDefault = true });
         await ac.PostAsJsonAsync("/api/UserAdminCommPrivilege", new UserAdminCommPrivilegeSearchDto { GroupId = 1, UserId = 2, LocationCode = 1, UserLevelLst = [], UserTransTypeLst = [], UserExportAuthorityLst = [new SecurityUserExportAuthorityDto { AuthorityCode = desk.Sender }] }).Ok();
         var page = await (await ac.PostAsJsonAsync("/api/TransactionTemplate/GetAllSearch", new TransactionTemplateSearchDto { SrchEmailTemplateTypeCode = 119 })).Read<PagingResult<TransactionTemplateDto>>();
         return page.Items.Single(p => p.Name == name).TransactionTemplateCode.Value;

@@ -1971,7 +1971,7 @@ namespace Migrations.TelleTor.Migrations
             // the default priority degree (3), the user types that tracks and
             // privilege levels name (1-5 as Utilities.UserType, 16, 17), the content template types
             // (118 transaction, 119 reply), and, for the AdminComm module (2), an e-mail template type with its default
-            // template for each EmailTemplateCodes value.
+            // template for each EmailTemplateCodes value, and the default referral content (type ForReferals, 12).
             migrationBuilder.InsertData(
                 table: "AC_TransactionStatus",
                 columns: new[] { "TransactionStatusCode", "Name", "Arabic_Name", "StatusColor", "IsVisible" },
@@ -2127,6 +2127,10 @@ namespace Migrations.TelleTor.Migrations
                     { 39, "Transfer Transaction New Decision", "Transfer Transaction New Decision", 39, "Transfer Transaction New Decision", "<p>Transaction @Model.TransactionEncode (@Model.TransactionDate, @Model.ReleaseAuthority): @Model.Subject</p>", true },
                     { 40, "Update Request For General Auth", "Update Request For General Auth", 40, "Update Request For General Auth", "<p>Transaction @Model.TransactionEncode: reply of @Model.AuthorityName on @Model.ReplyDate</p>", true }
                 });
+            migrationBuilder.InsertData(
+                table: "AC_TransactionTemplate",
+                columns: new[] { "TransactionTemplateCode", "Name", "Arabic_Name", "EmailTemplateTypeCode", "Body", "IsDefault" },
+                values: new object[] { 1, "Referral", "إحالة", 12, "<p>Referred to @Model.Authority: @Model.AuthorityContent</p>", true });
         }
 
         /// <inheritdoc />
