@@ -14,7 +14,7 @@ public class BasicDataAccessTests(ApiFactory factory)
     readonly HttpClient client = factory.Caller();
 
 
-    /// <summary>J4: users assigned to authorities; the first must be the default; the default cannot be deleted; the user pickers list the location's users.</summary>
+    /// <summary>J4: users assigned to authorities; the first at a location must be the default, whatever the caller's location; the default cannot be deleted; the user pickers list the location's users.</summary>
     [Fact]
     public async Task UsersAssignedToAuthorities()
     {
@@ -26,6 +26,9 @@ public class BasicDataAccessTests(ApiFactory factory)
         }
         var first = new SecurityUserAuthorityDto { SecurityUserCode = 3, AuthorityCode = a, LocationCode = 1, IsDefault = false, StartDate = DateTime.Today };
         await client.PostAsJsonAsync("/api/UserAuthorities", first).Rejected("default authority");
+        int c = await Seed.Authority(client, location: 2), d = await Seed.Authority(client, location: 2);
+        await Seed.AssignUser(client, 3, c, location: 2);
+        await Seed.AssignUser(client, 3, d, isDefault: false, location: 2);
 
         int assignment = await Seed.AssignUser(client, 3, a);
         int other = await Seed.AssignUser(client, 3, b, isDefault: false);

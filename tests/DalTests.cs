@@ -1,6 +1,9 @@
+using System.Net.Http.Json;
 using DAL.TelleTor;
 using DAL.TelleTor.ApplicationContext;
 using DAL.TelleTor.Entities.AdminComm.BasicData;
+using Models.TelleTor.AdminComm;
+using Models.TelleTor.AdminComm.BasicData;
 using MySqlConnector;
 using Xunit;
 
@@ -29,5 +32,39 @@ public class DalTests
         Assert.Equal("Amal Saleh", reader.GetString(1));
         Assert.Equal("Administrative communication", reader.GetString(2));
         Assert.Equal("Added", reader.GetString(3));
+    }
+}
+
+[Collection("api")]
+public class AuditTests(ApiFactory factory)
+{
+    static long Audited(string table, string action, string keyValues, int user)
+    {
+        using var log = new MySqlConnection(ConnectionManager.BranchLogConnectionString);
+        log.Open();
+        using var command = new MySqlCommand("SELECT COUNT(*) FROM AuditData WHERE TableName = @table AND Action = @action AND KeyValues = @keys AND UserCode = @user", log);
+        command.Parameters.AddWithValue("@table", table);
+        command.Parameters.AddWithValue("@action", action);
+        command.Parameters.AddWithValue("@keys", keyValues);
+        command.Parameters.AddWithValue("@user", user);
+        return (long)command.ExecuteScalar();
+    }
+
+    /// <summary>N2 through the program: closing a transaction and deleting a category hand the caller's log data on, so both leave audit rows.</summary>
+    [Fact]
+    public async Task CloseAndCategoryDelete_WriteAuditRows()
+    {
+        var ac = factory.Caller(3);
+        var desk = await Desk.Open(ac);
+        int transaction = await desk.Registered(ac);
+        var close = new TransFeatureCloseTransactionSaveDto { TransactionCode = transaction, TransSource = 1, Comment = "done", UserAuthorityCode = desk.Recipient, UserAuthorities = [new AuthorityDetailDto { AuthorityCode = desk.Recipient }] };
+        await factory.Caller(2).PostAsJsonAsync("/api/TransactionFeature/CloseTransaction", close).Ok();
+        Assert.NotEqual(0, Audited("AC_Transaction", "Modified", $"{{\"TransactionCode\":{transaction}}}", 2));
+
+        string name = TestDb.Unique("Category");
+        await ac.PostAsJsonAsync("/api/TransactionCategory", new TransactionCategoryDto { Name = name, Arabic_Name = name }).Ok();
+        int category = (await (await ac.GetAsync("/api/TransactionCategory/GetTransactionCategoriesList")).Read<List<TransactionCategoryDto>>()).Single(p => p.Name == name).TransactionCategoryCode.Value;
+        await ac.DeleteAsync($"/api/TransactionCategory/{category}").Ok();
+        Assert.Equal(1, Audited("AC_TransactionCategory", "Deleted", $"{{\"TransactionCategoryCode\":{category}}}", 3));
     }
 }

@@ -37,7 +37,7 @@ public class DashboardTests(ApiFactory factory)
         return count(context);
     }
 
-    /// <summary>J46: the dashboard's counters agree with the rows for the sender's and the recipient's users; a user without the privileges gets only the decision counter; the status chart and the layout counter answer.</summary>
+    /// <summary>J46: the dashboard's counters agree with the rows for the sender's and the recipient's users; a user without the privileges gets only the decision counter; the status chart, the copies of all offices and the layout counter answer.</summary>
     [Fact]
     public async Task DashboardCounters()
     {
@@ -64,6 +64,14 @@ public class DashboardTests(ApiFactory factory)
         Assert.NotEmpty(perMonth);
         await ac.GetAsync($"/api/AdminCommDashboard/GetTransactionsPending?authorityCode={desk.Sender}&acAuthorityCode={desk.Ac}&ceoAuthorityCode=0&acMode=27&locationCode=1").Ok();
         await ac.GetAsync($"/api/AdminCommDashboard/GetTransactionsEnquiryStatistics?srcAuthorityCode={desk.Recipient}&currentUserLocationCode=1").Ok();
+        int copy = await Seed.Authority(ac);
+        await ac.PostAsJsonAsync("/api/TransactionFeature/SendTransactionImageToAuthorities?currentLocationCode=1", new List<TransactionAuthorityImageDto> { new() { TransactionCode = transactions[0], AuthorityCode = copy, locationCode = [1] } }).Ok();
+        int chief = await Seed.Authority(ac, kind: 1);
+        await Seed.AssignUser(ac, 4, chief);
+        await ac.PostAsJsonAsync("/api/TransactionFeature/SaveTransactionRelated", new FeatureReferralMainCompanySaveDto { TransactionCode = transactions[0], ReleaseAuthorityCode = desk.Ac, ExportAuthorityCode = chief, Comment = "for approval", MainLocationCode = 1, ACMode = (int)ACModes.Referral }).Ok();
+        async Task<int> Images(int? authority) => (await (await ac.PostAsJsonAsync("/api/AdminCommDashboard/GetTransactionAuthoritiesStatistics", new TransactionAuthoritiesStatisticsSearch { AuthorityCode = authority, DtFromDate = DateTime.Today.AddDays(-1), DtToDate = DateTime.Today.AddDays(1), SrchUserLocations = [1] })).Read<List<TransactionStatistic>>()).Single(p => p.FieldCode == 3).count;
+        Assert.Equal(1, await Images(copy));
+        Assert.True(await Images(null) >= 1);
         var layout = await (await ac.PostAsJsonAsync("/api/TransactionFeature/GetPendingTransactionLocation", new TransactionSearch { SrchSecurityUserCode = 3 })).Read<List<PendingTransactionLocationDto>>();
         Assert.All(layout, p => Assert.True(p.PendingTransactionCount >= 0));
     }

@@ -74,7 +74,7 @@ public class IncomingTests(ApiFactory factory)
         }
     }
 
-    /// <summary>J24 and J25: related transactions are linked both ways; an enquiry is raised to the pending authority, listed, and read back.</summary>
+    /// <summary>J24 and J25: related transactions are linked both ways; an enquiry is raised to the pending authority, listed, and read back; none goes to the AC desk.</summary>
     [Fact]
     public async Task Related_AndEnquiry()
     {
@@ -86,6 +86,10 @@ public class IncomingTests(ApiFactory factory)
 
         var prepared = await (await ac.GetAsync($"/api/IncomingTransaction/GetPrepareSendTransEnquiry?transactionCode={first}")).Read<IncomingPrepareSendTransEnquiryDto>();
         Assert.Contains(prepared.PendingAuthorities, p => p.AuthorityCode == desk.Recipient);
+        var sent = desk.Letter(TransactionStatus.Send);
+        await factory.Caller(1).PostAsJsonAsync("/api/OutgoingTransaction", sent).Ok();
+        var toAc = await (await ac.GetAsync($"/api/IncomingTransaction/GetPrepareSendTransEnquiry?transactionCode={Desk.Find(sent.Subject).TransactionCode}")).Read<IncomingPrepareSendTransEnquiryDto>();
+        Assert.True(toAc.IsAcAuthority);
         var enquiry = new TransactionEnquirySaveDto { TransactionCode = first, Content = "Please explain the delay", CreatedBy = 3, CreationDate = DateTime.Today, CreationDateHijri = "", PenaltyDepartmentCode = "D1", NotificationUrl = "/AdminComm/TransactionFlow" };
         await ac.PostAsJsonAsync("/api/IncomingTransaction/SaveTransEnquiry", enquiry).Ok();
         var page = await (await ac.PostAsJsonAsync($"/api/IncomingTransaction/GetTransactionEnquiry?transactionCode={first}", new PagingRequest())).Read<PagingResult<TransactionEnquiryDto>>();

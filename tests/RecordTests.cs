@@ -80,7 +80,7 @@ public class RecordTests(ApiFactory factory)
         decision.DecisionLocations[0].DecisionCode = code;
         await factory.Caller(1).PutAsJsonAsync("/api/Decision", decision).Ok();
         Assert.Equal("002", await (await ac.GetAsync($"/api/Decision/GetNextDecisionSerial?decisionTypeCode={type}&decisionYear={year}&locationCode=1")).Content.ReadAsStringAsync());
-        Assert.NotNull(factory.Mail("badr@telletor.test", "Leave rules"));
+        Assert.Contains($"1ADM{year}001", factory.Mail("badr@telletor.test", "Leave rules"));
         int notification;
         using (var context = TestDb.Context())
             notification = context.NotificationUsers.Single(p => p.Notification.EntityCode == code && p.Notification.NotificationTypeCode == (int)SharedKernel.TelleTor.EmailTemplateCodes.AdminCommDecisionSignedCode).NotificationCode;
@@ -98,6 +98,8 @@ public class RecordTests(ApiFactory factory)
 
         var read = await (await recipient.GetAsync($"/api/Decision/GetDecisionDetailAndMarkAsRead/{code}")).Read<DecisionDto>();
         Assert.Equal("Leave rules", read.Subject);
+        using (var context = TestDb.Context())
+            Assert.Equal(context.AcDecisions.Where(p => p.DecisionCode == code).Select(p => new { p.DecisionDate, p.DecisionDateHijri }).Single(), new { read.DecisionDate, read.DecisionDateHijri });
         using (var context = TestDb.Context())
             Assert.True(context.NotificationUsers.Single(p => p.NotificationCode == notification).IsReaded);
 

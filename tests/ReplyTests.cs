@@ -32,7 +32,7 @@ public class ReplyTests(ApiFactory factory)
         Comment = "reply", NotificationUrl = "/AdminComm/TransactionFlow", TransactionReplyHistories = [], TransactionReplyFiles = [new TransactionReplyFileDto { FilePath = "reply.txt", Content = "reply"u8.ToArray() }],
     };
 
-    /// <summary>J28: the recipient drafts a reply to the sender from a template, with a file; approves it (history, notification and mail to the AC desk); an approved reply cannot be deleted, a draft can; the replies list shows it to its authorities only.</summary>
+    /// <summary>J28: the recipient drafts a reply to the sender from a template, with a file in the reply's folder; approves it (history, notification and mail to the AC desk); an approved reply cannot be deleted, a draft can; the replies list shows it to its authorities only.</summary>
     [Fact]
     public async Task DepartmentReply()
     {
@@ -51,7 +51,8 @@ public class ReplyTests(ApiFactory factory)
             code = saved.TransactionReplyCode;
             Assert.Contains("Done", saved.ReplyBody);
         }
-        Assert.Equal("reply", File.ReadAllText(Path.Combine(factory.Root, "erp_DC", "Branch1", "AC", "Reply", transaction.ToString("0000000"), "reply.txt")));
+        string ReplyFolder(int reply) => Path.Combine(factory.Root, "erp_DC", "Branch1", "AC", "Reply", reply.ToString("0000000"));
+        Assert.Equal("reply", File.ReadAllText(Path.Combine(ReplyFolder(code), "reply.txt")));
 
         var search = new TransactionFlowPagingSearch { TransactionCode = transaction, UserAuthorities = [desk.Recipient], PagingRequest = new PagingRequest() };
         Assert.Equal(code, (await (await recipient.PostAsJsonAsync("/api/TransactionFlow/GetPagingTransactionReplies", search)).Read<PagingResult<TransactionReplyForTransFlowDto>>()).Items.Single().TransactionReplyCode);
@@ -77,9 +78,11 @@ public class ReplyTests(ApiFactory factory)
         int draftCode;
         using (var context = TestDb.Context())
             draftCode = context.AcTransactionReplies.Single(p => p.TransactionCode == transaction && p.TransactionReplyCode != code).TransactionReplyCode;
+        Assert.True(File.Exists(Path.Combine(ReplyFolder(draftCode), "reply.txt")));
         await recipient.DeleteAsync($"/api/TransactionFlow/{draftCode}?ACMode=1").Ok();
         using (var context = TestDb.Context())
             Assert.False(context.AcTransactionReplies.Any(p => p.TransactionReplyCode == draftCode));
+        Assert.False(Directory.Exists(ReplyFolder(draftCode)));
     }
 
     /// <summary>J29 and J30: the AC desk replies on to a department (approved at once: the department joins the transaction, notification and mail to the desk), then refers the reply onward (notifications to the replying and the receiving authorities); an export authority of 0 is refused.</summary>

@@ -201,7 +201,8 @@ namespace BLL.TelleTor.AppService.AdminComm
                     AuthoritySerial=p.AuthoritySerial,
                     Name=p.Name,
                     Arabic_Name=p.Arabic_Name,
-                    AuthorityCode=p.AuthorityCode
+                    AuthorityCode=p.AuthorityCode,
+                    AuthorityKind=p.AuthorityKind
                 }).ToList();
             
            

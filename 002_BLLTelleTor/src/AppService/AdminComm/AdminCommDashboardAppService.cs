@@ -424,9 +424,9 @@ namespace BLL.TelleTor.AppService.AdminComm
                 var transIdz = _unitOfWork.TransactionAuthorityImageRepo.GetAllQueryable()
                     .Where(p => (dtFromDate == null || p.SendImageDate.Value.Date >= dtFromDate))
                     .Where(p => (dtToDate == null || p.SendImageDate.Value.Date <= dtToDate))
-                     .Where(p => p.AuthorityCode == authorityCode).Select(p => p.TransactionCode).Distinct().ToList();
+                     .Where(p => p.AuthorityCode == authCode).Select(p => p.TransactionCode).Distinct().ToList();
 
-                TransactionImageCount = _unitOfWork.TransactionRepo.GetAllQueryable()
+                TransactionImageCount += _unitOfWork.TransactionRepo.GetAllQueryable()
                 .Where(p => srchUserLocations.Contains((int)p.LocationCode))
                 .Where(p => transIdz.Contains(p.TransactionCode))
                 .Where(p => p.TransactionStatusCode == (int)TransactionStatus.Performed || p.TransactionStatusCode == (int)TransactionStatus.PostPoned).Count();

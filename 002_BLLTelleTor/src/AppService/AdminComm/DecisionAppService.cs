@@ -408,7 +408,9 @@ namespace BLL.TelleTor.AppService.AdminComm
                     DecisionCode = p.DecisionCode,
                     DecisionSerial = p.DecisionSerial,
                     DecisionDate = p.DecisionDate,
-                   
+                    LocationCode = p.LocationCode,
+                    DecisionTypeSerial = p.DecisionTypeSerial,
+                    DecisionYear = p.DecisionYear,
                     Subject = p.Subject,
                     DecisionTypeName = AppConfiguration.IsArabicLanguage ? p.DecisionTypeCodeNavigation.Arabic_Name : p.DecisionTypeCodeNavigation.Name
                 }).Single();
@@ -428,6 +430,7 @@ namespace BLL.TelleTor.AppService.AdminComm
 
         public void Delete(int id)
         {
+            _unitOfWork.LogData = LogData;
             _unitOfWork.DecisionRepo.Remove(id);
             _unitOfWork.Commit();
         }
@@ -481,6 +484,8 @@ namespace BLL.TelleTor.AppService.AdminComm
                     DecisionYear = x.DecisionYear,
                     DecisionTypeCode = x.DecisionTypeCode,
                     DecisionTypeSerial = x.DecisionTypeSerial,
+                    DecisionDate = x.DecisionDate,
+                    DecisionDateHijri = x.DecisionDateHijri,
                     Body = x.Body,
                     Subject = x.Subject,
                     CreatedBy = x.CreatedBy,

@@ -121,6 +121,7 @@ namespace BLL.TelleTor.AppService.AdminComm
         }
         public bool Add(EmpTransactionDto model)
         {
+            _unitOfWork.LogData = LogData;
             bool isSendMail = false;
             int userId = this.ValidationEmpStatusAndAddTransHistory(model, true);
             AcEmpTransaction entity = _mapper.Map<AcEmpTransaction>(model);

@@ -120,6 +120,7 @@ namespace BLL.TelleTor.AppService.AdminComm
 
         public bool SaveEmpTransactionReferral(TransactionSaveDto model, DateTime dateTime)
         {
+            _unitOfWork.LogData = LogData;
 
 
             // Delegation is resolved before the histories are built and before mapping. Histories,

@@ -512,6 +512,7 @@ namespace BLL.TelleTor.AppService.AdminComm
         /// </summary>
         public void Delete(int id, int ACMode)
         {
+            _unitOfWork.LogData = LogData;
             int deleteTransactionValidation = ValidateDelete(id);
 
             if (deleteTransactionValidation == 1 || ACMode != (byte)Modes.SavingMode)

@@ -152,6 +152,7 @@ namespace BLL.TelleTor.AppService.AdminComm
         /// </summary>
         public bool Save(TransactionEnquiryReplySaveDto model, DateTime clientDateTime)
         {
+            _unitOfWork.LogData = LogData;
             AcTransactionEnquiry transactionEnquiry = _unitOfWork.TransEnquiryRepo.GetById(model.TransactionEnquiryId);
             List<int> usersNotifi = new List<int>();
 

@@ -271,6 +271,7 @@ public class IncomingTransactionAppService : TransactionAppService, IIncomingTra
     /// </summary>
     public void EditTransactionChangePriority(int transactionCode, int priorityDegreeCode, int CurrentUserAuthorityCode, DateTime dateTime)
     {
+        _unitOfWork.LogData = LogData;
         // Select Transaction
         var model = GetById(transactionCode);
         //Add History
@@ -295,6 +296,7 @@ public class IncomingTransactionAppService : TransactionAppService, IIncomingTra
     /// </summary>
     public void SaveTransactionRelated(List<TransactionRelatedDto> transactionRelated, DateTime dateTime)
     {
+        _unitOfWork.LogData = LogData;
         var cDate = DateUtilities.ConvertDateToHijri(dateTime, 0);
         var entities = _mapper.Map<List<AcTransactionRelated>>(transactionRelated);
         foreach (var entity in entities)
@@ -352,6 +354,7 @@ public class IncomingTransactionAppService : TransactionAppService, IIncomingTra
     /// </summary>
     public bool SaveTransEnquiry(TransactionEnquirySaveDto model)
     {
+        _unitOfWork.LogData = LogData;
         if (!model.TransactionEnquiryId.HasValue)
         {
             model.Status = (int)DAL.TelleTor.TransactionEnquiryStatus.Pending;

@@ -144,6 +144,7 @@ namespace BLL.TelleTor.AppService.AdminComm
 
         public bool SendTransactionImageToAuthorities(List<TransactionAuthorityImageDto> transactionAuthorities, byte currentLocationCode, DateTime dateTime)
         {
+            _unitOfWork.LogData = LogData;
             var transactionCode = transactionAuthorities[0].TransactionCode;
             var locationCode = transactionAuthorities[0].locationCode;
             transactionAuthorities.ForEach(p =>
@@ -233,6 +234,7 @@ namespace BLL.TelleTor.AppService.AdminComm
 
         public bool SendToAuthoritiesSave(TransFeatureSendToAuthoritiesSaveDto dto, DateTime dateTime)
         {
+            _unitOfWork.LogData = LogData;
             var transactionCode = dto.TransactionAuthorities[0].TransactionCode;
             var DBTransactionAuthorities = _unitOfWork.TransactionAuthorityRepo.GetTransAuthoritiesByTransactionCode(transactionCode);
 
@@ -343,6 +345,7 @@ namespace BLL.TelleTor.AppService.AdminComm
 
         public void CloseTransaction(TransFeatureCloseTransactionSaveDto dto, DateTime date)
         {
+            _unitOfWork.LogData = LogData;
             bool isPendingOnOneAuthority = Convert.ToBoolean(_unitOfWork.ConfigParametersRepo.GetConfigParameterValueByKey(Convert.ToString(ConfigParametersKeys.ACPendingOnOneAuthority)));
             if (!GetPendingAuthorities(dto.TransactionCode, isPendingOnOneAuthority).Select(a => a.AuthorityCode.Value).ToList().Contains(dto.UserAuthorityCode))
             {
@@ -517,6 +520,7 @@ namespace BLL.TelleTor.AppService.AdminComm
 
         public bool SaveSendEmail(TransFeatureSendEmailSaveDto dto)
         {
+            _unitOfWork.LogData = LogData;
             var emailTemplateDto = new EmailTemplateDto
             {
                 Subject = dto.Subject,
@@ -573,6 +577,7 @@ namespace BLL.TelleTor.AppService.AdminComm
 
         public bool SaveReferralToMainCompany(FeatureReferralMainCompanySaveDto dto, DateTime date)
         {
+            _unitOfWork.LogData = LogData;
             var exportAuthorityCode = _unitOfWork.AuthorityRepo.GetAuthorityByLocationAndKind(dto.MainLocationCode, dto.ACMode == (int)ACModes.ReferralReply ? (byte)AuthorityKind.AdminCommunication : (byte)AuthorityKind.Ceo);
             AcTransactionReply reply = new();
 
@@ -674,6 +679,7 @@ namespace BLL.TelleTor.AppService.AdminComm
 
         public bool RevokeTransactionReferral(int id, int aCAuthorityCode, int userAuthorityCode, string notificationUrl, DateTime date)
         {
+            _unitOfWork.LogData = LogData;
             List<AuditDataModel> auditLogs = new();
             EmailTemplateDto emailTemplate = new();
             List<SecurityUser> listNotificationUser = new();

@@ -477,9 +477,7 @@ namespace BLL.TelleTor.AppService.AdminComm
                     listAuditData.AddRange(_unitOfWork.CommitTransaction());
                 }
 
-                // Here the folder is named by the transaction code, while SaveAC names it by the
-                // reply code, so files saved by the two paths land under different folder keys.
-                SaveFiles(model.TransactionCode, model.TransactionReplyFiles);
+                SaveFiles(transactionReply.TransactionReplyCode, model.TransactionReplyFiles);
                 if (model.ReplyStatusCode == (int)TransactionReplyHistoryStatusCode.Approved)
                 {
                     model.NotificationUrl = model.NotificationUrl;
@@ -520,6 +518,7 @@ namespace BLL.TelleTor.AppService.AdminComm
         /// <exception cref="DALTATO.Exceptions.CustomException">MsgCannotDeleteApprovedReply</exception>
         public void Delete(int id)
         {
+            _unitOfWork.LogData = LogData;
             // Single throws when no reply has this code. Files and histories are loaded so that
             // the repository delete can remove them with the reply.
             AcTransactionReply transactionReply = _unitOfWork.TransactionReplyRepo.GetAllQueryable().Include(p => p.TransactionReplyFiles).Include(p => p.AcTransactionHistories).Single(p => p.TransactionReplyCode == id);

@@ -89,6 +89,7 @@ public class ACTrackAppService(IUnitOfWork unitOfWork,
     }
     public int Delete(int id)
     {
+        _unitOfWork.LogData = LogData;
         AcTrack c = _unitOfWork.Repository<AcTrack>().GetById(id);
         // A track that is still assigned to any employee cannot be deleted; the check runs before
         // anything is removed.

@@ -72,6 +72,7 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
         /// </summary>
         public int Delete(int id)
         {
+            _unitOfWork.LogData = LogData;
             var actionType = _unitOfWork.Repository<AcActionType>().GetById(id);
             if (_unitOfWork.Repository<AcTransactionAuthority>().GetAllQueryable().Where(a => a.ActionTypeCode == id).Count() > 0)
                 throw new CustomException(AdminCommRes.MsgActionTypeRelatedToTransactions);

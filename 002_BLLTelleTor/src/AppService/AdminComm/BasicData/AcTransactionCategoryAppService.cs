@@ -72,6 +72,7 @@ public class AcTransactionCategoryAppService(IUnitOfWork unitOfWork,
     }
     public int Delete(int id)
     {
+        _unitOfWork.LogData = LogData;
         var c = _unitOfWork.Repository<AcTransactionCategory>().GetById(id);
         // Blocks the delete while any transaction still refers to this category.
         if(_unitOfWork.Repository<AcTransaction>().GetAllQueryable().Where(a=>a.TransactionCategoryCode==id).Count() > 0)

@@ -49,6 +49,7 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
         }
         public int Delete(int id)
         {
+            _unitOfWork.LogData = LogData;
             // The decision count is taken on the code of the fetched entity.
             var decisionModel = _unitOfWork.Repository<AcDecisionType>().GetById(id);
 

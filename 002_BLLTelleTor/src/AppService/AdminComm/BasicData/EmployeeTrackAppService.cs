@@ -183,6 +183,7 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
         #region Insert/Update/Delete
         public int Save(AcEmployeeTrackSaveDto saveDto)
         {
+            _unitOfWork.LogData = LogData;
             // A track code of -1 means "no route" for that transaction type; if every entry is -1
             // there is nothing to assign, so the save is refused. An empty EmployeeTrack list also
             // passes All and is refused the same way.

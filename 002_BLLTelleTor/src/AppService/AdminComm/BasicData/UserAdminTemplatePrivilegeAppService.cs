@@ -141,6 +141,7 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
 
         public int Save(UserAdminTemplatePrivilegeSearchDto searchDto)
         {
+            _unitOfWork.LogData = LogData;
             // A user id takes precedence; the group is saved only when no user id is sent, and the
             // same list field carries the templates in both cases.
             if (searchDto.UserId.HasValue)

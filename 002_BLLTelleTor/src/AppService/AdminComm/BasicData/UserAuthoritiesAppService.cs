@@ -145,8 +145,6 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
             // the new or edited row then becomes the only default once committed.
             if (model.IsDefault == true)
             {
-                // This matches on model.LocationCode, while the default checks below use the
-                // acting user's location, so the two can look at different locations.
                 var authorityCreateByUserDefaultLocation = _unitOfWork.Repository<SecurityUserAuthority>()
                     .GetAllQueryable()
                     .Include(p => p.AuthorityCodeNavigation)
@@ -167,9 +165,9 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
             if (id == 0)
             {
                 // On create, a non-default assignment is refused unless the user already has a
-                // default at the acting user's location, so a user never starts out with no
+                // default at the assignment's location, so a user never starts out with no
                 // default there.
-                bool checkAuthorityHaveDefault = GetCheckAuthorityHaveDefault(model.SecurityUserCode, locationCode);
+                bool checkAuthorityHaveDefault = GetCheckAuthorityHaveDefault(model.SecurityUserCode, model.LocationCode);
 
                 if (model.IsDefault == false && checkAuthorityHaveDefault == false)
                     throw new CustomException(AdminCommRes.MsgAssignUserShouldHaveDefaultAuthority);
@@ -180,7 +178,7 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
             {
                 // On edit, the row being edited is left out, so turning off its own default flag
                 // is refused when no other default exists.
-                bool checkAuthorityHaveDefaultForEdit = GetCheckAuthorityHaveDefaultForEdit(model.SecurityUserCode, locationCode, id);
+                bool checkAuthorityHaveDefaultForEdit = GetCheckAuthorityHaveDefaultForEdit(model.SecurityUserCode, model.LocationCode, id);
 
                 if (model.IsDefault == false && checkAuthorityHaveDefaultForEdit == false)
                     throw new CustomException(AdminCommRes.MsgAssignUserShouldHaveDefaultAuthority);
