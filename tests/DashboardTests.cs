@@ -31,6 +31,15 @@ public class DashboardTests(ApiFactory factory)
         return (desk, transactions);
     }
 
+    /// <summary>The AC desk refers the transaction to a new CEO authority of the main company (status 7), held by user 4 as every CEO is, since the enquiry approver is the first CEO found; returns the CEO.</summary>
+    async Task<int> ReferredToCeo(Desk desk, int transaction)
+    {
+        int chief = await Seed.Authority(ac, kind: 1);
+        await Seed.AssignUser(ac, 4, chief);
+        await ac.PostAsJsonAsync("/api/TransactionFeature/SaveTransactionRelated", new FeatureReferralMainCompanySaveDto { TransactionCode = transaction, ReleaseAuthorityCode = desk.Ac, ExportAuthorityCode = chief, Comment = "for approval", MainLocationCode = 1, ACMode = (int)ACModes.Referral }).Ok();
+        return chief;
+    }
+
     static int Rows(Func<DAL.TelleTor.ApplicationContext.TelleTorContext, int> count)
     {
         using var context = TestDb.Context();
@@ -66,9 +75,7 @@ public class DashboardTests(ApiFactory factory)
         await ac.GetAsync($"/api/AdminCommDashboard/GetTransactionsEnquiryStatistics?srcAuthorityCode={desk.Recipient}&currentUserLocationCode=1").Ok();
         int copy = await Seed.Authority(ac);
         await ac.PostAsJsonAsync("/api/TransactionFeature/SendTransactionImageToAuthorities?currentLocationCode=1", new List<TransactionAuthorityImageDto> { new() { TransactionCode = transactions[0], AuthorityCode = copy, locationCode = [1] } }).Ok();
-        int chief = await Seed.Authority(ac, kind: 1);
-        await Seed.AssignUser(ac, 4, chief);
-        await ac.PostAsJsonAsync("/api/TransactionFeature/SaveTransactionRelated", new FeatureReferralMainCompanySaveDto { TransactionCode = transactions[0], ReleaseAuthorityCode = desk.Ac, ExportAuthorityCode = chief, Comment = "for approval", MainLocationCode = 1, ACMode = (int)ACModes.Referral }).Ok();
+        await ReferredToCeo(desk, transactions[0]);
         async Task<int> Images(int? authority) => (await (await ac.PostAsJsonAsync("/api/AdminCommDashboard/GetTransactionAuthoritiesStatistics", new TransactionAuthoritiesStatisticsSearch { AuthorityCode = authority, DtFromDate = DateTime.Today.AddDays(-1), DtToDate = DateTime.Today.AddDays(1), SrchUserLocations = [1] })).Read<List<TransactionStatistic>>()).Single(p => p.FieldCode == 3).count;
         Assert.Equal(1, await Images(copy));
         Assert.True(await Images(null) >= 1);
@@ -81,9 +88,7 @@ public class DashboardTests(ApiFactory factory)
     public async Task PendingReport()
     {
         var (desk, transactions) = await Activity();
-        int chief = await Seed.Authority(ac, kind: 1);
-        await Seed.AssignUser(ac, 4, chief);
-        await ac.PostAsJsonAsync("/api/TransactionFeature/SaveTransactionRelated", new FeatureReferralMainCompanySaveDto { TransactionCode = transactions[0], ReleaseAuthorityCode = desk.Ac, ExportAuthorityCode = chief, Comment = "for approval", MainLocationCode = 1, ACMode = (int)ACModes.Referral }).Ok();
+        int chief = await ReferredToCeo(desk, transactions[0]);
         string Report(int authority, int type) => $"/api/TransactionsPendingStatistics/GetAllSearch?authorityCode={authority}&acAuthorityCode={desk.Ac}&ceoAuthorityCode={chief}&acMode=27&type={type}&locationCode=1";
         Assert.Contains(await (await factory.Caller(4).PostAsync(Report(chief, 1), null)).Read<List<TransactionsForPendingStatisticsDto>>(), p => p.TransactionCode == transactions[0]);
         Assert.DoesNotContain(await (await factory.Caller(4).PostAsync(Report(chief, 2), null)).Read<List<TransactionsForPendingStatisticsDto>>(), p => p.TransactionCode == transactions[0]);
