@@ -52,10 +52,11 @@ public class Desk
 
 public static class DeskExtensions
 {
-    /// <summary>The AC desk numbers a letter from the sender and distributes it to the recipient (J18); returns its code.</summary>
-    public static async Task<int> Registered(this Desk desk, HttpClient ac, string subject = null, string database = "TelleTor")
+    /// <summary>The AC desk numbers a letter from the sender and distributes it to the recipient, and to a second one if named (J18); returns its code.</summary>
+    public static async Task<int> Registered(this Desk desk, HttpClient ac, string subject = null, string database = "TelleTor", int? secondRecipient = null)
     {
         var letter = desk.Letter(BLL.TelleTor.TransactionStatus.Closed, subject);
+        if (secondRecipient != null) letter.TransactionAuthorities.Add(new TransactionAuthorityDto { AuthorityCode = secondRecipient.Value, NeedReply = true });
         letter.TransactionSerial = 800000 + Random.Shared.Next(99999);
         letter.TransactionYear = (byte)(DateTime.Today.Year % 100);
         letter.UserAuthorityCode = desk.Ac;

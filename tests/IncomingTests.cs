@@ -35,14 +35,14 @@ public class IncomingTests(ApiFactory factory)
         Assert.Equal(desk.Sender, opened.AuthorityCode);
     }
 
-    /// <summary>J22 and J23: the AC refers a transaction on: it reaches the new authority's inbox with a history row and notifications; returning without a comment is refused; the priority changes with a history row.</summary>
+    /// <summary>J22 and J23: the AC refers a letter with two recipients on to one of them: its recipients are the referral's alone; it reaches the new authority's inbox with a history row and notifications; returning without a comment is refused; the priority changes with a history row.</summary>
     [Fact]
     public async Task Referral_AndPriority()
     {
         var desk = await Desk.Open(ac);
-        int code = await desk.Registered(ac);
         int department = await Seed.Authority(ac);
         await Seed.AssignUser(ac, 4, department);
+        int code = await desk.Registered(ac, secondRecipient: department);
 
         var prepared = await (await ac.GetAsync($"/api/IncomingTransaction/GetPrepareReferralTransaction?transactionCode={code}&isExternal=false")).Read<IncomingTransactionReferralPrepareDto>();
         var referral = desk.Letter(TransactionStatus.Export);
@@ -56,6 +56,7 @@ public class IncomingTests(ApiFactory factory)
         using (var context = TestDb.Context())
         {
             Assert.Contains(context.TransactionHistories.Where(p => p.TransactionCode == code), p => p.AuthorityExportCode == department && p.TransactionStatusCode == TransactionStatus.Export);
+            Assert.Equal(new[] { department }, context.AcTransactionAuthorities.Where(p => p.TransactionCode == code).Select(p => p.AuthorityCode).ToList());
             var users = context.NotificationUsers.Where(p => p.Notification.EntityCode == code).Select(p => new { p.UserCode, p.Notification.NotificationTypeCode }).ToList();
             Assert.Contains(users, p => p.UserCode == 4 && p.NotificationTypeCode == (int)NotificationTypes.Incoming_TransactionWaitingToProcedure);
             Assert.Contains(users, p => p.UserCode == 1 && p.NotificationTypeCode == (int)NotificationTypes.Incoming_TransactionWaitingApprove);

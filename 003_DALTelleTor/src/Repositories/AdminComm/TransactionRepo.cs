@@ -180,7 +180,7 @@ namespace DAL.TelleTor.Repositories.AdminComm
             // SetValues copies scalar properties only. Child collections are handled separately
             // below.
             this._context.Entry<AcTransaction>(_tobeUpdate).CurrentValues.SetValues(entity);
-            var tobeRemoved = _tobeUpdate.TransactionAuthorities.FirstOrDefault(p => p.TransactionCode == entity.TransactionCode);
+            var tobeRemoved = _tobeUpdate.TransactionAuthorities.Where(p => p.TransactionCode == entity.TransactionCode);
             _context.AcTransactionAuthorities.RemoveRange(tobeRemoved);
             // A key of 0 makes EF treat the items as new rows, so they are inserted instead of
             // updating existing ones.
