@@ -38,9 +38,9 @@ public class DalTests
 [Collection("api")]
 public class AuditTests(ApiFactory factory)
 {
-    static long Audited(string table, string action, string keyValues, int user)
+    internal static long Audited(string table, string action, string keyValues, int user)
     {
-        using var log = new MySqlConnection(ConnectionManager.BranchLogConnectionString);
+        using var log = new MySqlConnection(SharedKernel.Global.ConnectionStringData.GetConnectionString(null, "127.0.0.1", "TelleTorLog"));
         log.Open();
         using var command = new MySqlCommand("SELECT COUNT(*) FROM AuditData WHERE TableName = @table AND Action = @action AND KeyValues = @keys AND UserCode = @user", log);
         command.Parameters.AddWithValue("@table", table);

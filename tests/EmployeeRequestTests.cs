@@ -80,11 +80,14 @@ public class EmployeeRequestTests(ApiFactory factory)
         Assert.Contains(Find(request.Subject).TransactionHistories, p => p.FromUserCode == 3 && p.ToUserCode == 1 && p.StepNumber == 2);
         var histories = await (await departmentManager.GetAsync($"/api/EmpTransaction/GetEmpTransactionHistories_Read?transCode={code}")).Read<List<EmpTransactionHistoryDto>>();
         Assert.Equal(2, histories.Count);
+        Assert.True((await (await departmentManager.GetAsync($"/api/EmpTransaction/GetTransactionDetail?id={code}&isReferral=true")).Read<EmpTransactionDetailDto>()).IsLastStepInTrack);
 
         await departmentManager.PostAsJsonAsync("/api/EmpTransaction/RequestUpdate", new UpdateTransactionDto { EmpTransactionCode = code, Comment = "add dates", NotificationUrl = "/AdminComm/EmpTransaction", Date = DateTime.Now.AddMinutes(1), EmpTransactionStatusCode = (int)EmpTransactionStatuses.Update, TransactionFiles = [] }).Ok();
         Assert.Contains(Find(request.Subject).TransactionHistories, p => p.FromUserCode == 1 && p.ToUserCode == 3 && p.Comment == "add dates");
         using (var context = TestDb.Context())
             Assert.Contains(context.NotificationUsers.Where(p => p.Notification.EntityCode == code && p.Notification.NotificationTypeCode == (int)Codes.RequestUpdateEmployeeTransaction), p => p.UserCode == 3);
+        await manager.PostAsJsonAsync("/api/EmpTransaction/UpdateTransaction", new AcceptTransactionDto { EmpTransactionCode = code, RoutingType = (int)EmpTransactionRoutings.System, TrackCode = track, EmployeeCode = 4, UserTypeCode = 3, Comment = "dates added", NotificationUrl = "/AdminComm/EmpTransaction" }).Ok();
+        Assert.Contains(Find(request.Subject).TransactionHistories, p => p.FromUserCode == 3 && p.ToUserCode == 1 && p.Comment == "dates added" && p.EmpTransactionStatusCode == (int)EmpTransactionStatuses.InProgress);
 
         await departmentManager.GetAsync($"/api/EmpTransaction/CloseTransaction?id={code}&comment=done").Ok();
         Assert.Equal((int)EmpTransactionStatuses.Close, Find(request.Subject).EmpTransactionStatusCode);

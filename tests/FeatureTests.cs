@@ -120,9 +120,10 @@ public class FeatureTests(ApiFactory factory)
         var email = await (await ac.PostAsJsonAsync("/api/TransactionFeature/GetPrepareSendEmail", new TransFeatureSendEmailSearch { TransactionCode = transaction, TransSource = 1, LocationCode = 1, ACAuthorityCode = desk.Ac, UserAuthorities = [new AuthorityDetailDto { AuthorityCode = desk.Ac }] })).Read<TransFeaturePrepareSendEmailDto>();
         Assert.NotNull(email.EmailTemplate);
         string subject = TestDb.Unique("FYI");
-        Assert.True(await (await ac.PostAsJsonAsync("/api/TransactionFeature/SaveSendEmail", new TransFeatureSendEmailSaveDto { AuthorityCode = desk.Recipient, TransactionCode = transaction, Subject = subject, Body = "See @Model.Subject", NotificationUrl = "/AdminComm/TransactionFlow" })).Read<bool>());
+        Assert.True(await (await ac.PostAsJsonAsync("/api/TransactionFeature/SaveSendEmail", new TransFeatureSendEmailSaveDto { AuthorityCode = desk.Recipient, TransactionCode = transaction, Subject = subject, Body = "See @Model.Subject, ask @Sara", NotificationUrl = "/AdminComm/TransactionFlow" })).Read<bool>());
         Assert.True(Notified(transaction, Codes.SendEmail, 2));
         Assert.Contains("See Letter", factory.Mail("badr@telletor.test", subject));
+        Assert.Contains("ask @Sara", factory.Mail("badr@telletor.test", subject));
         int empty = await Seed.Authority(ac);
         Assert.False(await (await ac.PostAsJsonAsync("/api/TransactionFeature/SaveSendEmail", new TransFeatureSendEmailSaveDto { AuthorityCode = empty, TransactionCode = transaction, Subject = "x", Body = "x" })).Read<bool>());
     }

@@ -98,6 +98,19 @@ public class IncomingTests(ApiFactory factory)
         Assert.Equal((desk.Recipient, "Please explain the delay", (byte)0), (raised.AuthorityCode.Value, raised.Content, raised.Status));
         var read = await (await ac.GetAsync($"/api/IncomingTransaction/EditTransactionEnquiry?transactionEnquiryId={raised.TransactionEnquiryId}&isEdit=true")).Read<TransactionEnquiryDto>();
         Assert.Equal("Please explain the delay", read.Content);
+
+        int other = await Seed.Authority(ac), third = await desk.Registered(ac, secondRecipient: other);
+        enquiry.TransactionCode = third;
+        await ac.PostAsJsonAsync("/api/IncomingTransaction/SaveTransEnquiry", enquiry).Ok();
+        async Task<List<TransactionEnquiryDto>> Enquiries() => (await (await ac.PostAsJsonAsync($"/api/IncomingTransaction/GetTransactionEnquiry?transactionCode={third}", new PagingRequest())).Read<PagingResult<TransactionEnquiryDto>>()).Items.ToList();
+        foreach (var row in await Enquiries())
+        {
+            (enquiry.TransactionEnquiryId, enquiry.AuthorityCode, enquiry.Content) = (row.TransactionEnquiryId, row.AuthorityCode, "Edited");
+            await ac.PostAsJsonAsync("/api/IncomingTransaction/SaveTransEnquiry", enquiry).Ok();
+        }
+        var edited = await Enquiries();
+        Assert.Equal(new[] { desk.Recipient, other }.Order(), edited.Select(p => p.AuthorityCode.Value).Order());
+        Assert.All(edited, p => Assert.Equal("Edited", p.Content));
         using var context = TestDb.Context();
         Assert.Contains(context.NotificationUsers.Where(p => p.Notification.NotificationTypeCode == (int)SharedKernel.TelleTor.EmailTemplateCodes.TransactionInquirySendToDepartment), p => p.UserCode == 2);
     }

@@ -41,6 +41,15 @@ public class OutgoingTests(ApiFactory factory)
         Assert.Equal((int)SharedKernel.TelleTor.EmailTemplateCodes.NewTransactionNotification, notification.NotificationTypeCode);
         Assert.Contains(letter.Subject, factory.Mail("dana@telletor.test", "New Transaction Notification"));
 
+        await Seed.Authority(client, kind: AuthorityKind.Internal);
+        var fromBranch = desk.Letter(TransactionStatus.Send);
+        (fromBranch.IsMainLocation, fromBranch.CurrentUserLocationCode) = (false, 2);
+        fromBranch.TransactionAuthorities.Insert(0, new TransactionAuthorityDto { AuthorityCode = await Seed.Authority(client, location: 2), NeedReply = true });
+        await client.PostAsJsonAsync("/api/OutgoingTransaction", fromBranch).Ok();
+        int branchLetter = Desk.Find(fromBranch.Subject).TransactionCode;
+        int? export = context.TransactionHistories.Single(p => p.TransactionCode == branchLetter).AuthorityExportCode;
+        Assert.Contains(context.AC_Authority.Where(p => p.AuthorityCode == export), p => p.AuthorityKind == AuthorityKind.Internal && p.LocationCode == 1);
+
         letter.Subject = "";
         Assert.Equal(HttpStatusCode.BadRequest, (await client.PostAsJsonAsync("/api/OutgoingTransaction", letter)).StatusCode);
     }
@@ -97,7 +106,12 @@ public class OutgoingTests(ApiFactory factory)
         numbered.TransactionSerial = 900000 + Random.Shared.Next(99999);
         numbered.TransactionYear = 1;
         await client.PostAsJsonAsync("/api/OutgoingTransaction/AddACOutgoingTransaction", numbered).Ok();
-        var refused = await client.DeleteAsync($"/api/OutgoingTransaction?id={Desk.Find(numbered.Subject).TransactionCode}&ACMode={(int)Modes.SavingMode}");
+        int numberedCode = Desk.Find(numbered.Subject).TransactionCode;
+        var refused = await client.DeleteAsync($"/api/OutgoingTransaction?id={numberedCode}&ACMode={(int)Modes.SavingMode}");
         Assert.Equal(HttpStatusCode.BadRequest, refused.StatusCode);
+
+        await factory.Caller(3).PostAsJsonAsync("/api/IncomingTransaction/SaveTransEnquiry", new TransactionEnquirySaveDto { TransactionCode = numberedCode, Content = "Why?", CreatedBy = 3, CreationDate = DateTime.Today, CreationDateHijri = "", PenaltyDepartmentCode = "D1", NotificationUrl = "/AdminComm/TransactionFlow" }).Ok();
+        Assert.False((await client.DeleteAsync($"/api/OutgoingTransaction?id={numberedCode}&ACMode=0")).IsSuccessStatusCode);
+        Assert.True(Directory.Exists(TransactionFolder(numberedCode)));
     }
 }

@@ -1,6 +1,7 @@
 using System.Net;
 using System.Net.Http.Json;
 using DAL.TelleTor.ApplicationContext;
+using Models.TelleTor.AdminComm;
 using Models.TelleTor.AdminComm.BasicData;
 using Xunit;
 
@@ -9,16 +10,21 @@ namespace TelleTor.Tests;
 [Collection("api")]
 public class ProgramTests(ApiFactory factory)
 {
-    /// <summary>N1: a request with the caller's headers migrates the branch database, loads the branch and its settings, and answers.</summary>
+    /// <summary>N1: a request with the caller's headers migrates the branch database and answers; the branch and its settings are loaded for the flow that names them; concurrent requests each keep their own caller.</summary>
     [Fact]
     public async Task Request_LoadsBranchAndSettings_AndAnswers()
     {
         var list = await (await factory.Caller(culture: "ar").GetAsync("/api/PriorityDegree/GetPriorityDegreeList")).Read<List<PriorityDegreeDto>>();
 
         Assert.Contains(list, p => p.PriorityDegreeCode == 3);
+        (ConnectionManager.dbClientServer, ConnectionManager.BranchId) = ("127.0.0.1", 1);
+        TestDb.Context().Dispose();
         Assert.Equal("Branch1", ConnectionManager.Branch.DCenterFolderName);
         Assert.Contains(ConnectionManager.Branch.BranchAppSettings, s => s.KeySetting == "CountryCode");
         Assert.Equal("SA", ConnectionManager.CountryCode);
+
+        var answers = await Task.WhenAll(Enumerable.Range(0, 24).Select(async i => (user: i % 4 + 1, answer: await (await factory.Caller(i % 4 + 1).GetAsync("/api/OutgoingTransaction/GetPrepareToSave?locationCode=1")).Read<TransactionPrepareSaveDto>())));
+        Assert.All(answers, p => Assert.Equal(p.user, p.answer.TransactionGetByIdDto.CreatedBy));
     }
 
     /// <summary>J5 through the program: a priority degree is saved and read back; a body the validator rejects answers 400.</summary>

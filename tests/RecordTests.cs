@@ -98,6 +98,7 @@ public class RecordTests(ApiFactory factory)
 
         var read = await (await recipient.GetAsync($"/api/Decision/GetDecisionDetailAndMarkAsRead/{code}")).Read<DecisionDto>();
         Assert.Equal("Leave rules", read.Subject);
+        Assert.Equal((DateTime.Today, "1448/06/24"), (read.DecisionDate, read.DecisionDateHijri));
         using (var context = TestDb.Context())
             Assert.Equal(context.AcDecisions.Where(p => p.DecisionCode == code).Select(p => new { p.DecisionDate, p.DecisionDateHijri }).Single(), new { read.DecisionDate, read.DecisionDateHijri });
         using (var context = TestDb.Context())

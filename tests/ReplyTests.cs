@@ -73,7 +73,7 @@ public class ReplyTests(ApiFactory factory)
         Assert.Equal(HttpStatusCode.BadRequest, refused.StatusCode);
 
         var draft = Reply(desk, transaction, template, TransactionStatus.Draft, desk.Sender);
-        draft.CreatedBy = 1;
+        draft.AuthorityContent = "Also done";
         await recipient.PostAsJsonAsync("/api/TransactionFlow", draft).Ok();
         int draftCode;
         using (var context = TestDb.Context())
@@ -97,6 +97,7 @@ public class ReplyTests(ApiFactory factory)
 
         var prepared = await (await ac.GetAsync($"/api/TransactionFlow/GetPrepareToSaveAC?transactionCode={transaction}&locationCode=1&userAuthorityCode={desk.Recipient}")).Read<TransactionFlowPrepareSaveDto>();
         Assert.Contains(prepared.PendingAuthorities, p => p.AuthorityCode == desk.Recipient);
+        await ac.GetAsync($"/api/TransactionFlow/GetPrepareToSaveAC?transactionCode={transaction}&locationCode=1&userAuthorityCode={desk.Ac}").Ok();
         var reply = Reply(desk, transaction, template, (int)TransactionReplyHistoryStatusCode.ToDepartment, department);
         reply.UserAuthorityCode = desk.Ac;
         await ac.PostAsJsonAsync("/api/TransactionFlow/AddAC", reply).Ok();
@@ -126,6 +127,9 @@ public class ReplyTests(ApiFactory factory)
             Assert.Contains(2, users);
             Assert.Contains(1, users);
         }
+        await recipient.PostAsJsonAsync("/api/TransactionFlow", Reply(desk, transaction, template, (int)TransactionReplyHistoryStatusCode.Approved, desk.Sender)).Ok();
+        using (var context = TestDb.Context())
+            Assert.DoesNotContain(context.NotificationUsers.Where(p => p.Notification.EntityCode == code && p.UserCode == 2), p => !p.ActionTaken);
 
         reply.ExportAuthorityCode = 0;
         Assert.Equal(HttpStatusCode.BadRequest, (await ac.PostAsJsonAsync("/api/TransactionFlow/AddAC", reply)).StatusCode);

@@ -77,8 +77,11 @@ public class TemplateAndTrackTests(ApiFactory factory)
         Assert.Contains(replies, p => p.TransactionTemplateCode == t2 && !p.IsSelected);
         var granted = await (await client.GetAsync("/api/UserAdminTemplatePrivilege/GetEmailTemplateByTypeAndUserPrivilege?emailTemplateTypeCode=119&userCode=2")).Read<List<TransactionTemplateDto>>();
         Assert.Contains(granted, p => p.TransactionTemplateCode == t1);
+        Assert.Contains(await (await client.GetAsync("/api/UserAdminTemplatePrivilege/GetEmailTemplateByTypeAndUserPrivilege?userCode=2")).Read<List<TransactionTemplateDto>>(), p => p.TransactionTemplateCode == t1);
         await client.PostAsJsonAsync("/api/TransactionTemplate/SaveUserTemplatePrivilege", new List<SecurityUserTemplateDto> { new() { SecurityUserCode = 3, TransactionTemplateCode = t2, EmailTemplateTypeCode = 119, IsSelected = true } }).Ok();
         Assert.Contains(await (await client.GetAsync($"/api/TransactionTemplate/GetSecurityUserListByTemplateCode?transactionTemplateCode={t2}&emailTemplateTypeCode=119")).Read<List<SecurityUserTemplateDto>>(), p => p.SecurityUserCode == 3);
+        using (var context = TestDb.Context())
+            Assert.Equal(1, AuditTests.Audited("AC_SecurityUserTemplate", "Added", $"{{\"SecurityUserTemplateCode\":{context.AcSecurityUserTemplates.Single(p => p.TransactionTemplateCode == t2).SecurityUserTemplateCode}}}", 1));
 
         await client.DeleteAsync($"/api/TransactionTemplate/{t2}").ContinueWith(_ => { });
         await client.PostAsJsonAsync("/api/TransactionTemplate", Make(TestDb.Unique("D"), true));

@@ -51,11 +51,10 @@ namespace API.TelleTor.Controllers.AdminComm
             {
                 _appService.LogData = HeaderData.CreateLogData(IPAddress, ActionBy, MenuCode, WinUserName, IsAuditingDataEnabled);
                 _appService.SendMailData = HeaderData.SendMailData(IsSendMail, IsGeneralPassword);
-                // On update, the decision date is overwritten with the server action date and its
-                // Hijri equivalent, so any date sent by the client is ignored. Post does not do
-                // this, so a new record keeps the dates from the model.
-                model.DecisionDate = ActionDate;
-                model.DecisionDateHijri = DateUtilities.ConvertDateToHijri(ActionDate, 0);
+                // On update, the modification date is the server action date and its Hijri
+                // equivalent; the decision date stays as the model carries it.
+                model.ModificationDate = ActionDate;
+                model.ModificationDateHijri = DateUtilities.ConvertDateToHijri(ActionDate, 0);
                 // false marks this as an update, and the Post action passes true for an insert.
                 bool result = _appService.Save(model, false);
                 return GetOk(result);

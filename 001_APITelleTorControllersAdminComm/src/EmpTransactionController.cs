@@ -127,6 +127,7 @@ namespace API.TelleTor.Controllers.AdminComm
             }
         }
 
+        [DALTATOPermissionAction((int)MenuCodeEnum.AmendEmpTransaction)]
         [HttpGet("CloseTransaction")]
         public async Task<IActionResult> CloseTransaction(int id, string comment)
         {
@@ -148,7 +149,7 @@ namespace API.TelleTor.Controllers.AdminComm
         {
             try
             {
-                var result = _appService.GetTransactionDetail(id, false);
+                var result = _appService.GetTransactionDetail(id, isReferral);
                 return GetOk(result);
             }
             catch (Exception exception)
@@ -198,7 +199,7 @@ namespace API.TelleTor.Controllers.AdminComm
                 _appService.LogData = DAL.TelleTor.HeaderData.CreateLogData(IPAddress, ActionBy, MenuCode, WinUserName, IsAuditingDataEnabled);
                 _appService.SendMailData = DAL.TelleTor.HeaderData.SendMailData(IsSendMail, IsGeneralPassword);
                 dto.Date = ActionDate;
-                _appService.AcceptTransaction(dto);
+                _appService.UpdateTransaction(dto);
                 return GetOk(System.Net.HttpStatusCode.OK);
             }
             catch (Exception exception)

@@ -137,11 +137,13 @@ public class TransactionTemplateController : DALTATOControllerBaseController
     catch (Exception ex) { return await DALTATOException.GetException(ex, ""); }
   }
 
+  [DALTATOPermissionAction([2128, 2126])]
   [HttpPost("SaveUserTemplatePrivilege")]
   public async Task<IActionResult> SaveUserTemplatePrivilege(List<SecurityUserTemplateDto> userTransactionTemplateLst)
   {
     try
     {
+      _appService.LogData = HeaderData.CreateLogData(IPAddress, ActionBy, MenuCode, WinUserName, IsAuditingDataEnabled);
       int newID = _appService.SaveUserTemplatePrivilege(userTransactionTemplateLst);
       return GetOk(newID);
     }

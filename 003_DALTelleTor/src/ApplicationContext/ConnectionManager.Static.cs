@@ -9,23 +9,29 @@ namespace DAL.TelleTor.ApplicationContext;
 
 public class ConnectionManager
 {
+    // Each value lives in the async flow that set it (the request's middleware and what it runs),
+    // so concurrent requests do not overwrite one another's database, branch or user.
+    static readonly AsyncLocal<string> dbClientServerValue = new(), dbServerValue = new(), dbNameValue = new(), logDbNameValue = new(),
+        countryCodeValue = new(), erpClientConnectionStringValue = new(), branchConnectionStringValue = new(), branchLogConnectionStringValue = new();
+    static readonly AsyncLocal<int> actionByValue = new(), clientCodeValue = new(), branchIdValue = new();
+    static readonly AsyncLocal<BranchModel> branchValue = new();
 
-    public static string dbClientServer;
-    public static string dbServer;
-    public static string dbName;
-    public static string logDbName;
-    public static int ActionBy;
+    public static string dbClientServer { get => dbClientServerValue.Value; set => dbClientServerValue.Value = value; }
+    public static string dbServer { get => dbServerValue.Value; set => dbServerValue.Value = value; }
+    public static string dbName { get => dbNameValue.Value; set => dbNameValue.Value = value; }
+    public static string logDbName { get => logDbNameValue.Value; set => logDbNameValue.Value = value; }
+    public static int ActionBy { get => actionByValue.Value; set => actionByValue.Value = value; }
     static string dbClientName => "SST.ERP_Client";
 
-    public static int ClientCode { get; set; }
-    public static int BranchId { get; set; }
+    public static int ClientCode { get => clientCodeValue.Value; set => clientCodeValue.Value = value; }
+    public static int BranchId { get => branchIdValue.Value; set => branchIdValue.Value = value; }
 
-    public static BranchModel Branch { get; set; }
-    public static string CountryCode { get; set; }
-    public static string ErpClientConnectionString { get; set; }
+    public static BranchModel Branch { get => branchValue.Value; set => branchValue.Value = value; }
+    public static string CountryCode { get => countryCodeValue.Value; set => countryCodeValue.Value = value; }
+    public static string ErpClientConnectionString { get => erpClientConnectionStringValue.Value; set => erpClientConnectionStringValue.Value = value; }
 
-    public static string BranchConnectionString { get; set; }
-    public static string BranchLogConnectionString { get; set; }
+    public static string BranchConnectionString { get => branchConnectionStringValue.Value; set => branchConnectionStringValue.Value = value; }
+    public static string BranchLogConnectionString { get => branchLogConnectionStringValue.Value; set => branchLogConnectionStringValue.Value = value; }
 
     /// <summary>
     /// Sets the static connection strings, pushes them into ConnectionStringData, and loads branch
@@ -39,8 +45,6 @@ public class ConnectionManager
         // Built without that empty check, so a null logDbName still reaches GetConnectionString.
         BranchLogConnectionString = ConnectionStringData.GetConnectionString(null, dbServer, logDbName);
         ConnectionStringData.BranchConnectionString = BranchConnectionString;
-        // Runs before ErpClientConnectionString is rebuilt below, so ConnectionStringData receives
-        // the value from the previous call.
         ConnectionStringData.ErpClientConnectionString = ErpClientConnectionString;
         ConnectionStringData.BranchId = BranchId;
         ConnectionStringData.ActionBy = ActionBy;
@@ -49,6 +53,7 @@ public class ConnectionManager
         {
             // The client database name is fixed; only the server varies.
             ErpClientConnectionString = ConnectionStringData.GetConnectionString(null, dbClientServer, dbClientName);
+            ConnectionStringData.ErpClientConnectionString = ErpClientConnectionString;
 
             var branchParameters = new Dictionary<string, object> { { "BranchId", BranchId } };
             Branch = DapperDataLayer.Query<BranchModel>(ErpClientConnectionString, "SELECT * FROM Branches WHERE BranchId=@BranchId", branchParameters).FirstOrDefault();

@@ -242,16 +242,19 @@ namespace DAL.TelleTor.ApplicationContext
         /// </summary>
         public object GetSqlQueryScalar(string query)
         {
-            var command = Database.GetDbConnection().CreateCommand();
+            using var command = Database.GetDbConnection().CreateCommand();
             command.CommandText = query;
-            // OpenConnection is reference counted, so an already open connection stays open; if
-            // ExecuteScalar throws, CloseConnection is skipped and the command is not disposed.
+            // OpenConnection is reference counted, so an already open connection stays open; the
+            // connection is closed and the command disposed even when ExecuteScalar throws.
             Database.OpenConnection();
-
-            var val = command.ExecuteScalar();
-
-            Database.CloseConnection();
-            return val;
+            try
+            {
+                return command.ExecuteScalar();
+            }
+            finally
+            {
+                Database.CloseConnection();
+            }
 
         }
     }

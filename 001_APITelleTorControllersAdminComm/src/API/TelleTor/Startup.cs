@@ -249,7 +249,7 @@ namespace API.TelleTor
 
                 var dbClientServer = Configuration.GetValue<string>("ConnectionData:dbClientServer");
 
-                ConnectionManager.dbClientServer = !string.IsNullOrWhiteSpace(dbClientServer) ? dbClientServer : dbServer;
+                ConnectionManager.dbClientServer = !string.IsNullOrWhiteSpace(dbClientServer) ? dbClientServer : ConnectionManager.dbServer;
 
                 ConnectionManager.SetAppConnectionString();
 

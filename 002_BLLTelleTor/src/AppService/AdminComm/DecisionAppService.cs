@@ -81,7 +81,7 @@ namespace BLL.TelleTor.AppService.AdminComm
 													 DecisionDate = p.DecisionDate,
 													 AuthorityName = AppConfiguration.CurrentLanguage == Languages.Arabic ? p.AuthorityCodeNavigation.Arabic_Name : p.AuthorityCodeNavigation.Name,
 													 DecisionTypeName = AppConfiguration.CurrentLanguage == Languages.Arabic ? p.DecisionTypeCodeNavigation.Arabic_Name : p.DecisionTypeCodeNavigation.Name,
-													 Subject = p.Subject.Length > 30 ? p.Subject.Substring(0, 100) + " ..." : p.Subject,
+													 Subject = p.Subject.Length > 30 ? p.Subject.Substring(0, 30) + " ..." : p.Subject,
 													 CreatedBy = p.CreatedBy,
 													 LocationCode = p.LocationCode,
 												 })
@@ -436,7 +436,7 @@ namespace BLL.TelleTor.AppService.AdminComm
         }
 
         /// <summary>
-        /// Proposes the next serial as the last stored serial plus one, padded to three digits. For
+        /// Proposes the next serial as the highest stored serial plus one, padded to three digits. For
         /// example, "007" gives "008". When none exists, Convert.ToInt16 of null is 0, so the
         /// result is "001". Serials must be numeric text within Int16 range, or the conversion
         /// throws.
@@ -448,6 +448,7 @@ namespace BLL.TelleTor.AppService.AdminComm
                 .Where(x => x.DecisionYear == decisionYear)
                 .Where(x => x.LocationCode == locationCode)
                 .Where(x => x.DecisionSerial != null)
+                .OrderBy(x => x.DecisionSerial.Length).ThenBy(x => x.DecisionSerial)
                 .Select(p => p.DecisionSerial).ToList().LastOrDefault();
 
             var canConvert = Convert.ToInt16((lastSerial)) + 1;

@@ -189,11 +189,11 @@ namespace BLL.TelleTor.AppService.AdminComm
             {
                 if (!model.IsMainLocation)
                 {
-                    // The loop checks the same first authority on every pass, so it either
-                    // redirects on its first pass or never does.
+                    // Each recipient's location is checked; the first one outside the user's
+                    // location redirects.
                     foreach (TransactionAuthorityDto item in model.TransactionAuthorities)
                     {
-                        if (authority.LocationCode != model.CurrentUserLocationCode)
+                        if (_unitOfWork.AuthorityRepo.GetById(item.AuthorityCode).LocationCode != model.CurrentUserLocationCode)
                         {
                             // A sub-location sending to an authority outside the user's location
                             // is routed through the internal authority of the main location.
@@ -517,11 +517,10 @@ namespace BLL.TelleTor.AppService.AdminComm
 
             if (deleteTransactionValidation == 1 || ACMode != (byte)Modes.SavingMode)
             {
-                // Files are deleted from disk before the commit, so a failed commit leaves a
-                // database record whose files are already gone.
+                // Files are deleted from disk only after the commit, so a failed commit keeps them.
                 _unitOfWork.TransactionRepo.Remove(id);
-                DeleteTransactionFiles(id);
                 _unitOfWork.Commit();
+                DeleteTransactionFiles(id);
             }
             else if (deleteTransactionValidation == -1)
             {

@@ -349,8 +349,8 @@ public class IncomingTransactionAppService : TransactionAppService, IIncomingTra
     }
 
     /// <summary>
-    /// New enquiries start as Pending. One enquiry row is written for each pending authority, and
-    /// for an edit, each of them edits the same id.
+    /// New enquiries start as Pending. One enquiry row is written for each pending authority; an
+    /// edit changes the one row of that id, which keeps its authority.
     /// </summary>
     public bool SaveTransEnquiry(TransactionEnquirySaveDto model)
     {
@@ -363,11 +363,12 @@ public class IncomingTransactionAppService : TransactionAppService, IIncomingTra
         var pendingAuthorities = GetPendingAuthorities(model.TransactionCode, ac_PendingOnOneAuthority);
         foreach (var item in pendingAuthorities)
         {
-            model.AuthorityCode = item.AuthorityCode.GetValueOrDefault();
+            model.AuthorityCode = model.TransactionEnquiryId.HasValue ? _unitOfWork.TransEnquiryRepo.GetById(model.TransactionEnquiryId.Value).AuthorityCode : item.AuthorityCode.GetValueOrDefault();
             var entity = _mapper.Map<AcTransactionEnquiry>(model);
             if (model.TransactionEnquiryId.HasValue)
             {
                 _unitOfWork.TransEnquiryRepo.Edit(entity);
+                break;
             }
             else
             {
@@ -376,8 +377,9 @@ public class IncomingTransactionAppService : TransactionAppService, IIncomingTra
         }
 
         var emailTemplate = GetEmailTemplate(model.TransactionCode, SharedKernel.TelleTor.EmailTemplateCodes.TransactionInquirySendToDepartment);
-        // After the loop, AuthorityCode holds the last pending authority, so only that authority's
-        // users are notified. If there are no pending authorities it stays as sent by the caller.
+        // After the loop, AuthorityCode holds the edited enquiry's or the last pending authority, so
+        // only that authority's users are notified. If there are no pending authorities it stays as
+        // sent by the caller.
         var employee = _unitOfWork.SecurityUserAuthorityRepo.GetAuthoritiesUsers(new List<int> { model.AuthorityCode.GetValueOrDefault() });
         SendNotificationToUser(model.TransactionCode, emailTemplate, model.NotificationUrl,
                         employee.Select(p => p.SecurityUserCode).ToList());

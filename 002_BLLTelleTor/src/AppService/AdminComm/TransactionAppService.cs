@@ -92,12 +92,10 @@ namespace BLL.TelleTor.AppService.AdminComm
                                 // the loop stops at the first hit.
                                 foreach (var transactionAuthority in transaction.TransactionAuthorities)
                                 {
-                                    // The date carries over from the previous authority when no
-                                    // matching history row is found. An authority with no row of
-                                    // its own is therefore judged on the previous authority's
-                                    // date, not on the item's.
-                                    dtChangeDate = GetLastChangeDateOfTransactionAuthority(transaction, transactionAuthority.AuthorityCode, dtChangeDate);
-                                    isExceededDuration = CheckTransactionRemainingTime(transaction, dtChangeDate, reminderDate, reminderDurationMinute);
+                                    // An authority with no matching history row of its own is
+                                    // judged on the item's date.
+                                    DateTime dtAuthorityChangeDate = GetLastChangeDateOfTransactionAuthority(transaction, transactionAuthority.AuthorityCode, dtChangeDate);
+                                    isExceededDuration = CheckTransactionRemainingTime(transaction, dtAuthorityChangeDate, reminderDate, reminderDurationMinute);
                                     if (isExceededDuration)
                                     {
                                         break;

@@ -550,7 +550,10 @@ namespace BLL.TelleTor.AppService.AdminComm
                 Subject = transactionMinDetail.Subject,
                 Body = transactionMinDetail.Body
             };
-            body = ExtentionMethods.RazorParse(body, parameters);
+            // The body is the user's own text: its @Model.<field> placeholders are filled in as
+            // text, and nothing in it is compiled or run as a template.
+            foreach (var property in typeof(TransactionFields).GetProperties())
+                body = body?.Replace("@Model." + property.Name, System.Net.WebUtility.HtmlEncode(Convert.ToString(property.GetValue(parameters))));
             return body;
         }
         #endregion SendEmail

@@ -346,9 +346,10 @@ namespace BLL.TelleTor.AppService.AdminComm
             bool isPendingOnOneAuthority = Convert.ToBoolean(_unitOfWork.ConfigParametersRepo.GetConfigParameterValueByKey(Convert.ToString(ConfigParametersKeys.ACPendingOnOneAuthority)));
             TransactionFlowPrepareSaveDto viewModel = new TransactionFlowPrepareSaveDto();
             viewModel.PendingAuthorities = GetPendingAuthorities(transactionCode, isPendingOnOneAuthority);
-            // In AC mode the pending entry matching userAuthorityCode is used. Otherwise the first
-            // pending authority is used, and First throws when the list is empty.
-            int authorityCode = isAC ? viewModel.PendingAuthorities.FirstOrDefault(x => x.AuthorityCode == userAuthorityCode).AuthorityCode.GetValueOrDefault() : viewModel.PendingAuthorities.First().AuthorityCode.GetValueOrDefault();
+            // In AC mode the pending entry matching userAuthorityCode is used, or 0 when there is
+            // none. Otherwise the first pending authority is used, and First throws when the list
+            // is empty.
+            int authorityCode = isAC ? viewModel.PendingAuthorities.FirstOrDefault(x => x.AuthorityCode == userAuthorityCode)?.AuthorityCode ?? 0 : viewModel.PendingAuthorities.First().AuthorityCode.GetValueOrDefault();
             viewModel.ReplyAuthorities = GetReplyAuthorities(transactionCode, authorityCode, id.HasValue, isPendingOnOneAuthority, ConnectionManager.ActionBy, locationCode);
             if (id.HasValue)
             {
@@ -472,7 +473,7 @@ namespace BLL.TelleTor.AppService.AdminComm
                     // out.
                     if (transactionLastReplyCode > 0)
                     {
-                        _unitOfWork.NotificationRepo.UpdateNotificationActionTaken(model.TransactionCode, model.UserAuthorityCode);
+                        _unitOfWork.NotificationRepo.UpdateNotificationActionTaken(transactionLastReplyCode, model.UserAuthorityCode);
                     }
                     listAuditData.AddRange(_unitOfWork.CommitTransaction());
                 }
@@ -530,8 +531,8 @@ namespace BLL.TelleTor.AppService.AdminComm
             }
             _unitOfWork.TransactionReplyRepo.Delete(transactionReply);
 
-            DeleteTransactionReplyFiles(id);
             _unitOfWork.Commit();
+            DeleteTransactionReplyFiles(id);
         }
 
         /// <summary>
@@ -642,9 +643,8 @@ namespace BLL.TelleTor.AppService.AdminComm
                     _unitOfWork.TransactionReplyRepo.AddExportAuthorityToTrans(model.TransactionCode, model.ExportAuthorityCode);
                     _unitOfWork.TransactionReplyRepo.AddExportAuthLocationToTrans(model.TransactionCode, model.ExportAuthorityCode);
                 }
-                // transactionLastReplyCode is used here as the entity code, while Save passes the
-                // transaction code in the equivalent call. The two overloads key notifications
-                // differently.
+                // transactionLastReplyCode is the entity code of the previous reply's notifications,
+                // as in Save.
                 _unitOfWork.NotificationRepo.UpdateNotificationActionTaken(transactionLastReplyCode, model.UserAuthorityCode);
 
                 listAuditData = _unitOfWork.CommitTransaction();

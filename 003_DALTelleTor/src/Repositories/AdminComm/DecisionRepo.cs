@@ -93,12 +93,12 @@ namespace DAL.TelleTor.Repositories.AdminComm
         }
         public string GetNextDecisionSerial(int decisionTypeCode, byte decisionYear,int locationCode)
         {
-            // Takes the last non-null serial returned for this type, year and location, adds one
+            // Takes the highest non-null serial for this type, year and location, adds one
             // and pads to three digits. For example, "041" becomes "042". With no prior serial it
             // yields "001". Values past 999 print with more digits, and a stored serial above
             // 32767 or one that is not numeric makes Convert.ToInt16 throw.
             string result = (Convert.ToInt16(_context.AcDecisions.Where(x => x.DecisionTypeCode == decisionTypeCode)
-                .Where(x => x.DecisionYear == decisionYear).Where(x=>x.LocationCode== locationCode).Where(x => x.DecisionSerial != null).Select(p=>p.DecisionSerial).ToList().LastOrDefault())+1).ToString("000");
+                .Where(x => x.DecisionYear == decisionYear).Where(x=>x.LocationCode== locationCode).Where(x => x.DecisionSerial != null).OrderBy(x => x.DecisionSerial.Length).ThenBy(x => x.DecisionSerial).Select(p=>p.DecisionSerial).ToList().LastOrDefault())+1).ToString("000");
             return result;
         }
 

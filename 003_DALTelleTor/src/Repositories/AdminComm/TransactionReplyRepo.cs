@@ -57,9 +57,9 @@ public class TransactionReplyRepo : ITransactionReplyRepo<AcTransactionReply>
             .Where(x => x.TransactionCode == entity.TransactionCode)
             .OrderByDescending(x => x.TransactionReplyCode)
             .FirstOrDefault(); 
-        // A repeat of the latest reply by the same creator to the same authority is silently
-        // skipped, so a double submit adds one reply only.
-        if (lastReply != null && lastReply.CreatedBy == entity.CreatedBy && lastReply.AuthorityCode == entity.AuthorityCode) return;
+        // A repeat of the latest reply (same creator, authority and body) is silently skipped, so
+        // a double submit adds one reply only.
+        if (lastReply != null && lastReply.CreatedBy == entity.CreatedBy && lastReply.AuthorityCode == entity.AuthorityCode && lastReply.ReplyBody == entity.ReplyBody) return;
         _context.AcTransactionReplies.Add(entity);
     }
     #endregion

@@ -188,7 +188,8 @@ namespace DAL.TelleTor.Repositories.AdminComm
                 foreach (var _item in entity.TransactionAuthorities)
                     _item.TransactionAuthorityCode = 0;
 
-            _context.AcTransactionAuthorities.AddRange(entity.TransactionAuthorities);
+            if (entity.TransactionAuthorities != null)
+                _context.AcTransactionAuthorities.AddRange(entity.TransactionAuthorities);
             _context.TransactionHistories.AddRange(entity.TransactionHistories);
         }
 

@@ -134,6 +134,10 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
             _unitOfWork.LogData = LogData;
 
             AcTransactionTemplate TransactionTemplate = _unitOfWork.Repository<AcTransactionTemplate>().GetById(id);
+            if (TransactionTemplate == null)
+            {
+                throw new CustomException(AdminCommRes.IdNotFound);
+            }
 
             // Default templates can never be deleted, even when nothing references them. The
             // default must first be moved to another template through Save.
@@ -241,10 +245,10 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
 
         public TransactionTemplateDto GetDefaultByEmailTemplateTypeCode(int emailTemplateTypeCode)
         {
-            // Single throws when the type has no default template and also when it has more than
-            // one. Save keeps the count at one so that this call succeeds.
+            // Null when the type has no default template; SingleOrDefault throws when it has more
+            // than one, and Save keeps the count at one or less.
             AcTransactionTemplate TransactionTemplate = _unitOfWork.Repository<AcTransactionTemplate>()
-                .GetAllQueryable().Single(p => p.EmailTemplateTypeCode == emailTemplateTypeCode && p.IsDefault);
+                .GetAllQueryable().SingleOrDefault(p => p.EmailTemplateTypeCode == emailTemplateTypeCode && p.IsDefault);
 
             return _mapper.Map<AcTransactionTemplate, TransactionTemplateDto>(TransactionTemplate);
 
@@ -322,6 +326,7 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
 
         public int SaveUserTemplatePrivilege(List<SecurityUserTemplateDto> userTransactionTemplateLst)
         {
+            _unitOfWork.LogData = LogData;
             // The whole list is taken to belong to one template and type, read from the first
             // item. An empty list throws here, so an empty grant list cannot be used to clear all
             // users.

@@ -105,10 +105,9 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
 
             if (id == 0)
             {
-                // A second entity is mapped here, so a new row's key lands on this object and not
-                // on authorityDelegationModel.
-                var modelDto = _mapper.Map<AuthorityDelegationDto, AcAuthorityDelegation>(model);
-                _unitOfWork.Repository<AcAuthorityDelegation>().Add(modelDto);
+                // The new row's key lands on authorityDelegationModel and is copied back below.
+                authorityDelegationModel = _mapper.Map<AuthorityDelegationDto, AcAuthorityDelegation>(model);
+                _unitOfWork.Repository<AcAuthorityDelegation>().Add(authorityDelegationModel);
 
             }
             else
@@ -118,8 +117,7 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
             }
 
             int res = _unitOfWork.Commit();
-            // For an update this copies back the id. For an insert it copies the key of the
-            // unadded object.
+            // For an update this copies back the id. For an insert it copies the generated key.
             model.DelegationCode = authorityDelegationModel.DelegationCode;
             return res;
         }

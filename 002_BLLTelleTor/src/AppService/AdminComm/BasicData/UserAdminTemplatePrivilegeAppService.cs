@@ -157,12 +157,11 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
             // user related group details
             var securityGroupCode = _unitOfWork.Repository<SecurityUser>().GetAllQueryable().Where(p => p.SecurityUserCode == userCode).Select(p => p.SecurityGroupCode).FirstOrDefault();
 
-            // When emailTemplateTypeCode is null this equality matches only rows with a null type,
-            // unlike the final filter, which treats null as every type.
-            var transactionTemplateCodes = _unitOfWork.Repository<AcSecurityUserTemplate>().GetAllQueryable().Where(p => p.SecurityUserCode == userCode && p.EmailTemplateTypeCode == emailTemplateTypeCode)
+            // A null emailTemplateTypeCode means every type, here as in the final filter.
+            var transactionTemplateCodes = _unitOfWork.Repository<AcSecurityUserTemplate>().GetAllQueryable().Where(p => p.SecurityUserCode == userCode && (emailTemplateTypeCode == null || p.EmailTemplateTypeCode == emailTemplateTypeCode))
                                 .Select(p => p.TransactionTemplateCode).ToList();
 
-            var groupTransactionTemplateCodes = _unitOfWork.Repository<AcSecurityGroupTemplate>().GetAllQueryable().Where(p => p.SecurityGroupCode == securityGroupCode && p.EmailTemplateTypeCode == emailTemplateTypeCode)
+            var groupTransactionTemplateCodes = _unitOfWork.Repository<AcSecurityGroupTemplate>().GetAllQueryable().Where(p => p.SecurityGroupCode == securityGroupCode && (emailTemplateTypeCode == null || p.EmailTemplateTypeCode == emailTemplateTypeCode))
                                 .Select(p => p.TransactionTemplateCode).ToList();
 
             transactionTemplateCodes.AddRange(groupTransactionTemplateCodes);
