@@ -134,10 +134,6 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
             _unitOfWork.LogData = LogData;
 
             AcTransactionTemplate TransactionTemplate = _unitOfWork.Repository<AcTransactionTemplate>().GetById(id);
-            if (TransactionTemplate == null)
-            {
-                throw new CustomException(AdminCommRes.IdNotFound);
-            }
 
             // Default templates can never be deleted, even when nothing references them. The
             // default must first be moved to another template through Save.

@@ -52,10 +52,6 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
             _unitOfWork.LogData = LogData;
             // The decision count is taken on the code of the fetched entity.
             var decisionModel = _unitOfWork.Repository<AcDecisionType>().GetById(id);
-            if (decisionModel == null)
-            {
-                throw new CustomException(AdminCommRes.IdNotFound);
-            }
 
 
             // A type that any decision refers to cannot be removed. This is a hard Remove, unlike
