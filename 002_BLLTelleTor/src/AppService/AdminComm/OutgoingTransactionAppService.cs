@@ -193,7 +193,7 @@ namespace BLL.TelleTor.AppService.AdminComm
                     // location redirects.
                     foreach (TransactionAuthorityDto item in model.TransactionAuthorities)
                     {
-                        if (_unitOfWork.AuthorityRepo.GetById(item.AuthorityCode).LocationCode != model.CurrentUserLocationCode)
+                        if (_unitOfWork.AuthorityRepo.GetLocationCode(item.AuthorityCode) != model.CurrentUserLocationCode)
                         {
                             // A sub-location sending to an authority outside the user's location
                             // is routed through the internal authority of the main location.
