@@ -120,13 +120,13 @@ namespace BLL.TelleTor.AppService.AdminComm
 
                     foreach (var item in enquiries)
                     {
-                        Models.TelleTor.AdminComm.Reply errep = new Models.TelleTor.AdminComm.Reply();
+                        Models.TelleTor.AdminComm.Reply enquiryReply = new Models.TelleTor.AdminComm.Reply();
                         SecurityUser securityUser = securityUsers.Where(p => p.SecurityUserCode == item.UserCode).FirstOrDefault();
 
-                        errep.ReplyContent = item.ReplyContent;
-                        errep.SecurityUserName = ApplicationContext.AppConfiguration.IsArabicLanguage ? securityUser.Arabic_Name : securityUser.Name;
-                        errep.ReplyDate = item.ModificationDate.HasValue ? item.ModificationDate : item.CreationDate;
-                        reply.Add(errep);
+                        enquiryReply.ReplyContent = item.ReplyContent;
+                        enquiryReply.SecurityUserName = ApplicationContext.AppConfiguration.IsArabicLanguage ? securityUser.Arabic_Name : securityUser.Name;
+                        enquiryReply.ReplyDate = item.ModificationDate.HasValue ? item.ModificationDate : item.CreationDate;
+                        reply.Add(enquiryReply);
                     }
                 }
 
