@@ -111,12 +111,12 @@ namespace BLL.TelleTor.AppService.AdminComm
             // Mode 26 with an AC authority counts by location instead of by authority. The
             // caller's own Pending transactions are kept even though other Pending rows are
             // included by the first condition anyway.
-            if (authorityKind == (byte)AuthorityKind.Ac_Authority && acMode == 26)
+            if (authorityKind == AuthorityKind.Ac_Authority && acMode == (int)ACModeEnum.WithACMode)
             {
                 transPendingAuthoritiesResult = _unitOfWork.TransactionRepo.GetAllQueryable().Where(p => p.LocationCode == locationCode ||
                                                                                           p.AC_TransactionLocation.Select(s => s.LocationCode).Contains(locationCode))
-                                                .Where(p => p.TransactionStatusCode != (int)TransactionStatus.Canceled ||
-                                                            (p.AuthorityCode == authCode && p.TransactionStatusCode == (int)TransactionStatus.Pending))
+                                                .Where(p => p.TransactionStatusCode != TransactionStatus.Canceled ||
+                                                            (p.AuthorityCode == authCode && p.TransactionStatusCode == TransactionStatus.Pending))
                                        .GroupBy(p => p.TransactionStatusCode)
                                        .Select(g => new TransactionCustomDashboardDto
                                        {
@@ -128,9 +128,9 @@ namespace BLL.TelleTor.AppService.AdminComm
             {
                 // Other authorities see their own non-cancelled transactions plus transactions
                 // addressed to them that are Performed or PostPoned.
-                transPendingAuthoritiesResult = _unitOfWork.TransactionRepo.GetAllQueryable().Where(p => (p.AuthorityCode == authCode && p.TransactionStatusCode != (int)TransactionStatus.Canceled) ||
+                transPendingAuthoritiesResult = _unitOfWork.TransactionRepo.GetAllQueryable().Where(p => (p.AuthorityCode == authCode && p.TransactionStatusCode != TransactionStatus.Canceled) ||
                                                                                                           (p.TransactionAuthorities.Select(p => p.AuthorityCode).Contains(authCode)
-                                                                                                           && (p.TransactionStatusCode == (int)TransactionStatus.Performed || p.TransactionStatusCode == (int)TransactionStatus.PostPoned)))
+                                                                                                           && (p.TransactionStatusCode == TransactionStatus.Performed || p.TransactionStatusCode == TransactionStatus.PostPoned)))
                                         .GroupBy(p => p.TransactionStatusCode)
                                         .Select(g => new TransactionCustomDashboardDto
                                         {
@@ -149,7 +149,7 @@ namespace BLL.TelleTor.AppService.AdminComm
                 // matched. This keeps the chart's categories and colours stable between calls.
                 List<AcTransactionStatus> allTransStatus = _unitOfWork.Repository<AcTransactionStatus>()
                                                                 .GetAllQueryable()
-                                                                .Where(p => p.TransactionStatusCode != (int)TransactionStatus.Canceled)
+                                                                .Where(p => p.TransactionStatusCode != TransactionStatus.Canceled)
                                                                 .ToList();
                 foreach (AcTransactionStatus transStatus in allTransStatus)
                 {
@@ -257,35 +257,35 @@ namespace BLL.TelleTor.AppService.AdminComm
 
 
             IQueryable<AcTransaction> transaction;
-            if (authorityKind == (byte)AuthorityKind.Ceo_Authority)
+            if (authorityKind == AuthorityKind.Ceo_Authority)
             {
                 // For a CEO authority, every Issued transaction is included whatever its
                 // authority. This is because the trailing || sits outside the
                 // TransactionAuthorities condition.
-                transaction = _unitOfWork.TransactionRepo.GetAllQueryable().Where(p => (p.AuthorityCode == authCode && p.TransactionStatusCode != (int)TransactionStatus.Canceled
-                                                                                    && p.TransactionStatusCode != (int)TransactionStatus.Pending) ||
+                transaction = _unitOfWork.TransactionRepo.GetAllQueryable().Where(p => (p.AuthorityCode == authCode && p.TransactionStatusCode != TransactionStatus.Canceled
+                                                                                    && p.TransactionStatusCode != TransactionStatus.Pending) ||
                                                                                      (p.TransactionAuthorities.Select(p => p.AuthorityCode).Contains(authCode)
-                                                                                     && (p.TransactionStatusCode == (int)TransactionStatus.Performed || p.TransactionStatusCode == (int)TransactionStatus.PostPoned)
-                                                                                     || p.TransactionStatusCode == (int)TransactionStatus.Issued)).AsQueryable();
+                                                                                     && (p.TransactionStatusCode == TransactionStatus.Performed || p.TransactionStatusCode == TransactionStatus.PostPoned)
+                                                                                     || p.TransactionStatusCode == TransactionStatus.Issued)).AsQueryable();
             }
-            else if (authorityKind == (byte)AuthorityKind.Ac_Authority && acMode == 26)
+            else if (authorityKind == AuthorityKind.Ac_Authority && acMode == (int)ACModeEnum.WithACMode)
             {
                 // An AC authority in mode 26 sees every non-cancelled, non-pending transaction of
                 // its location, including transactions linked to the location through
                 // AC_TransactionLocation.
                 transaction = _unitOfWork.TransactionRepo.GetAllQueryable().Where(p => (p.LocationCode == locationCode ||
                                                                                           p.AC_TransactionLocation.Select(s => s.LocationCode).Contains(locationCode)) &&
-                                                                                         (p.TransactionStatusCode != (int)TransactionStatus.Canceled &&
-                                                                                            p.TransactionStatusCode != (int)TransactionStatus.Pending)
+                                                                                         (p.TransactionStatusCode != TransactionStatus.Canceled &&
+                                                                                            p.TransactionStatusCode != TransactionStatus.Pending)
                                        );
             }
             else
             {
-                transaction = _unitOfWork.TransactionRepo.GetAllQueryable().Where(p => (p.AuthorityCode == authCode && p.TransactionStatusCode != (int)TransactionStatus.Canceled &&
-                                                                                        p.TransactionStatusCode != (int)TransactionStatus.Pending) ||
+                transaction = _unitOfWork.TransactionRepo.GetAllQueryable().Where(p => (p.AuthorityCode == authCode && p.TransactionStatusCode != TransactionStatus.Canceled &&
+                                                                                        p.TransactionStatusCode != TransactionStatus.Pending) ||
                                                                                           (p.TransactionAuthorities.Select(p => p.AuthorityCode).Contains(authCode)
-                                                                                           && (p.TransactionStatusCode == (int)TransactionStatus.Performed ||
-                                                                                                p.TransactionStatusCode == (int)TransactionStatus.PostPoned))
+                                                                                           && (p.TransactionStatusCode == TransactionStatus.Performed ||
+                                                                                                p.TransactionStatusCode == TransactionStatus.PostPoned))
                                        );
             }
 
@@ -320,16 +320,16 @@ namespace BLL.TelleTor.AppService.AdminComm
             // Pending and Correction stay with the transaction's own authority. Incoming always
             // resolves to the supplied AC authority and Issued to the supplied CEO authority,
             // whoever the caller is.
-            if (transaction.TransactionStatusCode == (int)TransactionStatus.Pending ||
-                transaction.TransactionStatusCode == (int)TransactionStatus.Correction)
+            if (transaction.TransactionStatusCode == TransactionStatus.Pending ||
+                transaction.TransactionStatusCode == TransactionStatus.Correction)
             {
                 return transaction.AuthorityCode;
             }
-            else if (transaction.TransactionStatusCode == (int)TransactionStatus.Incoming)
+            else if (transaction.TransactionStatusCode == TransactionStatus.Incoming)
             {
                 return acAuthorityCode;
             }
-            else if (transaction.TransactionStatusCode == (int)TransactionStatus.Issued)
+            else if (transaction.TransactionStatusCode == TransactionStatus.Issued)
             {
                 return ceoAuthorityCode;
             }
@@ -345,16 +345,16 @@ namespace BLL.TelleTor.AppService.AdminComm
 
                 if (transactionReply != null)
                 {
-                    if (transactionReply.ReplyStatusCode == (int)TransactionStatus.Pending ||
-                        transactionReply.ReplyStatusCode == (int)TransactionStatus.Correction)
+                    if (transactionReply.ReplyStatusCode == TransactionStatus.Pending ||
+                        transactionReply.ReplyStatusCode == TransactionStatus.Correction)
                     {
                         return transactionReply.AuthorityCode;
                     }
-                    else if (transactionReply.ReplyStatusCode == (int)TransactionStatus.Incoming)
+                    else if (transactionReply.ReplyStatusCode == TransactionStatus.Incoming)
                     {
                         return acAuthorityCode;
                     }
-                    else if (transactionReply.ReplyStatusCode == (int)TransactionStatus.Issued)
+                    else if (transactionReply.ReplyStatusCode == TransactionStatus.Issued)
                     {
                         return ceoAuthorityCode;
                     }
@@ -362,7 +362,7 @@ namespace BLL.TelleTor.AppService.AdminComm
                     {
                         // The cast throws if ExportAuthorityCode is null, so in this branch the
                         // reply is assumed to carry an export authority.
-                        return (int)transactionReply.ExportAuthorityCode;
+                        return transactionReply.ExportAuthorityCode;
                     }
                 }
                 else
@@ -411,7 +411,7 @@ namespace BLL.TelleTor.AppService.AdminComm
                         // A transaction counts as pending only if its latest history row exports
                         // to this office and it is not cancelled. Every other linked transaction
                         // counts as finished.
-                        if (transPendingAuthCode == authCode.GetValueOrDefault() && trans.TransactionStatusCode != (int)TransactionStatus.Canceled)
+                        if (transPendingAuthCode == authCode.GetValueOrDefault() && trans.TransactionStatusCode != TransactionStatus.Canceled)
                         {
                             pendingTransactionCount++;
                         }
@@ -427,9 +427,9 @@ namespace BLL.TelleTor.AppService.AdminComm
                      .Where(p => p.AuthorityCode == authCode).Select(p => p.TransactionCode).Distinct().ToList();
 
                 TransactionImageCount += _unitOfWork.TransactionRepo.GetAllQueryable()
-                .Where(p => srchUserLocations.Contains((int)p.LocationCode))
+                .Where(p => srchUserLocations.Contains(p.LocationCode))
                 .Where(p => transIdz.Contains(p.TransactionCode))
-                .Where(p => p.TransactionStatusCode == (int)TransactionStatus.Performed || p.TransactionStatusCode == (int)TransactionStatus.PostPoned).Count();
+                .Where(p => p.TransactionStatusCode == TransactionStatus.Performed || p.TransactionStatusCode == TransactionStatus.PostPoned).Count();
             }
 
             // The three counts together form the denominator for the three shares. Each share
@@ -497,11 +497,11 @@ namespace BLL.TelleTor.AppService.AdminComm
         {
             int srchAuthorityCode = authorityCode.GetValueOrDefault();
             return _unitOfWork.TransactionRepo.GetAllQueryable()
-                          .Where(p => p.TransactionStatusCode != (int)TransactionStatus.Pending)
+                          .Where(p => p.TransactionStatusCode != TransactionStatus.Pending)
                           .Where(p => dtFromDate == null || p.TransactionDate.Date >= dtFromDate)
                           .Where(p => dtToDate == null || p.TransactionDate.Date <= dtToDate)
                           .Where(p => authorityCode == null || p.TransactionAuthorities.Select(s => s.AuthorityCode).Contains(srchAuthorityCode))
-                          .Where(p => srchUserLocations.Contains((int)p.LocationCode))
+                          .Where(p => srchUserLocations.Contains(p.LocationCode))
                           .AsQueryable()
                           .Select(p => new TransactionDetailDto()
                           {
@@ -584,7 +584,7 @@ namespace BLL.TelleTor.AppService.AdminComm
                     transactionCount++;
                     var transPendingAuthCode = PendingAuthorityCode((int)trans.TransactionCode,
                                     authCode);
-                    if (transPendingAuthCode == authCode && trans.TransactionStatusCode != (int)TransactionStatus.Canceled)
+                    if (transPendingAuthCode == authCode && trans.TransactionStatusCode != TransactionStatus.Canceled)
                     {
                         pendingTransactionCount++;
                     }
@@ -601,9 +601,9 @@ namespace BLL.TelleTor.AppService.AdminComm
                 // An image transaction is one in the selected locations that had an image sent to
                 // this office in the date range and is now Performed or PostPoned.
                 TransactionImageCount = _unitOfWork.TransactionRepo.GetAllQueryable()
-                .Where(p => search.SrchUserLocations.Contains((int)p.LocationCode))
+                .Where(p => search.SrchUserLocations.Contains(p.LocationCode))
                 .Where(p => transIdz.Contains(p.TransactionCode))
-                .Where(p => p.TransactionStatusCode == (int)TransactionStatus.Performed || p.TransactionStatusCode == (int)TransactionStatus.PostPoned).Count();
+                .Where(p => p.TransactionStatusCode == TransactionStatus.Performed || p.TransactionStatusCode == TransactionStatus.PostPoned).Count();
 
                 // Image transactions are added to the total, so a transaction can be counted both
                 // as pending or finished and as an image transaction.
@@ -668,7 +668,7 @@ namespace BLL.TelleTor.AppService.AdminComm
             transactionSearch.MyAuthoritiesIdz = new List<int?>() { srcAuthorityCode };
             // An AC authority sees every enquiry, because IsAcAuthority short-circuits the
             // ownership filter in the search.
-            transactionSearch.IsAcAuthority = _unitOfWork.AuthorityRepo.GetAuthorityKind(srcAuthorityCode.GetValueOrDefault()) == (byte)AuthorityKind.Ac_Authority;
+            transactionSearch.IsAcAuthority = _unitOfWork.AuthorityRepo.GetAuthorityKind(srcAuthorityCode.GetValueOrDefault()) == AuthorityKind.Ac_Authority;
             transactionSearch.LocationCode = currentUserLocationCode;
             List<SecurityUserDto> authorityUsers = GetAuthorityUsers(srcAuthorityCode.GetValueOrDefault());
             return GetTransEnquiryForReply(transactionSearch, CeoUserCode, authorityUsers[0].SecurityUserCode);
@@ -735,7 +735,7 @@ namespace BLL.TelleTor.AppService.AdminComm
             // The first AC authority of the search location is used in the pending rule for the
             // PendingByEnquirer and Closed statuses.
             AC_Authority currAuthAc = _unitOfWork.AuthorityRepo.GetAllQueryable()
-                                                        .FirstOrDefault(x => x.AuthorityKind == (byte)AuthorityKind.Ac_Authority && x.LocationCode == search.LocationCode);
+                                                        .FirstOrDefault(x => x.AuthorityKind == AuthorityKind.Ac_Authority && x.LocationCode == search.LocationCode);
             return _unitOfWork.TransEnquiryRepo.GetAllQueryable()
                                                              .Include(p => p.TransactionNavigation)
                                                              .Include(p => p.TransactionEnquiryReplies)

@@ -47,12 +47,12 @@ namespace BLL.TelleTor.AppService.AdminComm
         {
             const SortDirection desc = SortDirection.Descending;
             // When no sort is given, the default is the newest type serial first.
-            if (((QuickSearchDto)search).PagingRequest.Sort == null)
-                ((QuickSearchDto)search).PagingRequest.Sort = new SortObject[] { new SortObject() { ColumnName = "DecisionTypeSerial", SortDirection = desc } };
+            if (search.PagingRequest.Sort == null)
+                search.PagingRequest.Sort = new SortObject[] { new SortObject() { ColumnName = "DecisionTypeSerial", SortDirection = desc } };
             // "DecisionEncode" is not a column, so sorting on it is mapped to DecisionSerial with
             // the caller's direction kept.
-            if (((QuickSearchDto)search).PagingRequest.Sort != null && ((QuickSearchDto)search).PagingRequest.Sort[0].ColumnName == "DecisionEncode")
-                ((QuickSearchDto)search).PagingRequest.Sort = new SortObject[] { new SortObject() { ColumnName = "DecisionSerial", SortDirection = search.PagingRequest.Sort[0].SortDirection } };
+            if (search.PagingRequest.Sort != null && search.PagingRequest.Sort[0].ColumnName == "DecisionEncode")
+                search.PagingRequest.Sort = new SortObject[] { new SortObject() { ColumnName = "DecisionSerial", SortDirection = search.PagingRequest.Sort[0].SortDirection } };
 
             var myAuthoritiesIdz = search.MyAuthoritiesIdz;
             // This stays an unexecuted query, so it is folded into the decision query below as a

@@ -126,7 +126,7 @@ namespace BLL.TelleTor.AppService.AdminComm
             // Delegation is resolved before the histories are built and before mapping. Histories,
             // the stored authorities and the notified users all then carry the deputy code rather
             // than the original authority.
-            if (model.TransactionStatusCode == (int)TransactionStatus.Delivered)
+            if (model.TransactionStatusCode == TransactionStatus.Delivered)
             {
                 foreach (var item in model.TransactionAuthorities)
                 {
@@ -232,7 +232,7 @@ namespace BLL.TelleTor.AppService.AdminComm
             List<TransactionHistoryDto> lstTransactionHistory = new List<TransactionHistoryDto>();
             // Exported produces one history row, from the releasing authority to ACAuthorityCode.
             // Delivered produces one row per receiving authority.
-            if (model.TransactionStatusCode == (int)TransactionStatus.Exported)
+            if (model.TransactionStatusCode == TransactionStatus.Exported)
             {
                 TransactionHistoryDto transactionHistoryDto = new TransactionHistoryDto();
                 transactionHistoryDto.TransactionStatusCode = model.TransactionStatusCode;
@@ -246,7 +246,7 @@ namespace BLL.TelleTor.AppService.AdminComm
                 lstTransactionHistory.Add(transactionHistoryDto);
 
             }
-            else if (model.TransactionStatusCode == (int)TransactionStatus.Delivered)
+            else if (model.TransactionStatusCode == TransactionStatus.Delivered)
             {
                 foreach (TransactionAuthorityDto authority in model.TransactionAuthorities)
                 {
@@ -276,14 +276,14 @@ namespace BLL.TelleTor.AppService.AdminComm
             listNotificationUser = new List<int>();
             switch (model.TransactionStatusCode)
             {
-                case (int)TransactionStatus.Exported:
+                case TransactionStatus.Exported:
                     emailTemplateCode = EmailTemplateCodes.MailToAuthorityToExport;
                     // For Exported, the users of the AC authority are notified.
                     listNotificationUser = _unitOfWork.SecurityUserAuthorityRepo.GetAuthoritiesUsersCodList(new List<int>() { model.ACAuthorityCode });
                     break;
 
 
-                case (int)TransactionStatus.Delivered:
+                case TransactionStatus.Delivered:
                     emailTemplateCode = EmailTemplateCodes.MailToAuthorityToDelivert;
 
                     List<int> lstUsers =

@@ -118,7 +118,7 @@ namespace BLL.TelleTor.AppService.AdminComm
                 // if a later commit fails, so files can remain for a record that was never saved.
                 SaveFiles(model.TransactionCode, model.TransactionFiles);
 
-                if (model.TransactionStatusCode == (byte)TransactionStatus.Send)
+                if (model.TransactionStatusCode == TransactionStatus.Send)
                 {
                     // The record code is encrypted before it goes into the link, so the query
                     // string does not expose the raw code.
@@ -149,7 +149,7 @@ namespace BLL.TelleTor.AppService.AdminComm
             // the sender's own pending notifications for this record as done.
             _unitOfWork.NotificationRepo.UpdateNotificationActionTaken(model.TransactionCode ?? 0, model.UserAuthorityCode, (int)NotificationActionTaken.Done);
 
-            if (model.TransactionStatusCode == (byte)TransactionStatus.Send)
+            if (model.TransactionStatusCode == TransactionStatus.Send)
             {
                 // E-mail goes out only after the commit, so no recipient is mailed about a record
                 // that was rolled back.
@@ -185,7 +185,7 @@ namespace BLL.TelleTor.AppService.AdminComm
             }
 
             // Drafts get no history entry and keep whatever export authority they already have.
-            if (model.TransactionStatusCode != (byte)TransactionStatus.Draft)
+            if (model.TransactionStatusCode != TransactionStatus.Draft)
             {
                 if (!model.IsMainLocation)
                 {
@@ -197,7 +197,7 @@ namespace BLL.TelleTor.AppService.AdminComm
                         {
                             // A sub-location sending to an authority outside the user's location
                             // is routed through the internal authority of the main location.
-                            model.AuthorityExportCode = _unitOfWork.AuthorityRepo.GetAuthorityByLocationAndKind(model.MainLocationCode, (byte)AuthorityKind.Internal);
+                            model.AuthorityExportCode = _unitOfWork.AuthorityRepo.GetAuthorityByLocationAndKind(model.MainLocationCode, AuthorityKind.Internal);
                             break;
                         }
                     }
@@ -294,18 +294,18 @@ namespace BLL.TelleTor.AppService.AdminComm
 
             // The serial is checked only when closing; the record's own code is passed so it does
             // not clash with itself on edit.
-            if (model.TransactionStatusCode == (byte)TransactionStatus.Closed && IsTransactionSerialExist(model.LocationCode, model.TransactionCode, model.TransactionSerial, model.TransactionYear, model.IsExternal))
+            if (model.TransactionStatusCode == TransactionStatus.Closed && IsTransactionSerialExist(model.LocationCode, model.TransactionCode, model.TransactionSerial, model.TransactionYear, model.IsExternal))
             {
                 throw new CustomException(AdminCommRes.TransactionSerialAlreadyExist);
             }
-            else if (model.TransactionStatusCode == (byte)TransactionStatus.Draft)
+            else if (model.TransactionStatusCode == TransactionStatus.Draft)
             {
                 model.TransactionSerial = null;
                 model.TransactionYear = null;
                 model.AuthoritySerial = null;
             }
 
-            if (model.TransactionStatusCode == (byte)TransactionStatus.Closed)
+            if (model.TransactionStatusCode == TransactionStatus.Closed)
             {
                 foreach (TransactionAuthorityDto item in model.TransactionAuthorities)
                 {
@@ -337,7 +337,7 @@ namespace BLL.TelleTor.AppService.AdminComm
                 TransactionScopeAsyncFlowOption.Enabled))
             {
                 //Add Transaction History
-                if (model.TransactionStatusCode != (byte)TransactionStatus.Draft)
+                if (model.TransactionStatusCode != TransactionStatus.Draft)
                 {
                     // History entries are attached to the entity before Add or Edit so they are
                     // saved in the same first commit.
@@ -360,7 +360,7 @@ namespace BLL.TelleTor.AppService.AdminComm
 
                 SaveFiles(model.TransactionCode, model.TransactionFiles);
 
-                if (model.TransactionStatusCode != (byte)TransactionStatus.Draft)
+                if (model.TransactionStatusCode != TransactionStatus.Draft)
                 {
                     model.NotificationUrl += "?SrchTransactionCode=" + EncryptionManager.EncryptUrl(model.TransactionCode.ToString());
 
@@ -380,7 +380,7 @@ namespace BLL.TelleTor.AppService.AdminComm
 
             _unitOfWork.LogSaveChangesData(listAuditDataModel);
 
-            if (model.TransactionStatusCode != (byte)TransactionStatus.Draft)
+            if (model.TransactionStatusCode != TransactionStatus.Draft)
             {
                 SendMail(model.TransactionCode ?? 0, model.NotificationUrl, listNotificationUser, emailTemplate);
                 isSend = true;
@@ -397,7 +397,7 @@ namespace BLL.TelleTor.AppService.AdminComm
         {
             List<AcTransactionHistory> acTransactionHistories = new List<AcTransactionHistory>();
 
-            if (model.TransactionStatusCode == (byte)TransactionStatus.Closed)
+            if (model.TransactionStatusCode == TransactionStatus.Closed)
             {
                 foreach (TransactionAuthorityDto item in model.TransactionAuthorities)
                 {
@@ -605,15 +605,15 @@ namespace BLL.TelleTor.AppService.AdminComm
             int statusCode = _unitOfWork.TransactionRepo.GetAllQueryable().Where(p => p.TransactionCode == id)
                 .Select(p => p.TransactionStatusCode).SingleOrDefault();
 
-            if (statusCode == (byte)TransactionStatus.UnderReply)
+            if (statusCode == TransactionStatus.UnderReply)
             {
                 return -1;
             }
-            else if (statusCode == (byte)TransactionStatus.Closed)
+            else if (statusCode == TransactionStatus.Closed)
             {
                 return -2;
             }
-            else if (statusCode == (byte)TransactionStatus.Completed)
+            else if (statusCode == TransactionStatus.Completed)
             {
                 return -3;
             }

@@ -622,7 +622,7 @@ namespace BLL.TelleTor.AppService.AdminComm
             transactionHistory!.TransactionHistoryCode = 0;
             transactionHistory.AuthorityExportCode = userAuth;
             transactionHistory.AuthorityReleaseCode = userAuthorityCode;
-            transactionHistory.TransactionStatusCode = (byte)TransactionStatus.New;
+            transactionHistory.TransactionStatusCode = TransactionStatus.New;
             transactionHistory.ChangeDate = clientDateTime;
             transactionHistory.ChangeDateHijri = changeDateHijri;
             transactionHistory.ChangedBy = securityUserCode;
@@ -659,7 +659,7 @@ namespace BLL.TelleTor.AppService.AdminComm
             // handles it.
             transactionHistory!.AuthorityExportCode = acAuthorityCode;
             transactionHistory.AuthorityReleaseCode = acAuthorityCode;
-            transactionHistory.TransactionStatusCode = (byte)TransactionStatus.Skipped;
+            transactionHistory.TransactionStatusCode = TransactionStatus.Skipped;
             transactionHistory.ChangeDate = clientDateTime;
             transactionHistory.ChangeDateHijri = changeDateHijri;
             transactionHistory.ChangedBy = securityUserCode;

@@ -69,7 +69,7 @@ namespace BLL.TelleTor.AppService.AdminComm
             {
                 allTransactions = _unitOfWork.TransactionRepo.GetAllQueryable(); //جلب كل المعاملات
             }
-            else if (acUserAuthorityKind == 2 && search.SrchACMode == 26) //اعتمادات
+            else if (acUserAuthorityKind == 2 && search.SrchACMode == (int)ACModeEnum.WithACMode) //اعتمادات
             {
                 allTransactions = _unitOfWork.TransactionRepo.GetAllQueryable(); 
             }

@@ -265,7 +265,7 @@ namespace BLL.TelleTor.AppService.AdminComm
             new TransactionOptions { IsolationLevel = IsolationLevel.ReadCommitted, Timeout = TransactionManager.MaximumTimeout }, TransactionScopeAsyncFlowOption.Enabled);
 
 
-            _unitOfWork.TransactionAuthorityRepo.SaveTransactionAuthorities(lstTransactionAuthorities, (int)dto.CurrentLocationCode);
+            _unitOfWork.TransactionAuthorityRepo.SaveTransactionAuthorities(lstTransactionAuthorities, dto.CurrentLocationCode);
 
             if (AuthortiesIdsToHistory.Any())
             {
@@ -453,7 +453,7 @@ namespace BLL.TelleTor.AppService.AdminComm
             List<AuthorityDto> result = new();
             if (dto.TransSource == 1)
             {
-                if (transactionInfo.TransactionStatusCode == (int)TransactionStatus.Closed)
+                if (transactionInfo.TransactionStatusCode == TransactionStatus.Closed)
                 {
                     List<AuthorityDto> lstAssignedToAuthorities = GetTransactionAuthoritiesInfo(transactionInfo.TransactionCode.GetValueOrDefault());
                     result.AddRange(lstAssignedToAuthorities);
@@ -470,7 +470,7 @@ namespace BLL.TelleTor.AppService.AdminComm
                     AuthorityKind = authority.AuthorityKind
                 });
 
-                if (transactionInfo.TransactionStatusCode == (int)TransactionStatus.Closed)
+                if (transactionInfo.TransactionStatusCode == TransactionStatus.Closed)
                 {
                     List<AuthorityDto> lstAssignedToAuthorities = GetTransactionAuthoritiesInfo(transactionInfo.TransactionCode.GetValueOrDefault())
                                                                   .Where(p => !dto.UserAuthorities.Select(s => s.AuthorityCode).Contains(p.AuthorityCode)).ToList();
@@ -480,10 +480,10 @@ namespace BLL.TelleTor.AppService.AdminComm
 
             if (transactionInfo.IsTransactionHasMultiLocation.GetValueOrDefault())
             {
-                result = dto.UserAuthorities.Any(p => p.AuthorityKind == (byte)AuthorityKind.Ceo) ? result.Where(p => p.LocationCode == dto.LocationCode || p.AuthorityKind == (byte)AuthorityKind.Ceo).ToList() : result.Where(p => p.LocationCode == dto.LocationCode).ToList();
+                result = dto.UserAuthorities.Any(p => p.AuthorityKind == AuthorityKind.Ceo) ? result.Where(p => p.LocationCode == dto.LocationCode || p.AuthorityKind == AuthorityKind.Ceo).ToList() : result.Where(p => p.LocationCode == dto.LocationCode).ToList();
 
             }
-            var branchReferral = dto.UserAuthorities.Any(p => p.AuthorityKind == (byte)AuthorityKind.AdminCommunication);
+            var branchReferral = dto.UserAuthorities.Any(p => p.AuthorityKind == AuthorityKind.AdminCommunication);
             if (dto.ACMode == (int)ACModes.ReferralReply && !branchReferral)
             {
                 if (!IsAcExistInAuthorities(result, dto.LocationCode))
@@ -502,7 +502,7 @@ namespace BLL.TelleTor.AppService.AdminComm
         }
         private bool IsAcExistInAuthorities(IEnumerable<AuthorityDto> lstAuthorities, byte locationCode)
         {
-            return lstAuthorities.Any(a => a.AuthorityKind == (byte)AuthorityKind.AdminCommunication &&
+            return lstAuthorities.Any(a => a.AuthorityKind == AuthorityKind.AdminCommunication &&
                                            a.LocationCode == locationCode);
         }
         public List<AuthorityDto> GetTransactionAuthoritiesInfo(int transactionCode)
@@ -564,7 +564,7 @@ namespace BLL.TelleTor.AppService.AdminComm
         {
             FeaturePrepareReferralMainCompanyDto result = new()
             {
-                AuthorityCode = _unitOfWork.AuthorityRepo.GetAuthorityByLocationAndKind(mainLocationCode, (byte)AuthorityKind.Ceo),
+                AuthorityCode = _unitOfWork.AuthorityRepo.GetAuthorityByLocationAndKind(mainLocationCode, AuthorityKind.Ceo),
                 UserAuthorities = GetUserAuthorities(ApplicationContext.ConnectionManager.ActionBy, locationCode),
                 LocationAuthorityList = _unitOfWork.AuthorityRepo.GetAuthorityByLocation(locationCode).Select(p => new AuthorityDto
                 {
@@ -581,7 +581,7 @@ namespace BLL.TelleTor.AppService.AdminComm
         public bool SaveReferralToMainCompany(FeatureReferralMainCompanySaveDto dto, DateTime date)
         {
             _unitOfWork.LogData = LogData;
-            var exportAuthorityCode = _unitOfWork.AuthorityRepo.GetAuthorityByLocationAndKind(dto.MainLocationCode, dto.ACMode == (int)ACModes.ReferralReply ? (byte)AuthorityKind.AdminCommunication : (byte)AuthorityKind.Ceo);
+            var exportAuthorityCode = _unitOfWork.AuthorityRepo.GetAuthorityByLocationAndKind(dto.MainLocationCode, dto.ACMode == (int)ACModes.ReferralReply ? AuthorityKind.AdminCommunication : AuthorityKind.Ceo);
             AcTransactionReply reply = new();
 
             List<AuditDataModel> auditLogs = new();
@@ -599,7 +599,7 @@ namespace BLL.TelleTor.AppService.AdminComm
             #region Insert Reply
 
             reply.TransactionCode = dto.TransactionCode;
-            reply.ReplyStatusCode = dto.ACMode == (int)ACModes.ReferralReply ? (int)TransactionStatus.Stopped : (int)TransactionStatus.Closed;
+            reply.ReplyStatusCode = dto.ACMode == (int)ACModes.ReferralReply ? TransactionStatus.Stopped : TransactionStatus.Closed;
             reply.AuthorityCode = dto.ReleaseAuthorityCode;
             reply.ExportAuthorityCode = dto.ExportAuthorityCode;
             reply.ReplyBody = dto.Comment;
@@ -616,7 +616,7 @@ namespace BLL.TelleTor.AppService.AdminComm
 
             #region Update transaction and add history
             var transHistory = new AcTransactionHistory();
-            transHistory.TransactionStatusCode = (int)TransactionStatus.Referred;
+            transHistory.TransactionStatusCode = TransactionStatus.Referred;
             transHistory.ChangedBy = ApplicationContext.ConnectionManager.ActionBy;
             transHistory.ChangeDate = date;
             transHistory.ChangeDateHijri = DateUtilities.ConvertDateToHijri(date, 0);
@@ -641,10 +641,10 @@ namespace BLL.TelleTor.AppService.AdminComm
                     listNotificationUser.Select(p => p.SecurityUserCode).ToList());
 
                 //Add Final Reply email
-                var emailTemplateCodeReleaseCurrentLocation = reply.ReplyStatusCode == (int)TransactionStatus.Stopped ?
+                var emailTemplateCodeReleaseCurrentLocation = reply.ReplyStatusCode == TransactionStatus.Stopped ?
                                                    emailTemplateCodeForCurrentLocation :
                                                    emailTemplateCodeForReleaseCurrentLocation;
-                emailTemplateForReply = GetReplyEmailTemplate((int)reply.TransactionReplyCode, emailTemplateCodeReleaseCurrentLocation);
+                emailTemplateForReply = GetReplyEmailTemplate(reply.TransactionReplyCode, emailTemplateCodeReleaseCurrentLocation);
                 SendNotificationToUser(dto.TransactionCode, emailTemplateForReply, notificationUrl: null,
                    listNotificationUser.Select(p => p.SecurityUserCode).ToList());
             }

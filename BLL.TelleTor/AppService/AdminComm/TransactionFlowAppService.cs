@@ -368,7 +368,7 @@ namespace BLL.TelleTor.AppService.AdminComm
             {
                 var replyDto = new TransactionReplyDto();
                 replyDto.TransactionCode = transactionCode;
-                replyDto.AuthorityCode = (int)authorityCode;
+                replyDto.AuthorityCode = authorityCode;
                 if (!isAC)
                 {
                     replyDto.PriorityDegreeCode = _unitOfWork.TransactionRepo.GetPriorityDegreeCodeByTransactionCode(transactionCode);
@@ -554,7 +554,7 @@ namespace BLL.TelleTor.AppService.AdminComm
 
             // With a single pending authority, targets are limited by the usual reply-authority
             // rules. Otherwise every authority may be chosen.
-            viewModel.ReplyAuthorities = isPendingOnOneAuthority ? GetReplyAuthorities(model.TransactionCode, (int)model.AuthorityCode, true, true, ConnectionManager.ActionBy, locationCode)
+            viewModel.ReplyAuthorities = isPendingOnOneAuthority ? GetReplyAuthorities(model.TransactionCode, model.AuthorityCode, true, true, ConnectionManager.ActionBy, locationCode)
                  : viewModel.Authorities;
             viewModel.IsPendingOnOneAuthority = isPendingOnOneAuthority;
 
@@ -747,7 +747,7 @@ namespace BLL.TelleTor.AppService.AdminComm
                     if (model.LocationCode != exportAuthorityLocationCode)
                     {
                         exportAuthorityCode = _unitOfWork.AuthorityRepo.GetAuthorityByLocationAndKind(model.MainLocationCode,
-                            (byte)AuthorityKind.Manager);
+                            AuthorityKind.Manager);
                     }
                 }
             }
@@ -1095,7 +1095,7 @@ namespace BLL.TelleTor.AppService.AdminComm
                     if (model.LocationCode != authorityLocCode)
                     {
                         model.AuthorityExportCode =
-                            _unitOfWork.AuthorityRepo.GetAuthorityByLocationAndKind(model.MainLocationCode, (byte)AuthorityKind.Manager);
+                            _unitOfWork.AuthorityRepo.GetAuthorityByLocationAndKind(model.MainLocationCode, AuthorityKind.Manager);
                     }
                 }
 

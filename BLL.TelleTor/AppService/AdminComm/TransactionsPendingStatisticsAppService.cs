@@ -86,7 +86,7 @@ namespace BLL.TelleTor.AppService.AdminComm
             IQueryable<AcTransaction> pendingTransactions;
             // Kind 1 adds every transaction with status 3 on top of the rows owned by or routed to
             // the authority.
-            if (authorityKind == 1)
+            if (authorityKind == AuthorityKind.Ceo_Authority)
             {
                 pendingTransactions = _unitOfWork.TransactionRepo.GetAllQueryable()
                                         .Where(p => (p.AuthorityCode == authCode && p.TransactionStatusCode != 5 && p.TransactionStatusCode != 1) ||
@@ -94,7 +94,7 @@ namespace BLL.TelleTor.AppService.AdminComm
                                                     (p.TransactionStatusCode == 3))
                                         .AsQueryable();
             }
-            else if ((authorityKind == 2) && acMode == 26)
+            else if ((authorityKind == AuthorityKind.Ac_Authority) && acMode == (int)ACModeEnum.WithACMode)
             {
                 pendingTransactions = _unitOfWork.TransactionRepo.GetAllQueryable()
                                            .Where(p => (p.LocationCode == locationCode || p.AC_TransactionLocation.Select(s => s.LocationCode).Contains(locationCode)))
@@ -152,15 +152,15 @@ namespace BLL.TelleTor.AppService.AdminComm
                     }
                 }
             }
-            if (transaction.TransactionStatusCode == (int)TransactionStatus.New || transaction.TransactionStatusCode == (int)TransactionStatus.Rejected)
+            if (transaction.TransactionStatusCode == TransactionStatus.New || transaction.TransactionStatusCode == TransactionStatus.Rejected)
             {
                 return transaction.AuthorityCode;
             }
-            if (transaction.TransactionStatusCode == (int)TransactionStatus.inPlanning)
+            if (transaction.TransactionStatusCode == TransactionStatus.inPlanning)
             {
                 return acAuthorityCode;
             }
-            if (transaction.TransactionStatusCode == (int)TransactionStatus.inMinute)
+            if (transaction.TransactionStatusCode == TransactionStatus.inMinute)
             {
                 return ceoAuthorityCode;
             }
@@ -169,15 +169,15 @@ namespace BLL.TelleTor.AppService.AdminComm
             var reply = _unitOfWork.TransactionReplyRepo.GetAllQueryable().Where(p => p.TransactionCode == transaction.TransactionCode).Where(p => p.AuthorityCode == authCode || p.ExportAuthorityCode == authCode).OrderByDescending(p => p.CreationDate).FirstOrDefault()!;
             if (reply != null)
             {
-                if (reply.ReplyStatusCode == (int)TransactionStatus.New || reply.ReplyStatusCode == (int)TransactionStatus.Rejected)
+                if (reply.ReplyStatusCode == TransactionStatus.New || reply.ReplyStatusCode == TransactionStatus.Rejected)
                 {
                     return reply.AuthorityCode;
                 }
-                else if (reply.ReplyStatusCode == (int)TransactionStatus.inPlanning)
+                else if (reply.ReplyStatusCode == TransactionStatus.inPlanning)
                 {
                     return acAuthorityCode;
                 }
-                else if (reply.ReplyStatusCode == (int)TransactionStatus.inMinute)
+                else if (reply.ReplyStatusCode == TransactionStatus.inMinute)
                 {
                     return ceoAuthorityCode;
                 }

@@ -163,7 +163,7 @@ public class AuthorityAppService : IAuthorityAppService, ILogData
     public List<AuthorityDto> GetAuthoritiesByLocationOther(byte? locationCode)
     {
         return _unitOfWork.Repository<AC_Authority>()
-               .GetAllQueryable().Where(p => p.LocationCode == locationCode && p.IsActive == true && p.AuthorityKind == (int)AuthorityKinds.OtherEntities).Select(s => new AuthorityDto()
+               .GetAllQueryable().Where(p => p.LocationCode == locationCode && p.IsActive == true && p.AuthorityKind == AuthorityKinds.OtherEntities).Select(s => new AuthorityDto()
                {
                    AuthorityCode = s.AuthorityCode,
                    AuthoritySerial = s.AuthoritySerial,

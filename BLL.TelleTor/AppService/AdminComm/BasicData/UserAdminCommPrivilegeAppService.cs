@@ -106,7 +106,7 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
             // Lists only authorities at the given location that have at least one user authority
             // row.
             var lstAuthority = _unitOfWork.Repository<AC_Authority>()
-                .GetAllQueryable().Where(p => (int)p.LocationCode == locationCode &&
+                .GetAllQueryable().Where(p => p.LocationCode == locationCode &&
                 p.SecurityUserAuthorities.Any(w => w.AuthorityCode == p.AuthorityCode)).AsQueryable();
 
             // Grants are read without a location filter, but IsSelected is only set for
