@@ -156,7 +156,7 @@ namespace DAL.TelleTor.Repositories.AdminComm
             // A transaction is counted once even if several of its histories name the user, and
             // whether or not the user also created it.
             return _context.ACEmpTransactions
-              .Where(p =>(int)p.LocationCode==locationCode).Where(p => p.CreatedBy == srchUserCode || p.TransactionHistories.Select(s => s.ToUserCode).Contains(srchUserCode)).Count();
+              .Where(p =>p.LocationCode==locationCode).Where(p => p.CreatedBy == srchUserCode || p.TransactionHistories.Select(s => s.ToUserCode).Contains(srchUserCode)).Count();
         }
 
         public void UpdateEmpTransactionStatus(int empTransactionCode ,AcEmpTransactionHistory history)
