@@ -30,8 +30,7 @@ namespace API.TelleTor.Controllers.AdminComm.BasicData
             }
             catch (Exception ex)
             {
-                ObjectResult objectResult = await DALTATOException.GetException(ex);
-                return objectResult;
+                return await DALTATOException.GetException(ex);
             }
         }
 
@@ -45,8 +44,7 @@ namespace API.TelleTor.Controllers.AdminComm.BasicData
             }
             catch (Exception ex)
             {
-                ObjectResult objectResult = await DALTATOException.GetException(ex);
-                return objectResult;
+                return await DALTATOException.GetException(ex);
             }
         }
 
@@ -61,8 +59,7 @@ namespace API.TelleTor.Controllers.AdminComm.BasicData
             }
             catch (Exception ex)
             {
-                ObjectResult objectResult = await DALTATOException.GetException(ex);
-                return objectResult;
+                return await DALTATOException.GetException(ex);
             }
         }
 
@@ -81,8 +78,7 @@ namespace API.TelleTor.Controllers.AdminComm.BasicData
             }
             catch (Exception ex)
             {
-                ObjectResult objectResult = await DALTATOException.GetException(ex);
-                return objectResult;
+                return await DALTATOException.GetException(ex);
             }
         }
     }

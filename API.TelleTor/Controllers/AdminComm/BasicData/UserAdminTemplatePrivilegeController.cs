@@ -28,8 +28,7 @@ namespace API.TelleTor.Controllers.AdminComm.BasicData
             }
             catch (Exception ex)
             {
-                ObjectResult objectResult = await DALTATOException.GetException(ex);
-                return objectResult;
+                return await DALTATOException.GetException(ex);
             }
         }
 
@@ -43,8 +42,7 @@ namespace API.TelleTor.Controllers.AdminComm.BasicData
             }
             catch (Exception ex)
             {
-                ObjectResult objectResult = await DALTATOException.GetException(ex);
-                return objectResult;
+                return await DALTATOException.GetException(ex);
             }
         }
 
@@ -60,8 +58,7 @@ namespace API.TelleTor.Controllers.AdminComm.BasicData
             }
             catch (Exception ex)
             {
-                ObjectResult objectResult = await DALTATOException.GetException(ex);
-                return objectResult;
+                return await DALTATOException.GetException(ex);
             }
         }
 
@@ -77,8 +74,7 @@ namespace API.TelleTor.Controllers.AdminComm.BasicData
             }
             catch (Exception ex)
             {
-                ObjectResult objectResult = await DALTATOException.GetException(ex);
-                return objectResult;
+                return await DALTATOException.GetException(ex);
             }
         }
 
@@ -99,8 +95,7 @@ namespace API.TelleTor.Controllers.AdminComm.BasicData
             }
             catch (Exception ex)
             {
-                ObjectResult objectResult = await DALTATOException.GetException(ex);
-                return objectResult;
+                return await DALTATOException.GetException(ex);
             }
         }
     }

@@ -31,8 +31,7 @@ namespace API.TelleTor.Controllers.AdminComm.BasicData
             }
             catch (Exception ex)
             {
-                ObjectResult objectResult = await DALTATOException.GetException(ex);
-                return objectResult;
+                return await DALTATOException.GetException(ex);
             }
         }
 
@@ -49,8 +48,7 @@ namespace API.TelleTor.Controllers.AdminComm.BasicData
             }
             catch (Exception ex)
             {
-                ObjectResult objectResult = await DALTATOException.GetException(ex);
-                return objectResult;
+                return await DALTATOException.GetException(ex);
             }
         }
 
@@ -67,8 +65,7 @@ namespace API.TelleTor.Controllers.AdminComm.BasicData
             }
             catch (Exception ex)
             {
-                ObjectResult objectResult = await DALTATOException.GetException(ex);
-                return objectResult;
+                return await DALTATOException.GetException(ex);
             }
         }
 
@@ -84,8 +81,7 @@ namespace API.TelleTor.Controllers.AdminComm.BasicData
             }
             catch (Exception ex)
             {
-                ObjectResult objectResult = await DALTATOException.GetException(ex);
-                return objectResult;
+                return await DALTATOException.GetException(ex);
             }
         }
 
@@ -105,8 +101,7 @@ namespace API.TelleTor.Controllers.AdminComm.BasicData
             }
             catch (Exception ex)
             {
-                ObjectResult objectResult = await DALTATOException.GetException(ex);
-                return objectResult;
+                return await DALTATOException.GetException(ex);
             }
         }
 
@@ -124,8 +119,7 @@ namespace API.TelleTor.Controllers.AdminComm.BasicData
             }
             catch (Exception ex)
             {
-                ObjectResult objectResult = await DALTATOException.GetException(ex);
-                return objectResult;
+                return await DALTATOException.GetException(ex);
             }
         }
 
@@ -145,8 +139,7 @@ namespace API.TelleTor.Controllers.AdminComm.BasicData
             }
             catch (Exception ex)
             {
-                ObjectResult objectResult = await DALTATOException.GetException(ex);
-                return objectResult;
+                return await DALTATOException.GetException(ex);
             }
         }
 
@@ -164,8 +157,7 @@ namespace API.TelleTor.Controllers.AdminComm.BasicData
             }
             catch (Exception ex)
             {
-                ObjectResult objectResult = await DALTATOException.GetException(ex);
-                return objectResult;
+                return await DALTATOException.GetException(ex);
             }
         }
 
