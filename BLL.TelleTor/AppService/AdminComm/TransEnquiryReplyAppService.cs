@@ -421,12 +421,12 @@ namespace BLL.TelleTor.AppService.AdminComm
 
             foreach (var item in transactionEnquiryReply)
             {
-                Models.TelleTor.AdminComm.Reply re = new Reply();
+                Models.TelleTor.AdminComm.Reply enquiryReply = new Reply();
                 SecurityUser user = _unitOfWork.SecurityUserRepo.GetSecurityUser(item.UserCode);
-                re.ReplyContent = item.ReplyContent;
-                re.SecurityUserName = ApplicationContext.AppConfiguration.IsArabicLanguage ? user.Arabic_Name : user.Name;
-                re.ReplyDate = item.ModificationDate.HasValue ? item.ModificationDate : item.CreationDate;
-                replyDetails.Add(re);
+                enquiryReply.ReplyContent = item.ReplyContent;
+                enquiryReply.SecurityUserName = ApplicationContext.AppConfiguration.IsArabicLanguage ? user.Arabic_Name : user.Name;
+                enquiryReply.ReplyDate = item.ModificationDate.HasValue ? item.ModificationDate : item.CreationDate;
+                replyDetails.Add(enquiryReply);
             }
 
             return replyDetails;

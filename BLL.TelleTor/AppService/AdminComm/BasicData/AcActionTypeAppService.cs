@@ -33,12 +33,12 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
         public PagingResult<ActionTypeDto> GetAll(PagingRequest pagingRequest)
         {
             var actionTypes = _unitOfWork.Repository<AcActionType>().GetAllQueryable().ToPagingResult(pagingRequest);
-            var actionTypes2 = _mapper.Map<PagingResult<AcActionType>, PagingResult<ActionTypeDto>>(actionTypes);
-            if (actionTypes2 == null)
+            var actionTypeDtos = _mapper.Map<PagingResult<AcActionType>, PagingResult<ActionTypeDto>>(actionTypes);
+            if (actionTypeDtos == null)
             {
                 return new PagingResult<ActionTypeDto>();
             }
-            return actionTypes2;
+            return actionTypeDtos;
         }
 
         public List<ActionTypeDto> GetAll()

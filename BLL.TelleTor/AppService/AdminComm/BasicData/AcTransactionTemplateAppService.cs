@@ -344,9 +344,9 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
                 dto.EmailTemplateTypeCode = userTemplate.EmailTemplateTypeCode;
                 dto.SecurityUserCode = userTemplate.SecurityUserCode;
 
-                AcSecurityUserTemplate userTran = _mapper.Map<AcSecurityUserTemplate>(dto);
+                AcSecurityUserTemplate securityUserTemplate = _mapper.Map<AcSecurityUserTemplate>(dto);
 
-                _unitOfWork.Repository<AcSecurityUserTemplate>().Add(userTran);
+                _unitOfWork.Repository<AcSecurityUserTemplate>().Add(securityUserTemplate);
            
             }
 

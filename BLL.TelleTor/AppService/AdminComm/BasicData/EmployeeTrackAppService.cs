@@ -198,14 +198,14 @@ namespace BLL.TelleTor.AppService.AdminComm.BasicData
                 // employee named in the first entry.
                 if (!String.IsNullOrEmpty(saveDto.SectionCode) && saveDto.EmployeeId == null)
                 {
-                    var newSear = new EmployeeSearch()
+                    var employeeSearch = new EmployeeSearch()
                     {
                         SectionCode = new List<string>() { saveDto.EmployeeSearch.SectionCode },
                         UserEmployees = saveDto.EmployeeSearch.UserEmployees,
                         LocationCode = saveDto.EmployeeSearch.LocationCode,
                         SrchUserLocations = saveDto.EmployeeSearch.SrchUserLocations
                     };
-                    var empIdList = _unitOfWork.EmployeeRepo.GetEmployeesCodeList(newSear, saveDto.CurrentCountry);
+                    var empIdList = _unitOfWork.EmployeeRepo.GetEmployeesCodeList(employeeSearch, saveDto.CurrentCountry);
 
                     if (empIdList == null || empIdList.Count == 0)
                     {
