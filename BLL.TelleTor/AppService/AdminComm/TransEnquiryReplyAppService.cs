@@ -154,7 +154,7 @@ namespace BLL.TelleTor.AppService.AdminComm
         {
             _unitOfWork.LogData = LogData;
             AcTransactionEnquiry transactionEnquiry = _unitOfWork.TransEnquiryRepo.GetById(model.TransactionEnquiryId);
-            List<int> usersNotifi = new List<int>();
+            List<int> usersToNotify = new List<int>();
 
 
             #region محاسب مالي يقوم بالرد
@@ -203,7 +203,7 @@ namespace BLL.TelleTor.AppService.AdminComm
                 AcTransactionEnquiryReply enquiryReply = _mapper.Map<AcTransactionEnquiryReply>(model);
                 _unitOfWork.TransEnquiryReplyRepo.Add(enquiryReply);
 
-                usersNotifi.Add(model.UserCode.GetValueOrDefault());
+                usersToNotify.Add(model.UserCode.GetValueOrDefault());
                 //سنقوم بالإشعار 
             }
             #endregion
@@ -216,13 +216,13 @@ namespace BLL.TelleTor.AppService.AdminComm
 
                 // Fills in the empty reply row that the previous step created for the current
                 // user.
-                AcTransactionEnquiryReply transEnquiRe = _unitOfWork.TransEnquiryReplyRepo.GetByUserCode(ApplicationContext.ConnectionManager.ActionBy, model.TransactionEnquiryId);
-                transEnquiRe.ReplyContent = model.ReplyContent;
-                transEnquiRe.ModificationDate = clientDateTime;
-                transEnquiRe.ModifiedBy = ApplicationContext.ConnectionManager.ActionBy;
-                transEnquiRe.ModificationDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime, 0);
+                AcTransactionEnquiryReply transEnquiryReply = _unitOfWork.TransEnquiryReplyRepo.GetByUserCode(ApplicationContext.ConnectionManager.ActionBy, model.TransactionEnquiryId);
+                transEnquiryReply.ReplyContent = model.ReplyContent;
+                transEnquiryReply.ModificationDate = clientDateTime;
+                transEnquiryReply.ModifiedBy = ApplicationContext.ConnectionManager.ActionBy;
+                transEnquiryReply.ModificationDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime, 0);
 
-                _unitOfWork.TransEnquiryReplyRepo.Edit(transEnquiRe);
+                _unitOfWork.TransEnquiryReplyRepo.Edit(transEnquiryReply);
 
                 //الرد المعتمد منه
                 model.ReplyContent = null;
@@ -230,17 +230,17 @@ namespace BLL.TelleTor.AppService.AdminComm
                 AcTransactionEnquiryReply transactionEnquiryReply = _mapper.Map<AcTransactionEnquiryReply>(model);
                 _unitOfWork.TransEnquiryReplyRepo.Add(transactionEnquiryReply);
 
-                usersNotifi.Add(model.UserCode.GetValueOrDefault());
+                usersToNotify.Add(model.UserCode.GetValueOrDefault());
             }
             else if (transactionEnquiry.Status == (byte)TransactionEnquiryStatus.ReleaserReply)
             {
-                AcTransactionEnquiryReply transEnquiRe = _unitOfWork.TransEnquiryReplyRepo.GetByUserCode(ApplicationContext.ConnectionManager.ActionBy, model.TransactionEnquiryId);
-                transEnquiRe.ReplyContent = model.ReplyContent;
-                transEnquiRe.ModificationDate = clientDateTime;
-                transEnquiRe.ModifiedBy = ApplicationContext.ConnectionManager.ActionBy;
-                transEnquiRe.ModificationDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime, 0);
+                AcTransactionEnquiryReply transEnquiryReply = _unitOfWork.TransEnquiryReplyRepo.GetByUserCode(ApplicationContext.ConnectionManager.ActionBy, model.TransactionEnquiryId);
+                transEnquiryReply.ReplyContent = model.ReplyContent;
+                transEnquiryReply.ModificationDate = clientDateTime;
+                transEnquiryReply.ModifiedBy = ApplicationContext.ConnectionManager.ActionBy;
+                transEnquiryReply.ModificationDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime, 0);
 
-                _unitOfWork.TransEnquiryReplyRepo.Edit(transEnquiRe);
+                _unitOfWork.TransEnquiryReplyRepo.Edit(transEnquiryReply);
                 
 
                 // The releaser either sends the answer to the account authority's users or
@@ -249,7 +249,7 @@ namespace BLL.TelleTor.AppService.AdminComm
                 {
                     transactionEnquiry.Status = (byte)TransactionEnquiryStatus.ReleaserForwardResponse;
                     _unitOfWork.TransEnquiryRepo.Edit(transactionEnquiry);
-                    usersNotifi = _unitOfWork.SecurityUserAuthorityRepo.GetAuthoritiesUserCodeList(model.ACAuthorityCode);
+                    usersToNotify = _unitOfWork.SecurityUserAuthorityRepo.GetAuthoritiesUserCodeList(model.ACAuthorityCode);
                 }
                 else if (model.Status == (byte)TransactionEnquiryStatus.CEOForwardResponse)
                 {
@@ -267,7 +267,7 @@ namespace BLL.TelleTor.AppService.AdminComm
                     {
                         AcTransactionEnquiryReply enquiryReply = _mapper.Map<AcTransactionEnquiryReply>(model);
                         _unitOfWork.TransEnquiryReplyRepo.Add(enquiryReply);
-                        usersNotifi.Add(model.UserCode.GetValueOrDefault());
+                        usersToNotify.Add(model.UserCode.GetValueOrDefault());
                     }
                 }
             }
@@ -277,19 +277,16 @@ namespace BLL.TelleTor.AppService.AdminComm
                 _unitOfWork.TransEnquiryRepo.Edit(transactionEnquiry);
 
 
-                AcTransactionEnquiryReply transEnquiRe = _unitOfWork.TransEnquiryReplyRepo.GetByUserCode(ApplicationContext.ConnectionManager.ActionBy, model.TransactionEnquiryId);
-                transEnquiRe.ReplyContent = model.ReplyContent;
-                transEnquiRe.ModificationDate = clientDateTime;
-                transEnquiRe.ModifiedBy = ApplicationContext.ConnectionManager.ActionBy;
-                transEnquiRe.ModificationDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime, 0);
+                AcTransactionEnquiryReply transEnquiryReply = _unitOfWork.TransEnquiryReplyRepo.GetByUserCode(ApplicationContext.ConnectionManager.ActionBy, model.TransactionEnquiryId);
+                transEnquiryReply.ReplyContent = model.ReplyContent;
+                transEnquiryReply.ModificationDate = clientDateTime;
+                transEnquiryReply.ModifiedBy = ApplicationContext.ConnectionManager.ActionBy;
+                transEnquiryReply.ModificationDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime, 0);
 
-                _unitOfWork.TransEnquiryReplyRepo.Edit(transEnquiRe);
-
-                var transactionEnquiryReply = _mapper.Map<AcTransactionEnquiryReply>(model);
-
+                _unitOfWork.TransEnquiryReplyRepo.Edit(transEnquiryReply);
 
                 // Chief executive reply: every user of the account authority is notified.
-                usersNotifi = _unitOfWork.SecurityUserAuthorityRepo.GetAuthoritiesUserCodeList(model.ACAuthorityCode);
+                usersToNotify = _unitOfWork.SecurityUserAuthorityRepo.GetAuthoritiesUserCodeList(model.ACAuthorityCode);
             }
             else if (transactionEnquiry.Status == (byte)TransactionEnquiryStatus.ReleaserForwardResponse
                 || transactionEnquiry.Status == (byte)TransactionEnquiryStatus.CEOReply)
@@ -321,10 +318,10 @@ namespace BLL.TelleTor.AppService.AdminComm
 
             // E-mails are sent only when a step named recipients, and a separate commit persists
             // what the helper writes.
-            if (usersNotifi.Count > 0)
+            if (usersToNotify.Count > 0)
             {
                 var mailValue = GetEmailTemplate(transactionEnquiry.TransactionCode);
-                TelleTorHelper.SendNotificationToUser(_unitOfWork, usersNotifi, model.TransactionEnquiryId, mailValue, model.NotificationUrl);
+                TelleTorHelper.SendNotificationToUser(_unitOfWork, usersToNotify, model.TransactionEnquiryId, mailValue, model.NotificationUrl);
                 _unitOfWork.Commit();
             }
             return true;
