@@ -38,7 +38,7 @@ public class IncomingTransactionAppService : TransactionAppService, IIncomingTra
         _mapper = mapper;
     }
 
-    public PagingResult<TransactionGridDto> GetIncomingTransactionsPaging(TransactionSearch search, DateTime timeZoneInfo, bool isForRelated)
+    public PagingResult<TransactionGridDto> GetIncomingTransactionsPaging(TransactionSearch search, DateTime dateTime, bool isForRelated)
     {
         // The default sort is newest first, and it is applied only when the caller gave no sort.
         if (search.PagingRequest.Sort == null)
@@ -50,7 +50,7 @@ public class IncomingTransactionAppService : TransactionAppService, IIncomingTra
         if (!search.MyAuthoritiesIdz.Any())
             return new PagingResult<TransactionGridDto>();
         search.CanExportTransaction = Convert.ToBoolean(_unitOfWork.ConfigParametersRepo.GetConfigParameterValueByKey(Convert.ToString(ConfigParametersKeys.AcCanExportTransaction)));
-        return GetIncomingTransactionsQueryable(search, timeZoneInfo, isForRelated, search.UserAuthorityCode).ToPagingResult(search.PagingRequest);
+        return GetIncomingTransactionsQueryable(search, dateTime, isForRelated, search.UserAuthorityCode).ToPagingResult(search.PagingRequest);
     }
 
     public List<TransactionGridDto> GetIncomingTransaction_Read(TransactionSearch search, DateTime dateTime)

@@ -9,10 +9,9 @@ namespace BLL.TelleTor.IAppService.AdminComm;
 public interface IIncomingTransactionAppService : ILogData, ISendMailData
 {
     /// <summary>
-    /// The DateTime parameter is named timeZoneInfo but is a plain DateTime. isForRelated switches
-    /// the query.
+    /// isForRelated switches the query.
     /// </summary>
-    PagingResult<TransactionGridDto> GetIncomingTransactionsPaging(TransactionSearch search, DateTime timeZoneInfo, bool isForRelated);
+    PagingResult<TransactionGridDto> GetIncomingTransactionsPaging(TransactionSearch search, DateTime dateTime, bool isForRelated);
 
     IncomingTransPrepareStatisticsDto GetStatistics(TransactionSearch search);
 
