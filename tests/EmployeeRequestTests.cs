@@ -15,7 +15,7 @@ public class EmployeeRequestTests(ApiFactory factory)
 {
     readonly HttpClient employee = factory.Caller(4), manager = factory.Caller(3), departmentManager = factory.Caller(1);
 
-    static EmpTransactionDto Request(int type, int track, int status, DateTime? date = null) => new()
+    internal static EmpTransactionDto Request(int type, int track, int status, DateTime? date = null) => new()
     {
         LocationCode = 1, EmployeeCode = 4, TransactionDate = date ?? DateTime.Today, TransactionDateHijri = "", TransactionTypeCode = type, Subject = TestDb.Unique("Leave"), Body = "3 days",
         PriorityDegreeCode = 3, EmpTransactionStatusCode = status, CreatedBy = 4, RoutingType = (int)EmpTransactionRoutings.System, TrackCode = track, NotificationUrl = "/AdminComm/EmpTransaction",

@@ -128,7 +128,7 @@ public class FeatureTests(ApiFactory factory)
         Assert.False(await (await ac.PostAsJsonAsync("/api/TransactionFeature/SaveSendEmail", new TransFeatureSendEmailSaveDto { AuthorityCode = empty, TransactionCode = transaction, Subject = "x", Body = "x" })).Read<bool>());
     }
 
-    /// <summary>J37: on a branch database made for it, every correspondence row and the transactions folder are purged; the shared tables stay.</summary>
+    /// <summary>J37: on a branch database made for it, every correspondence row (a letter made from an employee request among them) and the transactions folder are purged; the shared tables stay.</summary>
     [Fact]
     public async Task PurgeAllCorrespondence()
     {
@@ -146,10 +146,21 @@ public class FeatureTests(ApiFactory factory)
         int transaction = await desk.Registered(ac, database: "TelleTorPurge");
         string folder = Path.Combine(factory.Root, "erp_DC", "Branch1", "AC", "Trans");
         Assert.True(Directory.Exists(folder));
+        var employee = factory.Caller(4);
+        employee.DefaultRequestHeaders.Add("dbName", "TelleTorPurge");
+        int type = await SeedMore.TransactionType(ac);
+        var request = EmployeeRequestTests.Request(type, await SeedMore.Track(ac, type), (int)EmpTransactionStatuses.Update);
+        await employee.PostAsJsonAsync("/api/EmpTransaction", request).Ok();
+        var letter = desk.Letter(TransactionStatus.Exported);
+        using (var before = TestDb.Context("TelleTorPurge"))
+            (letter.EmpTransactionCode, letter.ACAuthorityCode, letter.TransactionSerial) = (before.ACEmpTransactions.Single(p => p.Subject == request.Subject).EmpTransactionCode, desk.Ac, 900000 + Random.Shared.Next(99999));
+        (letter.TransactionAuthorities, letter.CreationDate, letter.CreationDateHijri) = ([], DateTime.Today, "");
+        await ac.PostAsJsonAsync("/api/EmpTransactionFeature/SaveEmpTransactionReferral", letter).Ok();
+        Assert.NotNull(Desk.Find(letter.Subject, "TelleTorPurge").EmpTransactionCode);
 
         await ac.PostAsync("/api/TransactionFeature/ClearTransactions?id=0", null).Ok();
         using var context = TestDb.Context("TelleTorPurge");
-        Assert.False(context.AcTransactions.Any() || context.TransactionHistories.Any() || context.AcTransactionAuthorities.Any() || context.NotificationUsers.Any());
+        Assert.False(context.AcTransactions.Any() || context.TransactionHistories.Any() || context.AcTransactionAuthorities.Any() || context.NotificationUsers.Any() || context.ACEmpTransactions.Any());
         Assert.True(context.AC_Authority.Any());
         Assert.False(Directory.Exists(folder));
     }

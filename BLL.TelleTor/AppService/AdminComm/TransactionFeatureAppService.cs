@@ -383,9 +383,6 @@ namespace BLL.TelleTor.AppService.AdminComm
                         "AC_DecisionFile",
                         "AC_DecisionLocation",
                         "AC_Decision",
-                        "AC_EmpTransactionHistory",
-                        "AC_EmpTransactionFile",
-                        "AC_EmpTransaction",
                         "AC_TransactionEnquiryReply",
                         "AC_TransactionEnquiry",
                         "AC_TransactionHistory",
@@ -396,7 +393,10 @@ namespace BLL.TelleTor.AppService.AdminComm
                         "AC_TransactionLocation",
                         "AC_TransactionNotes",
                         "AC_TransactionRelated",
-                        "AC_Transaction"
+                        "AC_Transaction",
+                        "AC_EmpTransactionHistory",
+                        "AC_EmpTransactionFile",
+                        "AC_EmpTransaction"
             };
             StringBuilder sqlQuery = new();
             foreach (var tableName in tableNames)
