@@ -149,7 +149,7 @@ public class FeatureTests(ApiFactory factory)
         var employee = factory.Caller(4);
         employee.DefaultRequestHeaders.Add("dbName", "TelleTorPurge");
         int type = await SeedMore.TransactionType(ac);
-        var request = EmployeeRequestTests.Request(type, await SeedMore.Track(ac, type), (int)EmpTransactionStatuses.Update);
+        var request = EmployeeRequestTests.Request(type, await SeedMore.Track(ac, type), 1);
         await employee.PostAsJsonAsync("/api/EmpTransaction", request).Ok();
         var letter = desk.Letter(TransactionStatus.Exported);
         using (var before = TestDb.Context("TelleTorPurge"))
